@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+
+namespace Qualarel.Api.Request
+{
+	/// <summary>
+	/// Per-user state of several books, with the ids passed as one comma-separated string; needs a
+	/// session.
+	/// </summary>
+	public class Book_GetUserBookState : BaseRequest
+	{
+		public Book_GetUserBookState()
+		{
+			
+		}
+		public Book_GetUserBookState(string bookids) : base("book.getuserbookstate", 2, "protobuf", null, null, false, false)
+		{
+			this.list.Put("bookids", bookids);
+		}
+		public int HandleError()
+		{
+			int ret = this.response.code;
+			
+			return this.response.code;
+		}
+		/// <summary>
+		/// Null on a non-zero code or empty body.
+		/// </summary>
+		public Api.Entity.Api_List_UserBookState GetResponse()
+		{
+			Api.Entity.Api_List_UserBookState ret;
+			if (this.response.code == 0 && response.length > 0)
+			{
+				try
+				{
+					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_UserBookState>((Stream)this.response.result);
+					return ret;
+				}
+				catch (Exception e)
+				{
+					throw new QualarelException("deserialize failed.", e);
+				}
+			}
+			return null;
+		}
+	}
+}

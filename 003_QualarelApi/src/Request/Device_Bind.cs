@@ -1,0 +1,77 @@
+using Qualarel.Api;
+using Qualarel.Api.Entity;
+using System;
+
+namespace Qualarel.Api.Request
+{
+	/// <summary>
+	/// Binds a device for the given auth type; the token and other fields are optional setters.
+	/// </summary>
+	public class Device_Bind : BaseRequest
+	{
+		public Device_Bind() : base()
+		{
+		}
+		
+		public Device_Bind(string authType) : base("device.bind", 1, "protobuf", null, null, false, false)
+		{
+			list.Put("authtype", authType);
+		}
+		
+		public void setAuthToken(string authToken)
+		{
+			list.Put("authtoken", authToken);
+		}
+		
+		public void setTn(string tn)
+		{
+			list.Put("tn", tn);
+		}
+		
+		public void setChannelid(string channelid)
+		{
+			list.Put("channelid", channelid);
+		}
+		
+		public int HandleError()
+		{
+			// The cases only break, so this returns the raw code for any value; the list marks the
+			// codes this call expects.
+			switch (response.code)
+			{
+				case 200003:
+				case 200004:
+				case 200005:
+				case 200006:
+				case 200007:
+				case 200015:
+				case 200016:
+				case 200017:
+				case 200018:
+				{
+					break;
+				}
+			}
+			return response.code;
+		}
+		
+		public Api_LoginResponse GetResponse()
+		{
+			// A failed or empty response returns null.
+			if (response.code != 0 || response.length <= 0)
+			{
+				Api_LoginResponse result = null;
+				return result;
+			}
+			try
+			{
+				return ProtoBuf.Serializer.Deserialize<Api_LoginResponse>(response.result);
+			}
+			catch (Exception exception)
+			{
+				// Bad bytes raise QualarelException with the cause.
+				throw new QualarelException("deserialize failed.", exception);
+			}
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using Qualarel.Api;
+using Qualarel.Api.Entity;
+using System;
+
+namespace Qualarel.Api.Request
+{
+	/// <summary>
+	/// Registers a device; appid, deviceType and authType are taken from the parameters here, not
+	/// from base members.
+	/// </summary>
+	public class Device_Regist : BaseRequest
+	{
+		public Device_Regist() : base()
+		{
+		}
+		
+		public Device_Regist(string appid, string deviceId, string deviceType, string authType) : base("device.regist", 0, "protobuf", null, null, false, false)
+		{
+			// The parameter appid shadows any base member of the same name, so the passed value is
+			// sent.
+			list.Put("appid", appid);
+			list.Put("deviceid", deviceId);
+			list.Put("devicetype", deviceType);
+			list.Put("authtype", authType);
+		}
+		
+		public void setAuthToken(string authToken)
+		{
+			list.Put("authtoken", authToken);
+		}
+		
+		public void setTn(string tn)
+		{
+			list.Put("tn", tn);
+		}
+		
+		public void setDeviceInfo(string deviceInfo)
+		{
+			list.Put("deviceinfo", deviceInfo);
+		}
+		
+		public void setContentKey(string contentKey)
+		{
+			list.Put("contentkey", contentKey);
+		}
+		
+		public void setX(string x)
+		{
+			list.Put("x", x);
+		}
+		
+		/// <summary>
+		/// Channel id is optional.
+		/// </summary>
+		public void setChannelid(string channelid)
+		{
+			list.Put("channelid", channelid);
+		}
+		
+		public int HandleError()
+		{
+			// Codes 200003 to 200018 are listed but only break; the method returns response.code
+			// for every case.
+			switch (response.code)
+			{
+				case 200003:
+				case 200004:
+				case 200005:
+				case 200006:
+				case 200007:
+				case 200008:
+				case 200009:
+				case 200010:
+				case 200011:
+				case 200012:
+				case 200013:
+				case 200014:
+				case 200015:
+				case 200016:
+				case 200017:
+				case 200018:
+				{
+					break;
+				}
+			}
+			return response.code;
+		}
+		
+		public Api_RegistResponse GetResponse()
+		{
+			// Null means failure or an empty body; check HandleError for the code.
+			if (response.code != 0 || response.length <= 0)
+			{
+				Api_RegistResponse result = null;
+				return result;
+			}
+			try
+			{
+				return ProtoBuf.Serializer.Deserialize<Api_RegistResponse>(response.result);
+			}
+			catch (Exception exception)
+			{
+				// Decoding failures are wrapped.
+				throw new QualarelException("deserialize failed.", exception);
+			}
+		}
+	}
+}

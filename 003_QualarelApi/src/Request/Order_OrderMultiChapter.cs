@@ -1,0 +1,95 @@
+using Qualarel.Api;
+using Qualarel.Api.Entity;
+using System;
+
+namespace Qualarel.Api.Request
+{
+	/// <summary>
+	/// Orders selected chapters; the ids come through setChapterIds, and the request is built
+	/// without them if it is not called.
+	/// </summary>
+	public class Order_OrderMultiChapter : BaseRequest
+	{
+		public Order_OrderMultiChapter() : base()
+		{
+		}
+		
+		public Order_OrderMultiChapter(int rpid, int bookid) : base("order.ordermultichapter", 2, "protobuf", null, null, false, false)
+		{
+			list.Put("rpid", string.Concat(rpid));
+			list.Put("bookid", string.Concat(bookid));
+		}
+		
+		public void setChapterIds(string chapterIds)
+		{
+			list.Put("chapterids", chapterIds);
+		}
+		
+		public void setChannelid(string channelid)
+		{
+			list.Put("channelid", channelid);
+		}
+		
+		public void setOrderNum(int orderNum)
+		{
+			// The order count is sent as decimal text, separate from the chapter id list.
+			list.Put("ordernum", string.Concat(orderNum));
+		}
+		
+		public void setAddtoshelf(int addtoshelf)
+		{
+			list.Put("addtoshelf", string.Concat(addtoshelf));
+		}
+		
+		public int HandleError()
+		{
+			int code = response.code;
+			// Same list as Order_OrderAllChapter plus -1070; the cases only break, so the raw code
+			// is always returned.
+			switch (code)
+			{
+				case -1070:
+				case 100001:
+				case 300001:
+				case 300002:
+				case 300003:
+				case 300004:
+				case 300005:
+				case 300006:
+				case 300007:
+				case 300008:
+				case 300009:
+				case 300010:
+				case 300011:
+				case 300012:
+				case 300013:
+				case 300014:
+				case 300015:
+				{
+					break;
+				}
+			}
+			return response.code;
+		}
+		
+		public Api_List_ChapterOrderResp GetResponse()
+		{
+			// Null is returned on any nonzero code or an empty body, so callers read HandleError
+			// first.
+			if (response.code != 0 || response.length <= 0)
+			{
+				Api_List_ChapterOrderResp result = null;
+				return result;
+			}
+			try
+			{
+				return ProtoBuf.Serializer.Deserialize<Api_List_ChapterOrderResp>(response.result);
+			}
+			catch (Exception exception)
+			{
+				// Malformed replies are wrapped and rethrown.
+				throw new QualarelException("deserialize failed.", exception);
+			}
+		}
+	}
+}

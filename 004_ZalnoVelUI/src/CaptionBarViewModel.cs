@@ -1,0 +1,19 @@
+using ZalnoVel.BizModel.DataModel;
+using ZalnoVel.UI.Properties;
+
+namespace ZalnoVel.UI
+{
+    public class CaptionBarViewModel : BindableBase
+    {
+        private bool localMode;
+        public bool LocalMode
+        {
+            get { return localMode; }
+            set
+            {
+                // The name string must match the property name for bindings to see the change.
+                SetProperty(ref localMode, value, "LocalMode");
+            }
+        }
+    }
+}
