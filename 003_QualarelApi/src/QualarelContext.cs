@@ -18,6 +18,10 @@ namespace Qualarel.Api
         public string appid;
 
         private SignString signer;
+        /// <summary>
+        /// The store API address: the "ApiUrl" setting of the program's config, else the store's own.
+        /// </summary>
+        public static string ServerUrl = System.Configuration.ConfigurationManager.AppSettings["ApiUrl"] ?? "http://api.books.example/s.api";
         private static ParameterList additionalParams = new ParameterList();
         public static void AddAddtionalParam(string name, string value)
         {
@@ -104,7 +108,7 @@ namespace Qualarel.Api
         {
             try {
                 byte[] data = Encoding.UTF8.GetBytes(str);
-                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(new Uri("http://api.books.example/s.api"));
+                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(new Uri(ServerUrl));
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
                 request.ContentLength = data.Length;

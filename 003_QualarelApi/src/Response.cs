@@ -1,4 +1,3 @@
-using CloudLibrary;
 using System.IO;
 
 namespace Qualarel.Api

@@ -1,5 +1,4 @@
 using System;
-using CloudLibrary;
 
 namespace Qualarel.Api
 {

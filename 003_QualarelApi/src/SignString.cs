@@ -1,4 +1,3 @@
-using CloudLibrary;
 
 namespace Qualarel.Api
 {

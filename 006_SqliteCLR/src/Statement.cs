@@ -1,7 +1,4 @@
 using System;
-using System.Data.SqlClient;
-using Microsoft.SqlServer.Server;
-using Microsoft.VisualC;
 using System.Runtime.InteropServices;
 
 

@@ -27,6 +27,10 @@ namespace ralsavo.woa.winrt
         /// Prefix is assigned together with BaseUri and must change with it.
         /// </summary>
         public static string Prefix = string.Empty;
+        /// <summary>
+        /// appSettings "PassportUrl"; when set, SetServer uses it as BaseUri for every index.
+        /// </summary>
+        public static string PassportUrl = System.Configuration.ConfigurationManager.AppSettings["PassportUrl"];
 
         public const string ReadConfigUri = "/config/obtain.shtm";
         public const string VerifySMSUri = "/autologin/receiveVerificationSms.shtm";
@@ -64,6 +68,10 @@ namespace ralsavo.woa.winrt
                     BaseUri = BaseUri_Product;
                     Prefix = "WOSL";
                     break;
+            }
+            if (!string.IsNullOrEmpty(PassportUrl))
+            {
+                BaseUri = PassportUrl;
             }
             
         }

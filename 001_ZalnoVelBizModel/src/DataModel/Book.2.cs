@@ -13,6 +13,8 @@ namespace ZalnoVel.BizModel.DataModel
         CancelSync,
         SyncFinished,
         IsDownloading,
+        NONE = 0, SYNCING = IsSyncing, Syncing = IsSyncing, CANCELING = CancelSync,
+        IDLE = SyncFinished, DOWNLOADING = IsDownloading,
     }
 
     public enum BookStatus
@@ -26,7 +28,8 @@ namespace ZalnoVel.BizModel.DataModel
         /// cannot tell the paired names apart.
         /// </summary>
         NormalWithChapter = 0,      //本地正常且已经同步章节列表
-        NormalWithoutChapter = 1    //本地正常且没有同步章节列表
+        NormalWithoutChapter = 1,   //本地正常且没有同步章节列表
+        Success = Normal, InQueue = SyncChapter, ClickToDownload = Suspend
     }
 
     internal interface IBook
@@ -52,6 +55,9 @@ namespace ZalnoVel.BizModel.DataModel
         UploadFailed,
         Completed,
         DiskSpaceNotEnough,
-        UserCanceled
+        UserCanceled,
+        正在转换 = Converting, 转换失败 = ConvertFailed, 转换完成 = ConvertCompleted, 正在上传 = Uploading,
+        公有书籍失败 = UploadFailed, 公有书籍完成 = Completed, 已终止出现磁盘空间不足 = DiskSpaceNotEnough,
+        已终止所有书籍的添加 = UserCanceled
     }
 }

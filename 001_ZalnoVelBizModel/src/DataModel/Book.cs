@@ -1,10 +1,7 @@
-using Platform;
 using System;
 using System.Runtime.Serialization.Json;
 using ZalnoVel.BizModel.Entity;
-using ZalnoVel.BizModel.Managers;
 using ZalnoVel.Common.PhoebeGlobal;
-using ZalnoVel.Common.Util;
 using ZalnoVel.Common.Utils;
 
 namespace ZalnoVel.BizModel.DataModel

@@ -1,7 +1,4 @@
-using Platform;
 using ZalnoVel.BizModel.Entity;
-using ZalnoVel.BizModel.Managers;
-using ZalnoVel.Common.Util;
 
 namespace ZalnoVel.BizModel.DataModel
 {

@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.Common.PhoebeGlobal;
-using ZalnoVel.Common.Util;
 
 namespace ZalnoVel.BizModel.DataModel
 {

@@ -8,6 +8,7 @@ namespace ZalnoVel.BizModel.Entity
         TXT = 0,
         PDF = 1,
         DOC = 2,
-        JPG = 3
+        JPG = 3,
+        SNB = 4
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Documents;
 using ZalnoVel.BizModel.DataModel;
 using ZalnoVel.BizModel.Entity;
+using Book = ZalnoVel.BizModel.DataModel.Book;
 using ZalnoVel.BizModel.ReadConfig;
 
 namespace ZalnoVel.BizModel.ViewModel

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using ZalnoVel.BizModel.DataModel;
 using ZalnoVel.BizModel.Entity;
+using Book = ZalnoVel.BizModel.DataModel.Book;
 
 namespace ZalnoVel.BizModel.ViewModel
 {

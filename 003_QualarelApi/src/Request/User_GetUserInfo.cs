@@ -1,5 +1,4 @@
 using System;
-using CloudLibrary;
 using Qualarel.Api.Entity;
 using ProtoBuf;
 

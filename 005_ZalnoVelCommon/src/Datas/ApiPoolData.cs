@@ -26,6 +26,10 @@ namespace ZalnoVel.Common.Datas
             URL_BUILD_UPDATE_BBVER,
             URL_BUILD_UPDATE_BBPKG,
             URL_BUILD_BB_MGR,
+            ZALNOVEL = URL_BUILD_MAIN_PAGE, APP_ANDROID = URL_BUILD_ANDROIDAPP, APP_IOS = URL_BUILD_IOSAPP,
+            APP_MORE = URL_BUILD_WPAPP, APP_BB = URL_BUILD_BAMBOOK, GET_BAMBOOK = URL_BUILD_BAMBOOK,
+            PAY_URL = URL_BUILD_SUPPLEMENT, URL_RECHARGE_TYPES = URL_BUILD_SUPPLEMENT, ACCOUNT_CENTER = URL_BUILD_CONSOLE,
+            BBMgrPkgVerCheck = URL_BUILD_UPDATE_BBVER, BBMgrPkgDown = URL_BUILD_BB_MGR,
         }
         public const string APP_ID = "YOUR_APP_ID";
         public const string APP_KEY = "YOUR_APP_KEY";
@@ -252,7 +256,7 @@ namespace ZalnoVel.Common.Datas
             }
         }
 
-        public static string BuildURL(URL_BUILD_TYPE buildType, string strParam)
+        public static string BuildURL(URL_BUILD_TYPE buildType, string strParam = null)
         {
             string accessTokenStr = string.Empty;
             string url = string.Empty;

@@ -112,6 +112,12 @@ namespace ZalnoVel.Common.Misc
 		public const int WM_BOOK_START   =	0x07F2;
 
         #endregion //Custom Message
+
+        public static class DownloadItemType
+        {
+            public const string Update = "update";
+            public const string Sync = "sync";
+        }
         #region Application Window
 
         public const string S_LAUNCHER_QUIT_NAME = "LauncherQuit";

@@ -15,6 +15,8 @@ namespace ZalnoVel.Common.Misc
         NET_ERROR,
 
         ANOTHER_SYNCSHELFTASK_ALREADY_STARTED,//同步架子存在多个一起启动的错误
+
+        ServerError = COMMON_ERROR, NetworkError = NET_ERROR, ERROR_CONNECT_FAILED = NET_ERROR,
     }
 
 }

@@ -18,7 +18,6 @@ using System.Diagnostics;
 using System.Dynamic;
 using System.Text.RegularExpressions;
 using System.Drawing;
-using ZalnoVel.Common.UI;
 namespace ZalnoVel.Common.Utils
 {
     public class GlobalUtil

@@ -10,6 +10,10 @@ namespace ZalnoVel.Common.Utils
         DefaultLogin = 0,
         CommonLogin = 1,
         AutoLogin = 2,
-        OfflineLogin = 3
+        OfflineLogin = 3,
+        NO = -1,
+        DEFAULT = DefaultLogin, DEBUG = DefaultLogin, ANONYMOUS = DefaultLogin,
+        AUTO_LOGIN = AutoLogin, MELROREN = AutoLogin,
+        OFFLINE = OfflineLogin, FREE = OfflineLogin
     };
 }

@@ -100,7 +100,7 @@ namespace ralsavo.woa.winrt.Request
                         {
                             if (errorcallback != null)
                             {
-                                errorcallback(new ApiRequestError(r.Api_ReturnCode, r.ErrorMessage));
+                                errorcallback(new ApiRequestError(r.Api_ReturnCode, r.Api_ReturnMessage));
                             }
                         }
                     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ralsavo.woa.winrt.Interfaces;
 using ralsavo.woa.winrt.utils;
 
