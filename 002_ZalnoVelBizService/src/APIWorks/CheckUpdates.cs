@@ -4,7 +4,6 @@ namespace ZalnoVel.BizService.APIWorks
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
-    using Qualarel.Api.BaseRequest;
     using Qualarel.Api.Entity;
     using Qualarel.Api.Request;
     using ZalnoVel.BizModel.Entity;

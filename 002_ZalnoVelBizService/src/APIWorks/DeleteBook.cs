@@ -1,6 +1,5 @@
 namespace ZalnoVel.BizService.APIWorks
 {
-    using Qualarel.Api.BaseRequest;
     using Qualarel.Api.Entity;
     using Qualarel.Api.Request;
     using ZalnoVel.BizModel.Entity;

@@ -139,6 +139,7 @@ namespace ZalnoVel.BizService.APIWorks
             if (!GlobalData.NetworkConnected)
             {
                 Args.Status = WorkStatus.FAILURE;
+                lastStepState = false;
                 return false;
             }
 

@@ -1,6 +1,5 @@
 using ZalnoVel.BizModel.DataModel;
 using ZalnoVel.BizService.DataBase;
-using ZalnoVel.BizService.OAuth;
 using ZalnoVel.BizService.ThreadPool;
 using ZalnoVel.Common.Datas;
 

@@ -1,11 +1,9 @@
 using ZalnoVel.BizService.ThreadPool;
-using ZalnoVel.BizService.Util;
-using Qualarel.Api.BaseRequest;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.Common.Datas;
 using Qualarel.Api.Request;
-using ZalnoVel.BizService.Events;
+using Qualarel.Api.Entity;
 
 namespace ZalnoVel.BizService.APIWorks
 {

@@ -1,11 +1,8 @@
 using System;
-using ZalnoVel.BizService.Util;
-using Qualarel.Api.BaseRequest;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.Common.Datas;
 using Qualarel.Api.Request;
-using ZalnoVel.BizService.Events;
 using ZalnoVel.BizService.ThreadPool;
 
 namespace ZalnoVel.BizService.APIWorks

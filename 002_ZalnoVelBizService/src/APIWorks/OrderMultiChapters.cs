@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using Qualarel.Api.Request;
-using ZalnoVel.BizService.Util;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.Common.Utils;
 using ZalnoVel.Common.Misc;
 using ZalnoVel.BizService.DataCollect;
-using Qualarel.Api.BaseRequest;
 using Qualarel.Api.Entity;
 using ZalnoVel.Common.Datas;
 

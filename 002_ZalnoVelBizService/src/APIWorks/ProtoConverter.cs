@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Qualarel.Api.Entity;
-using Qualarel.Sdosdk.Api.Entity;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.Common.Utils;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Common.Api.Entity;
 
 namespace ZalnoVel.BizService.APIWorks
 {

@@ -1,11 +1,9 @@
 using System;
 using Qualarel.Api.Request;
 using ZalnoVel.BizService.ThreadPool;
-using ZalnoVel.BizService.Util;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.Common.Misc;
-using Qualarel.Api.BaseRequest;
 using Qualarel.Api.Entity;
 
 namespace ZalnoVel.BizService.APIWorks

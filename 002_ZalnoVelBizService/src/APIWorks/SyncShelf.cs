@@ -5,11 +5,9 @@ namespace ZalnoVel.BizService.APIWorks
     using System.Linq;
 
     using Amib.Threading;
-    using Qualarel.Api.BaseRequest;
     using Qualarel.Api.Entity;
     using Qualarel.Api.Request;
     using ZalnoVel.BizModel.Entity;
-    using ZalnoVel.BizService.APIWorks.Book;
     using ZalnoVel.BizService.DataBase;
     using ZalnoVel.BizService.ThreadPool;
     using ZalnoVel.Common.Datas;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 using Ionic.Zip;
 using ZalnoVel.BizModel.Entity;
-using ZalnoVel.BizModel.StaticData;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizService.ThreadPool;
 using ZalnoVel.Common.Datas;

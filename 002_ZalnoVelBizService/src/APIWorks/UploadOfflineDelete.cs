@@ -1,4 +1,3 @@
-using Qualarel.Api.BaseRequest;
 using Qualarel.Api.Entity;
 using Qualarel.Api.Request;
 using ZalnoVel.BizModel.Entity;

@@ -829,7 +829,7 @@ namespace ZalnoVel.BizService.DataBase
         /// <returns></returns>
         public static ICollection<Chapter> BookFreeChapters(int rpId, int bookId)
         {
-            string whereCtl = " i_bookid = ? AND i_rpid = ? AND b_free = 1";
+            string whereCtl = " i_bookid = ? AND i_rpid = ? AND b_isfree = 1";
             IList<object> param = new List<object>();
             param.Add(bookId);
             param.Add(rpId);
@@ -1145,10 +1145,9 @@ namespace ZalnoVel.BizService.DataBase
                         if (!idmap.ContainsKey(info.ChapterId))
                         {
                             uch = new UserChapter();
-                            // This is reached only when DecryptKey is non-empty, so a newly
-                            // inserted row always gets IsOrdered false here. An existing row is
-                            // instead set to true in the else branch.
-                            uch.IsOrdered = string.IsNullOrEmpty(info.DecryptKey);
+                            // This is reached only when DecryptKey is non-empty: a key means
+                            // the chapter is ordered, as the else branch sets for an existing row.
+                            uch.IsOrdered = !string.IsNullOrEmpty(info.DecryptKey);
                             uch.BookId = bookId;
                             uch.RpID = rpId;
                             uch.Sdid = sdid;
@@ -1233,8 +1232,7 @@ namespace ZalnoVel.BizService.DataBase
 
         public static int GetAuthedChapterCount(string sdid, int rpid, int bookid)
         {
-            // This string starts with "where", unlike the other filters passed to DBUtils.
-            string whereCtl = "where s_sdid = ? AND i_bookid = ? AND i_rpid = ? AND b_ordered = 1 AND s_decrypt_key IS NOT NULL";
+            string whereCtl = "s_sdid = ? AND i_bookid = ? AND i_rpid = ? AND b_ordered = 1 AND s_decrypt_key IS NOT NULL";
             IList<object> param = new List<object>();
             param.Add(sdid);
             param.Add(bookid);
@@ -1390,7 +1388,7 @@ namespace ZalnoVel.BizService.DataBase
                 // The record is rewritten only when the stored counts disagree with the new ones.
                 // Total becomes downloaded + undownloaded, e.g. 8 downloaded and 4 not gives total
                 // 12 and downloaded 8. When the user book is missing, true is still returned.
-                if (ubook.TotalReadableChapterCount != downloadedCount
+                if (ubook.DownloadedReadableChapterCount != downloadedCount
                     || ((ubook.TotalReadableChapterCount - ubook.DownloadedReadableChapterCount) != undownloadedCount))
                 {
                     // total如果小于downloaded时，说明出现问题，这时也需要重新更新

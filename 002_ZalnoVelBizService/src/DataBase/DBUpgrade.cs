@@ -4,8 +4,6 @@ using System.Linq;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.Common.Utils;
 using System.Reflection;
-using ZalnoVel.Common.Core;
-using ZalnoVel.Common.IO;
 using System.IO;
 
 namespace ZalnoVel.BizService.DataBase

@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using ZalnoVel.BizModel.Entity;
-using ZalnoVel.Common.Core;
-using ZalnoVel.Common.IO;
 using ZalnoVel.Common.Utils;
 using System.Reflection;
 

@@ -69,7 +69,16 @@ namespace ZalnoVel.BizService.DataBase
 
 		protected virtual void ParseTables(Assembly assembly)
 		{
-			var clrTypes = assembly.GetExportedTypes();
+			Type[] clrTypes;
+			try
+			{
+				clrTypes = assembly.GetExportedTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				// Where the view models' UI types can't load (no WPF), the entities still can.
+				clrTypes = e.Types.Where(t => t != null && t.IsPublic).ToArray();
+			}
 			
 			foreach(var type in clrTypes)
 			{

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using ZalnoVel.BizModel.Entity;
-using ZalnoVel.Common.Core;
-using ZalnoVel.Common.IO;
 using ZalnoVel.Common.Utils;
 
 namespace ZalnoVel.BizService.DataBase

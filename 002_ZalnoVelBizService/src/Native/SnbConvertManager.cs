@@ -4,7 +4,6 @@ using System.IO.Pipes;
 using System.Runtime.InteropServices;
 using System.IO;
 using ZalnoVel.Common.Utils;
-using ZalnoVel.Common.Win32;
 
 namespace ZalnoVel.BizService.Native
 {

@@ -46,9 +46,9 @@ namespace ZalnoVel.BizService.TextSplit
             if (!flag)
             {
                 Match match = EnglishSplitReg.Match(toCheckLine);
-                if (flag)
+                if (match.Success)
                 {
-                    if (match.Length < RomaNumberMaxLength)
+                    if (match.Length - match.Groups[1].Length < RomaNumberMaxLength)
                     {
                         flag = true;
                     }

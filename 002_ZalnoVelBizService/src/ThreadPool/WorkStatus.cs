@@ -13,6 +13,8 @@ namespace ZalnoVel.BizService.ThreadPool
         /// <summary>
         /// 工作成功
         /// </summary>
-        SUCCESS
+        SUCCESS,
+        FAILED = FAILURE, FAIL = FAILURE, Faulted = FAILURE,
+        Success = SUCCESS, Succeed = SUCCESS, Suceeded = SUCCESS, Done = SUCCESS, Completed = SUCCESS
     }
 }

@@ -48,10 +48,15 @@ namespace ZalnoVel.Common.Utils
         }
 
         /// <summary>
-        /// Moves a file, replacing the target; the target's folder is made if missing.
+        /// Moves a file, replacing the target; the target's folder is made if missing. A missing
+        /// source moves nothing.
         /// </summary>
         public static void MoveFile(string source, string target)
         {
+            if (!File.Exists(source))
+            {
+                return;
+            }
             string folder = Path.GetDirectoryName(target);
             if (!string.IsNullOrEmpty(folder))
             {

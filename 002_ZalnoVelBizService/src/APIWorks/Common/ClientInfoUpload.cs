@@ -6,7 +6,6 @@ using ZalnoVel.Common.Utils;
 using ZalnoVel.Common.Datas;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizService.Log;
-using ZalnoVel.BizService.CommonWebexService;
 using System.Runtime.InteropServices;
 using System.Net;
 

@@ -1,7 +1,6 @@
 using Qualarel.Api.Request;
 using Qualarel.Api.Entity;
 using ZalnoVel.BizService.ThreadPool;
-using ZalnoVel.Common.Configure;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

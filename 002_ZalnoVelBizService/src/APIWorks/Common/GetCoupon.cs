@@ -19,6 +19,11 @@ namespace ZalnoVel.BizService.APIWorks.Common
     public class GetCoupon : Work
     {
         /// <summary>
+        /// The flag sent with the request: 0 asks for the coupons only, 1 also for the counts.
+        /// </summary>
+        public enum Flag { afterLogin, openView }
+
+        /// <summary>
         /// The default flag of 1 is sent unless SetFlag is called before Execute.
         /// </summary>
         private int _flag = 1;

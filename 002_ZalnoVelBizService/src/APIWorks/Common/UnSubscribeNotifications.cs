@@ -5,7 +5,6 @@ using ZalnoVel.BizService.ThreadPool;
 using System.Text;
 using Qualarel.Api;
 using ZalnoVel.Common.Misc;
-using Qualarel.Api.Request.Library;
 using System;
 using ZalnoVel.Common.Datas;
 

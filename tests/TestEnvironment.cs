@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.IO;
+using ZalnoVel.BizService.DataBase;
+using ZalnoVel.Common.Misc;
+using ZalnoVel.Common.Utils;
+
+namespace ZalnoVel.Tests
+{
+    /// <summary>
+    /// The program's folders under a fresh temporary folder, and its three databases opened
+    /// through DBUtils.InitAsync as the start opens them; done once per test run.
+    /// </summary>
+    public static class TestEnvironment
+    {
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "zalnovel-tests-" + Path.GetRandomFileName());
+
+        static TestEnvironment()
+        {
+            GlobalData.CoverPath = Path.Combine(Folder, "Cover");
+            GlobalData.SnbPath = Path.Combine(Folder, "Snb");
+            GlobalData.CachePath = Path.Combine(Folder, "Cache");
+            GlobalData.ConfigPath = Path.Combine(Folder, "Config");
+            GlobalData.BizDBFilePath = Path.Combine(Folder, "biz.db");
+            Directory.CreateDirectory(Folder);
+            DBUtils.InitAsync(new Dictionary<string, string>
+            {
+                { Constants.DB_BIZ_ID, GlobalData.BizDBFilePath },
+                { Constants.DB_SYS_ID, Path.Combine(Folder, "sys.db") },
+                { Constants.DB_LOG_ID, Path.Combine(Folder, "log.db") },
+            });
+        }
+
+        public static void Init()
+        {
+        }
+    }
+}
