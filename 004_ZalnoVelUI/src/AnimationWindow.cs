@@ -2,10 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using ZalnoVel.Common.Utils;
-using PTS.Services;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
-using ZalnoVel.Common.Contant;
 
 namespace ZalnoVel.UI
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using KernelLibWrapper;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -11,23 +10,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Navigation;
-using PTS.UIManagement;
-using ZalnoVel.Common.Contant;
 using ZalnoVel.Common.Datas;
-using ZalnoVel.Common.Entities;
-using ZalnoVel.Common.Entities.Net;
 using ZalnoVel.BizService.APIWorks;
 using ZalnoVel.BizService;
-using ZalnoVel.Common.Security;
 using ZalnoVel.Common.Misc;
-using ZalnoVel.Common.Page;
 using ZalnoVel.Common.Utils;
-using ZalnoVel.Common.VDS.BracketTransferor;
 using ZalnoVel.UI.UIManagement;
 using ZalnoVel.UI.UIManagement.DataStruct;
-using ZalnoVel.UI.NativePages;
 using ZalnoVel.UI.Common;
-using ZalnoVel.Common.UI;
 
 namespace ZalnoVel.UI
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using ZalnoVel.UI.UIManagement.Interface;
-using ZalnoVel.Common.Utils.GlobalTrace;
+using static ZalnoVel.Common.Utils.GlobalTrace;
 using ZalnoVel.UI.UIManagement;
 using ZalnoVel.Common.Datas;
 using ZalnoVel.UI.UIManagement.DataStruct;
@@ -12,8 +12,6 @@ using System.Windows.Controls;
 using ZalnoVel.BizModel.DataModel;
 using System.Collections.Generic;
 using ZalnoVel.BizService.APIWorks.Common;
-using ZalnoVel.UI.UpateBook;
-using ZalnoVel.BizService.SyncService;
 
 namespace ZalnoVel.UI
 {

@@ -1,5 +1,4 @@
 using ZalnoVel.BizModel.DataModel;
-using ZalnoVel.UI.Properties;
 
 namespace ZalnoVel.UI
 {

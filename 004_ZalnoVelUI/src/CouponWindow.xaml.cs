@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using ZalnoVel.BizModel.Entity;
-using ZalnoVel.UI.Read_New.Coupons;
 
 namespace ZalnoVel.UI
 {

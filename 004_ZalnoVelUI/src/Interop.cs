@@ -13,8 +13,6 @@ namespace ZalnoVel.UI
         SyncDone
     }
 
-    public delegate void VirtualizingTilePanelCallBack(int nIndex,int nFlag);
-
     /// <summary>
     /// COM IServiceProvider imported by its fixed IID. The method order and signature must match
     /// the COM vtable.

@@ -1,5 +1,4 @@
 using ZalnoVel.BizModel.DataModel;
-using ZalnoVel.BizService.UMP;
 
 namespace ZalnoVel.UI
 {

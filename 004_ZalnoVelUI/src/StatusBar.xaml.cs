@@ -14,7 +14,6 @@ using ZalnoVel.BizService.DataBase;
 using ZalnoVel.UI.UIManagement;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.BizService.ThreadPool;
-using ZalnoVel.BizService.APIWorks.GatherWeb.DB;
 using ZalnoVel.Common.Datas;
 using ZalnoVel.Common;
 using ZalnoVel.BizService.APIWorks.Common;

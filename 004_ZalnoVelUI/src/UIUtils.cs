@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using ZalnoVel.Common.Datas;
-using ZalnoVel.Common.Utils.GlobalTrace;
+using static ZalnoVel.Common.Utils.GlobalTrace;
 
 namespace ZalnoVel.UI
 {

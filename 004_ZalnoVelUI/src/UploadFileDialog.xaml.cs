@@ -10,9 +10,7 @@ using ZalnoVel.BizModel.DataModel;
 using ZalnoVel.BizService.ThreadPool;
 using ZalnoVel.BizService.APIWorks;
 using System.Windows.Forms;
-using ZalnoVel.BizService.BookStore;
 using ZalnoVel.Common.Utils;
-using ZalnoVel.Common.Utils.WinPlat;
 using System.ComponentModel;
 using ZalnoVel.BizService.Native;
 namespace ZalnoVel.UI

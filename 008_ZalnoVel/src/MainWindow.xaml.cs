@@ -20,7 +20,6 @@ using ZalnoVel.BizService.ThreadPool;
 using ZalnoVel.UI;
 using ZalnoVel.UI.UIManagement;
 using ZalnoVel.UI.UIManagement.BaseClass;
-using ZalnoVel.UI.UIManagement.UIManager;
 using ZalnoVel.UI.UIManagement.DataStruct;
 using ZalnoVel.BizService.APIWorks;
 

@@ -5,19 +5,16 @@ using System.Security.Permissions;
 using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using ZalnoVel.BizService.HttpStreaming;
-using ZalnoVel.Common.Utils.GlobalTrace;
+using static ZalnoVel.Common.Utils.GlobalTrace;
 using ZalnoVel.BizService.ThreadPool;
 using System.Threading;
 using ZalnoVel.BizService.APIWorks;
 using ZalnoVel.Common.Utils;
-using ZalnoVel.BizModel.BookService.Model;
 using ZalnoVel.BizService;
-using ZalnoVel.Common.Common;
-using ZalnoVel.Common.Model.Settings;
 using ZalnoVel.Common.Datas;
-using ZalnoVel.BizModel.Setting;
 using ZalnoVel.BizService.Native;
 using System.Text;
+using HttpStreaming = ZalnoVel.BizService.HttpStreaming.HttpStreaming;
 
 namespace ZalnoVel.UI.Common
 {

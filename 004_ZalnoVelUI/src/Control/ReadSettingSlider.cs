@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 
-namespace ZalnoVel.UI.Control
+namespace ZalnoVel.UI
 {
     public class ReadSettingSlider : Slider
     {

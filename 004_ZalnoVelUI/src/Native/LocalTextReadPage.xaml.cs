@@ -18,30 +18,18 @@ namespace ZalnoVel.UI.Native
     using ICSharpCode.AvalonEdit;
     using ICSharpCode.AvalonEdit.Document;
     using ICSharpCode.AvalonEdit.Editing;
-    using Valrilix.Rdm.Win32;
     using ZalnoVel.BizModel.DataModel;
     using ZalnoVel.BizModel.Entity;
     using ZalnoVel.BizModel.ViewModel;
-    using ZalnoVel.BL;
     using ZalnoVel.Common.Datas;
-    using ZalnoVel.Common.Exceptions;
     using ZalnoVel.Common.Utils;
-    using ZalnoVel.Ctrl;
-    using ZalnoVel.Ctrl.ViewModel;
     using ZalnoVel.BizService;
     using ZalnoVel.BizService.DataBase;
     using ZalnoVel.BizService.DataCollect;
     using ZalnoVel.UI.Common;
-    using ZalnoVel.UI.Framework;
     using ZalnoVel.UI.UIManagement;
-    using ZalnoVel.UI.Operation;
     using ZalnoVel.UI.UIManagement.DataStruct;
-    using GestureSDK;
     using log4net;
-    using ZalnoVel.BizModel.Manager;
-    using ZalnoVel.BizService.Platform;
-    using ZalnoVel.BizService.SDK;
-    using ZalnoVel.BizService.Login.ViewModel;
 
     /// <summary>
     /// LocalTextReadPage.xaml 的交互逻辑

@@ -6,6 +6,7 @@ using ZalnoVel.BizModel;
 using ZalnoVel.BizModel.DataModel;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.BizModel.ViewModel;
+using Book = ZalnoVel.BizModel.Entity.Book;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizService.Native;
 using ZalnoVel.Common.Datas;
