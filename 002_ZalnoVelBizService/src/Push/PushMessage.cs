@@ -21,7 +21,10 @@ namespace ZalnoVel.BizService.Push
             COUPON = 4,
             UPDATE,
             CONFIG,
-            UPDATE_SHELF
+            UPDATE_SHELF,
+            type_receive_coupom_end = COUPON,
+            PUSH_SYNC_UPDATE_BOOKCHAPTER = UPDATE, REAL_TIME_NEW_BOOK = UPDATE,
+            PUSH_SYNC_UPDATE_SHELF = UPDATE_SHELF, REAL_TIME_NEW_CATAGROUP = UPDATE_SHELF
         }
 
         public class Config
