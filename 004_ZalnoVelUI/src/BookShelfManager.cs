@@ -13,6 +13,7 @@ using ZalnoVel.BizService.APIWorks;
 using static ZalnoVel.BizService.APIWorks.SyncWorkQueue;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.Common.Datas;
+using ZalnoVel.Common.Misc;
 using ZalnoVel.Common.Utils;
 using ZalnoVel.UI.Native;
 using static ZalnoVel.UI.StatusBar;
@@ -283,7 +284,7 @@ namespace ZalnoVel.UI
             }
 
             //load user books;
-            var userBooksEx = DBService.UserBooksExt(ApiPoolData.Instance.SDID, includeLocalBooks: true).OrderByDescending(b => b.UpdateShelfStatusTime).ToList();
+            var userBooksEx = DBService.UserBooksExt(ApiPoolData.Instance.SDID, withReserved: true).OrderByDescending(b => b.UpdateShelfStatusTime).ToList();
             // The second sort on LastReadTime replaces the first order. Ties keep the
             // UpdateShelfStatusTime order because OrderByDescending is a stable sort.
             userBooksEx = userBooksEx.OrderByDescending(b => b.LastReadTime).ToList();
@@ -545,6 +546,19 @@ namespace ZalnoVel.UI
                 DBService.RemoveLocalUserBook(path);
                 this.UpdateBooksCount(Constants.DownloadItemType.Update);
             }
+        }
+
+        /// <summary>
+        /// 清除无效书籍: takes off the shelf every local book whose file is gone.
+        /// </summary>
+        public void DeleteInvalideBooks()
+        {
+            var invalidPaths = this.LocalBooksCache.Where(p => p.Value != null && !p.Value.IsBookExist).Select(p => p.Key).ToList();
+            foreach (var path in invalidPaths)
+            {
+                DeleteBook(path);
+            }
+            this.ViewModel.InvalidateCount = 0;
         }
 
         internal void DeleteBook(int rpid, int bookid, string sdid)

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Shell;
+using SystemCommands = Microsoft.Windows.Shell.SystemCommands;
 
 namespace ZalnoVel.UI
 {

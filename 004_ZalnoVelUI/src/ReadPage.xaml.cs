@@ -148,8 +148,8 @@ namespace ZalnoVel.UI
 			BookmarkCanvas.DataContext = _viewModel;
 
 			//注册教程注册
-			UserGuideManager.Instance.RegisterLabel("reader", App.Current.Resources["ReaderGuide"] as UIElement,
-				(App.Current.MainWindow.FindName("PART_LayoutRoot") as UIElement));
+			UserGuideManager.Instance.RegisterLabel("reader", Application.Current.Resources["ReaderGuide"] as UIElement,
+				(Application.Current.MainWindow.FindName("PART_LayoutRoot") as UIElement));
 			UserGuideManager.Instance.ShowLabel("reader");
 
 			_readPageUIManager = ReadPageUIManager.GetReadPageUIManagerInstance();
@@ -1954,7 +1954,7 @@ namespace ZalnoVel.UI
 			{
 				BuyDialog dialog = new BuyDialog(this._viewModel.RpId, this._viewModel.BookId, this._viewModel.CurrentBook.IsAutoBuy);
 				dialog.SetContent(price, "0011", 0, null);
-				dialog.Owner = App.Current.MainWindow;
+				dialog.Owner = Application.Current.MainWindow;
 				dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
 				ret = dialog.ShowWindowAnimation(true, false);
 			});

@@ -16,7 +16,8 @@ namespace ZalnoVel.UI.Common
     {
         NoStyle = 0,
         FadeStyle = 1,
-        PageStyle = 2
+        PageStyle = 2,
+        Translate = NoStyle
     }
 
     /// <summary>

@@ -399,6 +399,18 @@ namespace ZalnoVel.UI.Common
         }
 
 
+        /// <summary>
+        /// The theme's settings as text, kept with a bookmark.
+        /// </summary>
+        public string SerializeTheme()
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(new
+            {
+                PageBackGroudName, FontFamily = GetFontFamilyName(), FontSize, LineSize, PageWidth,
+                TurnPageStyle = TurnPageStyle.ToString(), PageForeGroud = PageForeGroud == null ? null : PageForeGroud.Color.ToString()
+            });
+        }
+
         private void SendMessage(string propertyName)
         {
             PageMsg msg = new PageMsg(PAGE_MESSAGE_TYPE.READ_PAGE_UPDATE_READ_THEME, propertyName);
@@ -446,6 +458,24 @@ namespace ZalnoVel.UI.Common
                     return TurnPageStyleEnum.PageStyle;
             }
             return TurnPageStyleEnum.NoStyle;
+        }
+    }
+
+    public static class BookmarkThemeExtensions
+    {
+        /// <summary>
+        /// Keeps the reading theme with the bookmark.
+        /// </summary>
+        public static ZalnoVel.BizModel.Entity.Bookmark SaveTheme(this ZalnoVel.BizModel.Entity.Bookmark bookmark, ReadPageTheme theme)
+        {
+            bookmark.ReadTheme = theme.SerializeTheme();
+            return bookmark;
+        }
+
+        public static ZalnoVel.BizModel.Entity.Bookmark_LocalText SaveTheme(this ZalnoVel.BizModel.Entity.Bookmark_LocalText bookmark, ReadPageTheme theme)
+        {
+            bookmark.ReadTheme = theme.SerializeTheme();
+            return bookmark;
         }
     }
 }

@@ -1075,7 +1075,7 @@ namespace ZalnoVel.Common.Utils
             return topKey;
         }
 
-        public static DoubleAnimation CreateDoubleAnimation(double from, double to, double second, bool autoResverse)
+        public static DoubleAnimation CreateDoubleAnimation(double from, double to, double second, bool autoResverse = false)
         {
             DoubleAnimation da = new DoubleAnimation();
             da.From = from;

@@ -43,13 +43,18 @@ namespace ZalnoVel.Common.Utils
             return GetItem(section, key, string.Empty);
         }
 
-        public string GetItem(string section, string key, string defaultValue)
+        /// <summary>
+        /// A size above 0 cuts the value to at most size - 1 characters, as a buffer of that size
+        /// would.
+        /// </summary>
+        public string GetItem(string section, string key, string defaultValue, int size = 0)
         {
             lock (syncRoot)
             {
                 string value;
                 Dictionary<string, string> items = FindSection(section, false);
-                return items != null && items.TryGetValue(key, out value) ? value : defaultValue;
+                value = items != null && items.TryGetValue(key, out value) ? value : defaultValue;
+                return size > 0 && value != null && value.Length >= size ? value.Substring(0, size - 1) : value;
             }
         }
 
