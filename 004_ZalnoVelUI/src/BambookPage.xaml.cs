@@ -68,6 +68,85 @@ namespace ZalnoVel.UI
             HttpStreamingDelegate.Init(BrowBBMgr);
         }
 
+        /// <summary>
+        /// Event sinks advised on the browser's connection points, with their cookies; null while
+        /// not attached.
+        /// </summary>
+        private WebBrowserEvents2Sink wbEvents2;
+        private WebBrowserEventsSink wbEvents;
+        private System.Runtime.InteropServices.ComTypes.IConnectionPoint wbEvents2Point;
+        private System.Runtime.InteropServices.ComTypes.IConnectionPoint wbEventsPoint;
+        private int wbEvents2Cookie;
+        private int wbEventsCookie;
+
+        void BrowBBMgr_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            BambookManager.Instance.OnWebPageLoaded(e.Uri);
+            SuppressScriptErrors(BrowBBMgr, true);
+            AttachComEvent();
+        }
+
+        /// <summary>
+        /// Hooks the browser's NavigateError and NewWindow events once a document exists; the
+        /// IWebBrowser2 is reached through the document's IServiceProvider.
+        /// </summary>
+        private void AttachComEvent()
+        {
+            if (wbEvents2Point != null || wbEventsPoint != null)
+            {
+                return;
+            }
+            IServiceProvider provider = BrowBBMgr.Document as IServiceProvider;
+            if (provider == null)
+            {
+                return;
+            }
+            try
+            {
+                Guid iid = NativeConstant.IID_IWebBrowser2;
+                object webBrowser2 = provider.QueryService(ref SID_SWebBrowserApp, ref iid);
+
+                wbEvents2 = new WebBrowserEvents2Sink();
+                wbEvents2.NavigateErrorEvent += wbEvents2_NavigateError;
+                wbEvents2.NewWindow2Event += wbEvents2_NewWindow2;
+                wbEvents2Point = BrowserUtls.Advise(webBrowser2, typeof(DWebBrowserEvents2).GUID, wbEvents2, out wbEvents2Cookie);
+
+                wbEvents = new WebBrowserEventsSink();
+                wbEvents.NewWindowEvent += wbEvents_NewWindow;
+                wbEventsPoint = BrowserUtls.Advise(webBrowser2, typeof(DWebBrowserEvents).GUID, wbEvents, out wbEventsCookie);
+            }
+            catch (Exception ex)
+            {
+                GlobalTrace.CommonLog.Info("error occurred in BambookPage.AttachComEvent", ex);
+            }
+        }
+
+        /// <summary>
+        /// Unadvises the sinks AttachComEvent set up.
+        /// </summary>
+        private void DeAttachComEvent()
+        {
+            try
+            {
+                if (wbEvents2Point != null)
+                {
+                    wbEvents2Point.Unadvise(wbEvents2Cookie);
+                }
+                if (wbEventsPoint != null)
+                {
+                    wbEventsPoint.Unadvise(wbEventsCookie);
+                }
+            }
+            catch (Exception ex)
+            {
+                GlobalTrace.CommonLog.Info("error occurred in BambookPage.DeAttachComEvent", ex);
+            }
+            wbEvents2Point = null;
+            wbEventsPoint = null;
+            wbEvents2 = null;
+            wbEvents = null;
+        }
+
         void wbEvents2_NavigateError(object pDisp, ref object URL, ref object Frame, ref object StatusCode, ref bool Cancel)
         {
             GlobalTrace.CommonLog.Info("NavigateError,Turn to local backup");

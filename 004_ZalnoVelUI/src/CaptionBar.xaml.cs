@@ -173,7 +173,7 @@ namespace ZalnoVel.UI
             // thread. res holds the dialog result once the delegate has run.
             UIDispatcher.Invoke_Syn(() =>
             {
-                ssn.Owner = App.Current.MainWindow;
+                ssn.Owner = Application.Current.MainWindow;
                 res = ssn.ShowWindowAnimation(true);
                 ssn = null;
             }); 

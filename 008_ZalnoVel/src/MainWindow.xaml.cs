@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Resources;
 
 using Microsoft.Windows.Shell;
+using SystemCommands = Microsoft.Windows.Shell.SystemCommands;
 
 using ZalnoVel.Common;
 using ZalnoVel.Common.Misc;

@@ -117,7 +117,7 @@ namespace ZalnoVel.BizService.APIWorks
         /// 中止转换和上传
         /// </summary>
         /// <param name="diskNotEnough">是否因为空间不足而中断转换和上传</param>
-        public void Abort(bool diskNotEnough)
+        public void Abort(bool diskNotEnough = false)
         {
             SnbConvertManager.Instance.Abort();
 

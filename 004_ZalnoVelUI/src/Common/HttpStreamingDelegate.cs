@@ -219,7 +219,7 @@ namespace ZalnoVel.UI.Common
                 UIDispatcher.Invoke_Asyn(() =>
                 {                    
                     UploadFontDialog dialog = new UploadFontDialog(uploadUrl);                                 
-                    dialog.ShowWindowAnimation(Utilities.IsImeiRight);         
+                    dialog.ShowWindowAnimation(true);         
                     this.InvokeScript("pc_upload_font_complete");
                 });
             });

@@ -79,6 +79,9 @@ namespace ZalnoVel.Common.Utils
         [DllImport("user32.dll")]
         public static extern bool GetCursorPos(ref Win32Point pt);
 
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        public static extern uint RegisterWindowMessage(string lpString);
+
         [DllImport("user32.dll")]
         public static extern bool ScreenToClient(IntPtr hWnd, ref Win32Point pt);
 
