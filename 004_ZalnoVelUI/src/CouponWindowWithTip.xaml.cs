@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.Common.Utils;
+using CouponEntity = ZalnoVel.BizModel.Entity.Coupon;
 
 namespace ZalnoVel.UI
 {
@@ -11,13 +12,13 @@ namespace ZalnoVel.UI
     /// </summary>
     public partial class CouponWindowWithTip : AnimationWindow
     {
-        public ObservableCollection<Coupon> OldCouponInfoList
+        public ObservableCollection<CouponEntity> OldCouponInfoList
         { get { return oldCouponInfoList; } }
-        private ObservableCollection<Coupon> oldCouponInfoList = new ObservableCollection<Coupon>();
+        private ObservableCollection<CouponEntity> oldCouponInfoList = new ObservableCollection<CouponEntity>();
 
-        public ObservableCollection<Coupon> NewCouponInfoList
+        public ObservableCollection<CouponEntity> NewCouponInfoList
         { get { return newCouponInfoList; } }
-        private ObservableCollection<Coupon> newCouponInfoList = new ObservableCollection<Coupon>();
+        private ObservableCollection<CouponEntity> newCouponInfoList = new ObservableCollection<CouponEntity>();
 
         public CouponWindowWithTip()
         {
@@ -78,12 +79,12 @@ namespace ZalnoVel.UI
         /// Clears both lists and then refills them, so a second call replaces the coupons instead
         /// of adding to them. A coupon with no description gets the unknown-coupon text.
         /// </summary>
-        public void SetCoupons(System.Collections.Generic.ICollection<Coupon> coupons)
+        public void SetCoupons(System.Collections.Generic.ICollection<CouponEntity> coupons)
         {
             OldCouponInfoList.Clear();
             NewCouponInfoList.Clear();
 
-            foreach (Coupon coupon in coupons)
+            foreach (CouponEntity coupon in coupons)
             {
                 if (coupon.New)
                     NewCouponInfoList.Add(coupon);

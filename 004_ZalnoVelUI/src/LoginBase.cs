@@ -17,6 +17,14 @@ namespace ZalnoVel.UI
         }
 
         /// <summary>
+        /// Sets the window this panel stands in before it is loaded (the coupon window does so).
+        /// </summary>
+        public void RegistParent(AnimationWindow parent)
+        {
+            _parent = parent;
+        }
+
+        /// <summary>
         /// Shows this panel in place of the one before it.
         /// </summary>
         public virtual void SwitchForward()

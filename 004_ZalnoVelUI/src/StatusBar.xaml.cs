@@ -23,6 +23,7 @@ using ZalnoVel.BizService.Push;
 using System.Globalization;
 using System.Linq;
 using Amib.Threading;
+using CouponEntity = ZalnoVel.BizModel.Entity.Coupon;
 
 namespace ZalnoVel.UI
 {
@@ -181,7 +182,7 @@ namespace ZalnoVel.UI
                                 ApiPoolData.Instance.SigninTipOn = (cfg.SignInTip != null) ? cfg.SignInTip.On : false;
 
                                 ZalnoVel.UI.UIManagement.UIMaster.GetUIMaster().SendMessageToControl(
-                                    ZalnoVel.UI.UIManagement.DataStruct.CONTROL.STATUSBAR,
+                                    CONTROL.STATUSBAR,
                                     new ZalnoVel.UI.UIManagement.DataStruct.ControlMsg()
                                     {
                                         MessageType = CONTROL_MESSAGE_TYPE.STATUSBAR_CONFIGINFO,
@@ -471,12 +472,12 @@ namespace ZalnoVel.UI
                     UIDispatcher.Invoke_Asyn(delegate()
                     {
                         if (arg.Result != null &&
-                            (arg.Result is ICollection<Coupon>))
+                            (arg.Result is ICollection<CouponEntity>))
                         {
                             CouponWindow couponWindow = new CouponWindow();
                             couponWindow.Owner = System.Windows.Application.Current.MainWindow;
                             couponWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                            couponWindow.SetCoupons(arg.Result as ICollection<Coupon>);
+                            couponWindow.SetCoupons(arg.Result as ICollection<CouponEntity>);
                             couponWindow.SetTitle(ZalnoVel.Common.Utils.StringUtils.GetStringByID("SID_Coupon_GetCoupon_Title"));
                             couponWindow.ShowWindowAnimation(true, false);
 
@@ -527,10 +528,10 @@ namespace ZalnoVel.UI
                     UIDispatcher.Invoke_Asyn(delegate()
                     {
                         if (args.Result != null &&
-                           (args.Result is ICollection<Coupon>))
+                           (args.Result is ICollection<CouponEntity>))
                         {
-                            ICollection<Coupon> coupons = args.Result as ICollection<Coupon>;
-                            foreach (Coupon cp in coupons)
+                            ICollection<CouponEntity> coupons = args.Result as ICollection<CouponEntity>;
+                            foreach (CouponEntity cp in coupons)
                             {
                                 bool isValid;
                                 DateTime time;
@@ -559,7 +560,7 @@ namespace ZalnoVel.UI
                                 CouponWindowWithTip couponWindow = new CouponWindowWithTip();
                                 couponWindow.Owner = System.Windows.Application.Current.MainWindow;
                                 couponWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                                couponWindow.SetCoupons(args.Result as ICollection<Coupon>);
+                                couponWindow.SetCoupons(args.Result as ICollection<CouponEntity>);
                                 couponWindow.SetTitle(ZalnoVel.Common.Utils.StringUtils.GetStringByID("SID_Coupon_ViewCoupon_Title"));
                                 couponWindow.ShowWindowAnimation(true, false);
                             }
@@ -616,10 +617,10 @@ namespace ZalnoVel.UI
                                 {
                                     UIDispatcher.Invoke_Asyn(delegate()
                                     {
-                                        if (e.Result != null && (e.Result is ICollection<Coupon>))
+                                        if (e.Result != null && (e.Result is ICollection<CouponEntity>))
                                         {
-                                            ICollection<Coupon> coupons = e.Result as ICollection<Coupon>;
-                                            foreach (Coupon cp in coupons)
+                                            ICollection<CouponEntity> coupons = e.Result as ICollection<CouponEntity>;
+                                            foreach (CouponEntity cp in coupons)
                                             {
                                                 bool isValid;
                                                 DateTime time;
@@ -640,7 +641,7 @@ namespace ZalnoVel.UI
                                                 CouponWindowWithTip couponWindow = new CouponWindowWithTip();
                                                 couponWindow.Owner = System.Windows.Application.Current.MainWindow;
                                                 couponWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                                                couponWindow.SetCoupons(e.Result as ICollection<Coupon>);
+                                                couponWindow.SetCoupons(e.Result as ICollection<CouponEntity>);
                                                 couponWindow.SetTitle(ZalnoVel.Common.Utils.StringUtils.GetStringByID("SID_Coupon_ViewCoupon_Title"));
                                                 couponWindow.SetEvent(ZalnoVel.Common.Utils.StringUtils.GetStringByID("SID_SignIn_EventName"));
                                                 couponWindow.ShowWindowAnimation(true, false);
@@ -915,13 +916,13 @@ namespace ZalnoVel.UI
                 UIDispatcher.Invoke_Asyn(delegate()
                 {
                     if (arg.Result != null &&
-                        (arg.Result is ICollection<Coupon>))
+                        (arg.Result is ICollection<CouponEntity>))
                     {
                         // The window is kept in a field, but each click creates a new one.
                         couponWindow = new CouponWindow();
                         couponWindow.Owner = System.Windows.Application.Current.MainWindow;
                         couponWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                        couponWindow.SetCoupons(arg.Result as ICollection<Coupon>);
+                        couponWindow.SetCoupons(arg.Result as ICollection<CouponEntity>);
                         couponWindow.SetTitle(ZalnoVel.Common.Utils.StringUtils.GetStringByID("SID_Coupon_ViewCoupon_Title"));
                         couponWindow.ShowWindowAnimation(true, false);
                     }

@@ -12,8 +12,8 @@ namespace ZalnoVel.Common.Utils
         AutoLogin = 2,
         OfflineLogin = 3,
         NO = -1,
-        DEFAULT = DefaultLogin, DEBUG = DefaultLogin, ANONYMOUS = DefaultLogin,
-        AUTO_LOGIN = AutoLogin, MELROREN = AutoLogin,
+        DEFAULT = DefaultLogin, DEBUG = DefaultLogin,
+        ANONYMOUS = CommonLogin, AUTO_LOGIN = AutoLogin, MELROREN = AutoLogin,
         OFFLINE = OfflineLogin, FREE = OfflineLogin
     };
 }

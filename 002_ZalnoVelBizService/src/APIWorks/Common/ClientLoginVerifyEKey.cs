@@ -17,14 +17,14 @@ namespace ZalnoVel.BizService.APIWorks.Common
     public class ClientLoginVerifyEKey : Work
     {
         /// <summary>
-        /// challenge and random both verify one code through EKeyVerify, while safecard verifies an
-        /// array of codes through ECardVerify.
+        /// DEVICE (challenge) and COMMENT (random) both verify one code through EKeyVerify, while
+        /// SafeCard verifies an array of codes through ECardVerify.
         /// </summary>
         public enum EKEY_LOGIN_TYPE
         {
-            challenge,
-            random,
-            safecard
+            DEVICE,
+            COMMENT,
+            SafeCard
         }
         public string UserName
         {
@@ -105,7 +105,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
             }
             switch (LoginType)
             {
-                case EKEY_LOGIN_TYPE.random:
+                case EKEY_LOGIN_TYPE.COMMENT:
                     PwdLoginService.EKeyVerify(UserName, CodeNeedVerify, 
                         delegate(string code, string msg, PwdLoginResponseEntity r)
                         {
@@ -141,7 +141,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                             }
                         });
                     break;
-                case EKEY_LOGIN_TYPE.safecard:
+                case EKEY_LOGIN_TYPE.SafeCard:
                     PwdLoginService.ECardVerify(UserName, CodesNeedVerify,
                         delegate(string code, string msg, PwdLoginResponseEntity r)
                         {
@@ -176,7 +176,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                             }
                         });
                     break;
-                case EKEY_LOGIN_TYPE.challenge:
+                case EKEY_LOGIN_TYPE.DEVICE:
                     PwdLoginService.EKeyVerify(UserName, CodeNeedVerify,
                        delegate(string code, string msg, PwdLoginResponseEntity r)
                        {
