@@ -12,6 +12,7 @@ using ZalnoVel.Common.Datas;
 
 namespace ZalnoVel.Tests
 {
+    [Collection("store")]
     public class ApiTests
     {
         [Fact]

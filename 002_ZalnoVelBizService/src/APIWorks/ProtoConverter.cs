@@ -17,6 +17,12 @@ namespace ZalnoVel.BizService.APIWorks
     /// </summary>
     public class ProtoConverter
     {
+        /// <summary>
+        /// The cover address, a format of rpid, bookid / 1000 and bookid % 1000: the "CoverUrl"
+        /// setting of the program's config, else the store's own.
+        /// </summary>
+        public static string CoverUrl = System.Configuration.ConfigurationManager.AppSettings["CoverUrl"] ?? "http://img1.bookcovers.example/{0}/{1:D4}/{2:D3}/cover.jpg";
+
         public static ICollection<Book> BookItemList_To_BookList(ICollection<Api_BookItem> bookItemList)
         {
             ICollection<Book> bookList = new List<Book>();
@@ -43,7 +49,7 @@ namespace ZalnoVel.BizService.APIWorks
 
                 // The book id is split into thousands and remainder and zero-padded. For example,
                 // rpid 3 and bookid 5012 give the path segment 3/0005/012/cover.jpg.
-                book.CoverImageUrl = string.Format("http://img1.bookcovers.example/{0}/{1:D4}/{2:D3}/cover.jpg"
+                book.CoverImageUrl = string.Format(CoverUrl
                     , bookItem.rpid, bookItem.bookid / 1000, bookItem.bookid % 1000);
 
                 book.CoverImageLocalURL = CommonUtils.GenCoverFileName(bookItem.rpid, bookItem.bookid);
@@ -72,7 +78,7 @@ namespace ZalnoVel.BizService.APIWorks
             newBook.BookName = CommonUtils.TrimHtmlEntities(bookDetail.bookName);
             newBook.ChapterCount = bookDetail.chapterCount;
             newBook.BookStatus = bookDetail.bookStatus;
-            newBook.CoverImageUrl = string.Format("http://img1.bookcovers.example/{0}/{1:D4}/{2:D3}/cover.jpg"
+            newBook.CoverImageUrl = string.Format(CoverUrl
                     , bookDetail.rpid, bookDetail.bookid / 1000, bookDetail.bookid % 1000);
             newBook.CoverImageLocalURL = CommonUtils.GenCoverFileName(bookDetail.rpid, bookDetail.bookid);
 
@@ -155,7 +161,7 @@ namespace ZalnoVel.BizService.APIWorks
                 }
                 book.ChapterCount = bookDetail.chapterCount;
                 book.BookStatus = bookDetail.bookStatus;
-                book.CoverImageUrl = string.Format("http://img1.bookcovers.example/{0}/{1:D4}/{2:D3}/cover.jpg"
+                book.CoverImageUrl = string.Format(CoverUrl
                     , bookDetail.rpid, bookDetail.bookid / 1000, bookDetail.bookid % 1000);
                 book.CoverImageLocalURL = CommonUtils.GenCoverFileName(bookDetail.rpid, bookDetail.bookid);
                 book.AuthorId = bookDetail.authorid;

@@ -273,12 +273,14 @@ namespace ZalnoVel.BizService.APIWorks
             }
 
             // The update flag is cleared only when all chapters are here, so a whole-shelf sync
-            // tries an unfinished book again.
+            // tries an unfinished book again; a complete book is from then on only checked for
+            // updates (CheckUpdates, SyncWholeShelf).
             UserBook userBook = DBService.UserUBook(SDID, RpId, BookId);
-            if (userBook != null && (userBook.HasUpdate || userBook.NewChapterCount != 0))
+            if (userBook != null && (userBook.HasUpdate || userBook.NewChapterCount != 0 || !userBook.CheckUpdate))
             {
                 userBook.HasUpdate = false;
                 userBook.NewChapterCount = 0;
+                userBook.CheckUpdate = true;
                 DBService.UpdateUserBook(userBook);
             }
             return true;

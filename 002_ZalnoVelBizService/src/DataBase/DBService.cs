@@ -525,8 +525,9 @@ namespace ZalnoVel.BizService.DataBase
             {
                 return false;
             }
-            book.CoverDownloaded = status;
-            return DBUtils.Update<Book>(book);
+            // Only the flag is written: a whole-row write would undo the details GetBookDetails
+            // saves while the covers download.
+            return UpdateBooksCoverDownloadStatus(new[] { book }, status);
         }
 
         public static bool UpdateBooksCoverDownloadStatus(ICollection<Book> books, bool status)
