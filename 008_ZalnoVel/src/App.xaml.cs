@@ -62,6 +62,9 @@ namespace ZalnoVel
             splash = new SplashWindow();
             splash.Show();
             HwndSource.FromHwnd(new WindowInteropHelper(splash).Handle).AddHook(SplashWindowProc);
+            // The splash is not the main window: the next window made becomes it, before its own
+            // constructor registers with the UI master, which follows the main window's Closed.
+            Current.MainWindow = null;
 
             string dataFolder = Path.GetDirectoryName(GlobalData.BizDBFilePath);
             DBUtils.InitAsync(new Dictionary<string, string>
