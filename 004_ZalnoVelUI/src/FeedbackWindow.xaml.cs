@@ -130,7 +130,7 @@ namespace ZalnoVel.UI
 
                     // The serial number is best effort. If there is no response, or retcode is not
                     // 0, bbsn is sent empty.
-                    byte[] retData = RequestGet("http://192.168.250.2:8080/deviceinfo");
+                    byte[] retData = RequestGet(ZalnoVel.Common.Misc.BambookAdapterUtil.DeviceUrl + "/deviceinfo");
 
                     if (retData != null)
                     {

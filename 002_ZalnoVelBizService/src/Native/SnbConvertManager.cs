@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO.Pipes;
 using System.Runtime.InteropServices;
 using System.IO;
+using System.Reflection;
 using ZalnoVel.Common.Utils;
 
 namespace ZalnoVel.BizService.Native
@@ -39,7 +40,9 @@ namespace ZalnoVel.BizService.Native
             Abort();
             pipeClient = new Process();
             pipeClient.Exited += new EventHandler(pipeClient_Exited);
-            pipeClient.StartInfo.FileName = "ZalnoVelHelper.exe";
+            // Beside this assembly, as ServiceChecker finds it; Mono looks for a bare name only in the
+            // current folder.
+            pipeClient.StartInfo.FileName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ZalnoVelHelper.exe");
             using (AnonymousPipeServerStream pipeServer =
                 new AnonymousPipeServerStream(PipeDirection.Out, HandleInheritability.Inheritable))
             {
@@ -66,8 +69,24 @@ namespace ZalnoVel.BizService.Native
 
                 pipeClient.StartInfo.UseShellExecute = false;
                 pipeClient.EnableRaisingEvents = true;
+                // With no window to post to (as on Linux), the helper reads the list on its standard
+                // input, since Mono does not hand the pipe on to a child, and writes each message
+                // to its standard output as a line "msg wParam lParam".
+                bool noWindow = MsgHwnd == IntPtr.Zero;
+                pipeClient.StartInfo.RedirectStandardInput = noWindow;
+                pipeClient.StartInfo.RedirectStandardOutput = noWindow;
+                pipeClient.OutputDataReceived += pipeClient_OutputDataReceived;
                 pipeClient.Start();
                 pipeServer.DisposeLocalCopyOfClientHandle();
+                if (noWindow)
+                {
+                    pipeClient.BeginOutputReadLine();
+                    using (StreamWriter input = new StreamWriter(pipeClient.StandardInput.BaseStream))
+                    {
+                        input.WriteLine(bookfiles);
+                    }
+                    return;
+                }
 
                 try
                 {
@@ -97,6 +116,20 @@ namespace ZalnoVel.BizService.Native
             }
             if(this.OnConvertExited != null)
                 this.OnConvertExited(null, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Hands a message line of the helper's output to HwndSourceHook, as the window would.
+        /// </summary>
+        void pipeClient_OutputDataReceived(object sender, DataReceivedEventArgs e)
+        {
+            string[] parts = (e.Data ?? string.Empty).Split(' ');
+            int msg, wParam, lParam;
+            bool handled = false;
+            if (parts.Length == 3 && int.TryParse(parts[0], out msg) && int.TryParse(parts[1], out wParam) && int.TryParse(parts[2], out lParam))
+            {
+                HwndSourceHook(msg, (IntPtr)wParam, (IntPtr)lParam, ref handled);
+            }
         }
 
         /// <summary>

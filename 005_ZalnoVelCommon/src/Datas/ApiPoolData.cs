@@ -57,6 +57,10 @@ namespace ZalnoVel.Common.Datas
         private const string URL_BBPKG_VER = "http://www.ereader.example/bblite/ver";
         private const string URL_BBPKG_PKG = "http://www.ereader.example/bb_local.xml";
         private const string URL_BB_MGR = "http://www.ereader.example/bblite";
+        /// <summary>
+        /// Put in place of URL_MAIN_PAGE's host in every URL BuildURL gives; appSettings "WebUrl".
+        /// </summary>
+        public static string WebUrl = System.Configuration.ConfigurationManager.AppSettings["WebUrl"] ?? URL_MAIN_PAGE;
 
         public int Balance
         {
@@ -338,7 +342,7 @@ namespace ZalnoVel.Common.Datas
                     url = URL_BB_MGR;
                     break;
             }
-            return url;
+            return url.Replace(URL_MAIN_PAGE, WebUrl);
         }
     }
 }

@@ -19,13 +19,22 @@ namespace ZalnoVel.Common.Misc
     /// </summary>
     public class BambookAdapterUtil
     {
+        /// <summary>
+        /// The device's address, appSettings "DeviceUrl"; a test sets it to a stand-in's.
+        /// </summary>
+        public static string DeviceUrl = System.Configuration.ConfigurationManager.AppSettings["DeviceUrl"] ?? "http://192.168.250.2:8080";
+        /// <summary>
+        /// Text in the description of the device's network adapter, appSettings "DeviceAdapter"; Mono
+        /// on Linux gives the interface name as the description (e.g. "lo" for a stand-in here).
+        /// </summary>
+        public static string DeviceAdapter = System.Configuration.ConfigurationManager.AppSettings["DeviceAdapter"] ?? "Bambook";
         private static bool stopConnect = false;
         static Thread checkBB3Thread = null;
         /// <summary>
         /// Only a successful connect decides the result; nothing is read back after this request is
         /// written.
         /// </summary>
-        const string helloHTTPHeader = "GET /hello HTTP/1.1\r\nHost: 192.168.250.2:8080\r\n\r\n\r\n";
+        const string helloHTTPHeader = "GET /hello HTTP/1.1\r\nHost: {0}\r\n\r\n\r\n";
         static bool checkEnded = true;
         public static event EventHandler OnCheckEnded;
         static AutoResetEvent autoEvent;
@@ -125,7 +134,7 @@ namespace ZalnoVel.Common.Misc
             {
                 // The match is an ordinal, case-sensitive substring test on the adapter
                 // description.
-                if (temp.Description.Contains("Bambook"))
+                if (temp.Description.Contains(DeviceAdapter))
                 {
                     hasBambook = true;
                     break;
@@ -155,8 +164,8 @@ namespace ZalnoVel.Common.Misc
             // Clears a stop request from an earlier check so that this probe does not end
             // immediately.
             stopConnect = false;
-            IPAddress addr = IPAddress.Parse("192.168.250.2");
-            IPEndPoint ipe = new IPEndPoint(addr, 8080);
+            Uri device = new Uri(DeviceUrl);
+            IPEndPoint ipe = new IPEndPoint(IPAddress.Parse(device.Host), device.Port);
            
             TimeOutSocket timeOutSocket = new TimeOutSocket();
             TcpClient tcpClient = null;
@@ -169,7 +178,7 @@ namespace ZalnoVel.Common.Misc
                     {
                         try
                         {
-                            byte[] out_buffer = System.Text.Encoding.UTF8.GetBytes(helloHTTPHeader);
+                            byte[] out_buffer = System.Text.Encoding.UTF8.GetBytes(string.Format(helloHTTPHeader, device.Authority));
                            
                             NetworkStream ns = tcpClient.GetStream();
                             

@@ -604,6 +604,12 @@ namespace ZalnoVel.Common.Utils
         /// <param name="filePath"></param>
         public static int SendToRecycleBin(string filePath)
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                // No shell and no recycle bin: the folder is deleted.
+                Directory.Delete(filePath, true);
+                return 0;
+            }
             NativeMethods.SHFILEOPSTRUCT op = new NativeMethods.SHFILEOPSTRUCT();
             op.wFunc = FO_DELETE;
             // Sends the item to the Recycle Bin with no confirmation, progress display or error
