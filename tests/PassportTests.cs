@@ -13,6 +13,10 @@ using Xunit;
 
 namespace ZalnoVel.Tests
 {
+    /// <summary>
+    /// In the store tests' collection: both point the SDK's static passport address.
+    /// </summary>
+    [Collection("store")]
     public class PassportTests
     {
         /// <summary>

@@ -7,12 +7,14 @@ using System.Security.Cryptography;
 using System.Threading;
 using Qualarel.Api;
 using Qualarel.Api.Request;
+using ralsavo.woa.winrt;
 using Xunit;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.BizService.APIWorks;
 using ZalnoVel.BizService.APIWorks.Common;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizService.Native;
+using ZalnoVel.BizService.Push;
 using ZalnoVel.BizService.ThreadPool;
 using ZalnoVel.Common.Datas;
 using ZalnoVel.Common.Utils;
@@ -31,6 +33,20 @@ namespace ZalnoVel.Tests
         {
             TestEnvironment.Init();
             Server.Start();
+        }
+
+        /// <summary>
+        /// Points the client's settings at the stand-in (the passport tests point the SDK
+        /// elsewhere, so each test class does this).
+        /// </summary>
+        public void PointClient()
+        {
+            QualarelContext.ServerUrl = Server.ApiUrl;
+            ProtoConverter.CoverUrl = Server.CoverUrl;
+            SDKConfig.PassportUrl = Server.PassportUrl;
+            ClientInfoUpload.StatUrl = Server.StatUrl;
+            PushService.PushUrl = Server.PushUrl;
+            GlobalData.NetworkConnected = true;
         }
 
         public void Dispose()
@@ -55,12 +71,10 @@ namespace ZalnoVel.Tests
         public StoreJobsTests(StoreFixture fixture)
         {
             server = fixture.Server;
-            QualarelContext.ServerUrl = server.ApiUrl;
-            ProtoConverter.CoverUrl = server.CoverUrl;
-            GlobalData.NetworkConnected = true;
+            fixture.PointClient();
         }
 
-        private static WorkEventArgs Run(Work work)
+        internal static WorkEventArgs Run(Work work)
         {
             WorkEventArgs ended = null;
             using (var done = new ManualResetEventSlim())
@@ -72,7 +86,7 @@ namespace ZalnoVel.Tests
             return ended;
         }
 
-        private static void Eventually(Func<bool> condition)
+        internal static void Eventually(Func<bool> condition)
         {
             for (int i = 0; i < 200 && !condition(); i++)
             {
@@ -82,16 +96,15 @@ namespace ZalnoVel.Tests
         }
 
         /// <summary>
-        /// The program's start (default device login), then the account's login (bind).
+        /// The program's start (default device login), then a new passport account's login.
         /// </summary>
-        private static string Login(string account)
+        private string Login(string account)
         {
-            Assert.True(new DeviceLogin("", "").Execute());
-            Assert.True(new DeviceLogin(account, account).Execute());
-            return ApiPoolData.Instance.SDID;
+            server.Register(account, "pw-" + account);
+            return AccountTests.StartAndLogin(account, "pw-" + account);
         }
 
-        private static string SyncedShelf(string account)
+        private string SyncedShelf(string account)
         {
             string sdid = Login(account);
             Assert.Equal(WorkStatus.SUCCESS, Run(new SyncShelf(sdid)).Status);

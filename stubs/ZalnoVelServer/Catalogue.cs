@@ -37,6 +37,11 @@ namespace ZalnoVelServer
         public CatalogueClient Client;
 
         /// <summary>
+        /// The passport's accounts.
+        /// </summary>
+        public List<CatalogueAccount> Accounts = new List<CatalogueAccount>();
+
+        /// <summary>
         /// The folder the catalogue's files are in.
         /// </summary>
         [JsonIgnore]
@@ -142,5 +147,25 @@ namespace ZalnoVelServer
         public string Package;
         public string Desc;
         public bool Force;
+    }
+
+    public class CatalogueAccount
+    {
+        public string Account;
+        public string Password;
+        /// <summary>
+        /// The passport id, which the store takes as the user's sdid.
+        /// </summary>
+        public long Id;
+        /// <summary>
+        /// null, or the second step the password login asks for: "random" (AuthenState 1, four
+        /// positions of Card), "challenge" (2, answered from Key) or "ecard" (3, three positions).
+        /// </summary>
+        public string SecondStep;
+        public string Key;
+        /// <summary>
+        /// The codes of the account's e-key or security card by position.
+        /// </summary>
+        public Dictionary<string, string> Card;
     }
 }

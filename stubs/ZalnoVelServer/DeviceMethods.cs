@@ -94,17 +94,19 @@ namespace ZalnoVelServer
         }
 
         /// <summary>
-        /// Binds the device to the account the passport's token names; a token not seen before
-        /// opens a new account.
+        /// Binds the device to the account whose passport session the authtoken is; the sdid is
+        /// the passport id, and an account's first bind opens its store account.
         /// </summary>
         private object DeviceBind(Call call)
         {
             string authToken = call.Get("authtoken");
+            string sdid = UseSession(authToken).ToString();
             UserState user;
-            if (!usersByAuth.TryGetValue(authToken, out user))
+            if (!users.TryGetValue(sdid, out user))
             {
-                user = NewUser(authToken);
+                user = NewUser(sdid);
             }
+            user.AuthToken = authToken;
             call.Device.BoundSdid = user.Sdid;
             return Login(call.Device, user);
         }
@@ -153,9 +155,9 @@ namespace ZalnoVelServer
             return reply;
         }
 
-        private UserState NewUser(string authToken)
+        private UserState NewUser(string sdid)
         {
-            var user = new UserState { Sdid = (nextSdid++).ToString(), AuthToken = authToken, CreateTime = Now.ToString("yyyy-MM-dd HH:mm:ss") };
+            var user = new UserState { Sdid = sdid, CreateTime = Now.ToString("yyyy-MM-dd HH:mm:ss") };
             foreach (string key in Catalogue.StarterShelf)
             {
                 CatalogueBook book = Catalogue.Book(key);
@@ -165,7 +167,6 @@ namespace ZalnoVelServer
                 }
             }
             users[user.Sdid] = user;
-            usersByAuth[authToken] = user;
             return user;
         }
 

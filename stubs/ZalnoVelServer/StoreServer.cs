@@ -8,6 +8,10 @@
  * own fields). The reply is a little-endian int32 N (counting itself), N-4 bytes of a protobuf
  * Api_CallResponse (systime in seconds, one Api_CallStatus), then the status's payload at offset
  * N + start, length bytes. Billing (order.*, the balance) answers unpaid: only Credit pays in.
+ *
+ * The same server is the passport (PassportMethods.cs, under /woa) whose sessions device.bind
+ * takes, the statistics receiver (StatisticsReceiver.cs, /data/receive) and, on the next port,
+ * the push server (PushServer.cs), which sends what this state produces.
  */
 using System;
 using System.Collections.Generic;
@@ -19,6 +23,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Newtonsoft.Json;
 using ProtoBuf;
 using Qualarel.Api.Entity;
 using Qualarel.Api.Request;
@@ -41,17 +46,16 @@ namespace ZalnoVelServer
         private readonly Dictionary<string, DeviceState> devices = new Dictionary<string, DeviceState>();
         private readonly Dictionary<string, TokenState> tokens = new Dictionary<string, TokenState>();
         private readonly Dictionary<string, UserState> users = new Dictionary<string, UserState>();
-        private readonly Dictionary<string, UserState> usersByAuth = new Dictionary<string, UserState>();
         private readonly List<Feedback> feedback = new List<Feedback>();
         private readonly List<string> collected = new List<string>();
         private readonly byte[] keySecret = new byte[32];
         private readonly RandomNumberGenerator random = RandomNumberGenerator.Create();
-        private int nextSdid = 100001;
         private TimeSpan clockOffset;
         private HttpListener listener;
 
         public StoreServer(int port, string cataloguePath = null)
         {
+            pushPort = port == 0 ? 0 : port + 1;
             if (port == 0)
             {
                 var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -104,6 +108,7 @@ namespace ZalnoVelServer
             listener.Prefixes.Add(Url);
             listener.Start();
             new Thread(Listen) { IsBackground = true, Name = "store" }.Start();
+            StartPush();
         }
 
         public void Dispose()
@@ -112,6 +117,7 @@ namespace ZalnoVelServer
             {
                 listener.Close();
                 listener = null;
+                pushListener.Stop();
             }
         }
 
@@ -149,6 +155,26 @@ namespace ZalnoVelServer
             }
         }
 
+        /// <summary>
+        /// The data collection reports received (util.datacollection), as "action:remark".
+        /// </summary>
+        public IList<string> Collected
+        {
+            get { lock (sync) { return collected.ToList(); } }
+        }
+
+        /// <summary>
+        /// The sdid a device (by serial number) is bound to, or null.
+        /// </summary>
+        public string BoundUser(string sn)
+        {
+            lock (sync)
+            {
+                DeviceState device;
+                return devices.TryGetValue(sn ?? "", out device) ? device.BoundSdid : null;
+            }
+        }
+
         private DateTime Now
         {
             get { return DateTime.Now + clockOffset; }
@@ -183,12 +209,27 @@ namespace ZalnoVelServer
             {
                 string path = context.Request.Url.AbsolutePath;
                 byte[] body;
+                string type = "application/octet-stream";
                 if (context.Request.HttpMethod == "POST" && path == "/s.api")
                 {
                     using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     {
                         body = Api(ParseForm(reader.ReadToEnd()));
                     }
+                }
+                else if (path.StartsWith("/woa/"))
+                {
+                    object reply;
+                    lock (sync)
+                    {
+                        reply = Passport(path, context.Request.QueryString);
+                    }
+                    body = reply == null ? null : Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));
+                    type = "text/json; charset=utf-8";
+                }
+                else if (path == "/data/receive")
+                {
+                    body = ReceiveStatistics(context.Request.QueryString);
                 }
                 else
                 {
@@ -199,7 +240,7 @@ namespace ZalnoVelServer
                     context.Response.StatusCode = 404;
                     body = new byte[0];
                 }
-                context.Response.ContentType = "application/octet-stream";
+                context.Response.ContentType = type;
                 context.Response.ContentLength64 = body.Length;
                 context.Response.OutputStream.Write(body, 0, body.Length);
             }
@@ -363,6 +404,7 @@ namespace ZalnoVelServer
             var server = new StoreServer(args.Length > 0 ? int.Parse(args[0]) : 8090, args.Length > 1 ? args[1] : null);
             server.Start();
             Console.WriteLine("Store stand-in at " + server.ApiUrl + ", covers at " + server.CoverUrl);
+            Console.WriteLine("Passport at " + server.PassportUrl + ", statistics at " + server.StatUrl + ", push at " + server.PushUrl);
             Thread.Sleep(Timeout.Infinite);
         }
 

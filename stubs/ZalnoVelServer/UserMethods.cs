@@ -136,6 +136,7 @@ namespace ZalnoVelServer
                 couponCode = NewId().Substring(0, 12),
             };
             user.Coupons.Add(coupon);
+            Push(user.Sdid, 4, template.Desc, coupon.amount.ToString(), coupon.couponCode);
             return new Api_SignInResult { state = 1, startDate = coupon.validstartdate, endDate = coupon.validenddate, amount = coupon.amount, msg = template.Desc };
         }
 

@@ -14,7 +14,10 @@ namespace ZalnoVel.BizService.Push
     {
         private static PushService pushInstance = new PushService();
 
-        private const String MAIN_SERVER = "ws://push.example:80";
+        /// <summary>
+        /// appSettings "PushUrl": the push server's address, before "/websocket".
+        /// </summary>
+        public static string PushUrl = System.Configuration.ConfigurationManager.AppSettings["PushUrl"] ?? "ws://push.example:80";
 
         private PushService()
         {
@@ -49,7 +52,7 @@ namespace ZalnoVel.BizService.Push
                     mWebSocket.close();
                     mWebSocket = null;
                 }
-                Uri uri = new Uri(MAIN_SERVER + "/websocket?" + "text=" + text + "&bmsg=" + bmaxTag + "&token=" + token + "&version=" + version + "&channel=" + channel);
+                Uri uri = new Uri(PushUrl + "/websocket?" + "text=" + text + "&bmsg=" + bmaxTag + "&token=" + token + "&version=" + version + "&channel=" + channel);
 
                 mWebSocket = new PushWebSocket(uri);
                 mWebSocket.open();

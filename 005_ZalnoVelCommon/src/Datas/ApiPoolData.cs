@@ -217,6 +217,13 @@ namespace ZalnoVel.Common.Datas
         {
             set
             {
+                // The server sends the nickname as \uXXXX escapes; plain text (the default user's
+                // "Default") is kept as it is.
+                if (!value.StartsWith("\\u"))
+                {
+                    this._nickName = value;
+                    return;
+                }
                 byte[] bs = new byte[2];
                 string S3 = "";
                 string N = "";

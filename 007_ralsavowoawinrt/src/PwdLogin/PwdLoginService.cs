@@ -27,21 +27,12 @@ namespace ralsavo.woa.winrt.PwdLogin
         }
 
         /// <summary>
-        /// 密宝验证 (/autologin/verifyClientEx.shtm); the code is sent with the dynamic key and the
-        /// stored GUID, and the returned Token becomes SessionID.
+        /// 密宝验证 (/passport/login.shtm, RequestCode 202): the answer to the random code or the
+        /// challenge a password login was asked for.
         /// </summary>
         public static void EKeyVerify(string user, string code, Action<string, string, PwdLoginResponseEntity> callback, Action<ApiRequestError> errorcallback)
         {
-            ThrowHelper.ThrowIfNull(user, "user");
-            ObtainGuid(guid => new SDKHubService().Load(new VerifyClientRequest(SDKConfig.PtDynamicKey, code), r =>
-            {
-                if (r == null)
-                {
-                    errorcallback(new ApiRequestError(-11, "返回畸形数据"));
-                    return;
-                }
-                Reply(r, new PwdLoginResponseEntity { AuthenState = 0, RetValue = ToRetValue(r), SessionID = r.Token }, callback);
-            }, errorcallback), errorcallback);
+            ObtainGuid(guid => Login(new PwdLoginEKeyRequest(guid, user, code), callback, errorcallback), errorcallback);
         }
 
         /// <summary>

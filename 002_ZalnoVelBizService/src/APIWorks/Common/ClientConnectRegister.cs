@@ -61,7 +61,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 // The encrypted payload goes into the query string, with the statistics type
                 // chosen by st_id.
                 string data = AnalyticsRSAEncrypt.RsaEncrypt(info);
-                string url = "http://stat.example/data/receive?st_id=16&data=" + data;
+                string url = ClientInfoUpload.StatUrl + "?st_id=16&data=" + data;
 
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                 // Allows 10 seconds for the response and 5 seconds for each read or write.
@@ -69,8 +69,9 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 request.ReadWriteTimeout = 5000;
                 request.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
                 // The response body is never read. Only reaching this point, with no exception,
-                // counts as success.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                // counts as success; the response is closed, or it holds one of the host's two
+                // connections.
+                request.GetResponse().Close();
 
                 Args.Status = WorkStatus.SUCCESS;
                 return true;

@@ -16,6 +16,12 @@ namespace ZalnoVel.BizService.APIWorks.Common
     /// </summary>
     public class ClientInfoUpload : Work
     {
+        /// <summary>
+        /// appSettings "StatUrl": the statistics receiver this report and ClientConnectRegister's
+        /// go to.
+        /// </summary>
+        public static string StatUrl = System.Configuration.ConfigurationManager.AppSettings["StatUrl"] ?? "http://stat.example/data/receive";
+
         [DllImport("HardwareInfo.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
         extern static private void GetHardwareID([MarshalAs(UnmanagedType.LPWStr)]StringBuilder strHardwareID);
 
@@ -62,7 +68,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 string info = "channel=" + ApiPoolData.Channel + "&uniq_id=" + uid.ToString() + "&intra_ip=" + ipIntra.ToString() + "&app_version=" + verInfo + "&os_version=" + osVersion;
                 string data = AnalyticsRSAEncrypt.RsaEncrypt(info);
                 // Same endpoint as the connect report, but with a different st_id.
-                string url = "http://stat.example/data/receive?st_id=22&data=" + data;
+                string url = StatUrl + "?st_id=22&data=" + data;
 
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                 // Allows 10 seconds for the response and 5 seconds for each read or write.
@@ -70,8 +76,9 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 request.ReadWriteTimeout = 5000;
                 request.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
                 // The response body is never read. Only reaching this point, with no exception,
-                // counts as success.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                // counts as success; the response is closed, or it holds one of the host's two
+                // connections.
+                request.GetResponse().Close();
 
                 Args.Status = WorkStatus.SUCCESS;
                 return true;
