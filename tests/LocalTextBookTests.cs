@@ -5,6 +5,7 @@ using Xunit;
 using ZalnoVel.BizModel.Entity;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizService.TextSplit;
+using ZalnoVel.Common.Utils;
 
 namespace ZalnoVel.Tests
 {
@@ -38,6 +39,28 @@ namespace ZalnoVel.Tests
             var bookmark = DBService.FetchAllBookmarks_LocalText(file).Single();
             Assert.Equal("第二回 三英战吕布", bookmark.ChapterName);
             Assert.Equal(7, bookmark.DocumentOffset);
+        }
+    
+        [Fact]
+        public void LocalShelfKeepsABookWithItsCoversUntilItIsRemoved()
+        {
+            TestEnvironment.Init();
+            string file = Path.Combine(TestEnvironment.Folder, "红楼梦.txt");
+            File.WriteAllText(file, "第一回 甄士隐梦幻识通灵\n", new UTF8Encoding(false));
+
+            // As the shelf page makes a local book for an added file.
+            var book = new LocalBook { FilePath = file, BookName = "红楼梦", AddedTime = System.DateTime.Now };
+            book.CoverImageLocalURL = ImageUtil.CreateCover(book.BookName, file, null);
+            book.DeleteCoverImageLocalURL = ImageUtil.CreateDeleteCover(book.BookName, file, null);
+            DBService.AddLocalBook(book);
+
+            Assert.True(File.Exists(Path.Combine(GlobalData.CoverPath, book.CoverImageLocalURL)));
+            Assert.True(File.Exists(Path.Combine(GlobalData.CoverPath, book.DeleteCoverImageLocalURL)));
+            Assert.NotEqual(book.CoverImageLocalURL, book.DeleteCoverImageLocalURL);
+            Assert.Contains(DBService.FetchAllLocalBook(), b => b.FilePath == file && b.BookName == "红楼梦");
+
+            Assert.True(DBService.RemoveLocalUserBook(file));
+            Assert.Null(DBService.GetLocalBook(file));
         }
     }
 }

@@ -39,5 +39,21 @@ namespace ZalnoVel.Tests
             Assert.Equal("false", UserConfig.Instance.GetItem("Userguide", "shelf1.0", "true"));
             Assert.Contains("shelf1.0=false", File.ReadAllText(Path.Combine(GlobalData.ConfigPath, "UserConfig.ini")));
         }
+    
+        [Fact]
+        public void ReadingSettingsStartFromDefaultsAndKeepWhatIsSaved()
+        {
+            TestEnvironment.Init();
+            var config = ReadConfig.Instance.GetConfig("reader-settings");
+            Assert.Equal(18, config.FontSize);
+            Assert.Equal("NoStyle", config.FlipStyle);
+
+            config.FontSize = 24;
+            config.PageBackGround = "green";
+            Assert.True(ReadConfig.Instance.SaveConfig(config));
+            var stored = ReadConfig.Instance.GetConfig("reader-settings");
+            Assert.Equal(24, stored.FontSize);
+            Assert.Equal("green", stored.PageBackGround);
+        }
     }
 }

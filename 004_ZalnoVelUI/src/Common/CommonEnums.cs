@@ -16,8 +16,7 @@ namespace ZalnoVel.UI.Common
     {
         NoStyle = 0,
         FadeStyle = 1,
-        PageStyle = 2,
-        Translate = NoStyle
+        PageStyle = 2
     }
 
     /// <summary>

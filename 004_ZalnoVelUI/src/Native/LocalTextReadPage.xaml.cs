@@ -619,7 +619,7 @@ namespace ZalnoVel.UI.Native
                 GotoPreviousChapter();
                 return;
             }
-            else if (ReadTheme.TurnPageStyle == TurnPageStyleEnum.Translate)
+            else if (ReadTheme.TurnPageStyle == TurnPageStyleEnum.NoStyle)
             {
                 PART_Editor.PageUp();
             }
@@ -646,7 +646,7 @@ namespace ZalnoVel.UI.Native
                 GotoNextChapter();
                 return;
             }
-            else if (ReadTheme.TurnPageStyle == TurnPageStyleEnum.Translate)
+            else if (ReadTheme.TurnPageStyle == TurnPageStyleEnum.NoStyle)
             {
                 PART_Editor.PageDown();
             }
