@@ -106,12 +106,11 @@ namespace ZalnoVel.Tests
                 File.WriteAllText(Path.Combine(web, "bblite", "ver"), "2");
                 using (var zip = new ZipFile())
                 {
-                    zip.AddEntry("ver", "2");
-                    zip.AddEntry("index.html", "<html>2</html>");
+                    zip.AddEntry("bb_local/ver", "2");
+                    zip.AddEntry("bb_local/index.html", "<html>2</html>");
                     zip.Save(Path.Combine(web, "bb_local.xml"));
                 }
                 ApiPoolData.WebUrl = url;
-                GlobalData.BBMgrPath = Path.Combine(TestEnvironment.Folder, "BBMgr");
                 Directory.CreateDirectory(GlobalData.BBMgrPath);
                 File.WriteAllText(Path.Combine(GlobalData.BBMgrPath, "ver"), "1");
 

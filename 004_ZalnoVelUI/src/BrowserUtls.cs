@@ -5,12 +5,12 @@ using System.Runtime.InteropServices.ComTypes;
 namespace ZalnoVel.UI
 {
     /// <summary>
-    /// Native calls and COM event hook-up for the embedded Internet Explorer browser.
+    /// Native calls and COM event hook-up for the embedded web browser.
     /// </summary>
     public static class BrowserUtls
     {
         /// <summary>
-        /// Turns an Internet Explorer feature on or off (urlmon); returns an HRESULT.
+        /// Turns a feature of the embedded web browser on or off (urlmon); returns an HRESULT.
         /// </summary>
         [DllImport("urlmon.dll")]
         [PreserveSig]

@@ -244,7 +244,7 @@ namespace Amib.Threading
                 UpdateIdle();
             }
 
-            item.MarkDropped();
+            item.MarkCanceled();
             DisposeState(item);
             return true;
         }
@@ -327,7 +327,6 @@ namespace Amib.Threading
                     if (item != null)
                     {
                         m_running.Add(item);
-                        item.MarkRunning();
                         return item;
                     }
 
@@ -429,7 +428,7 @@ namespace Amib.Threading
         {
             foreach (WorkItem item in dropped)
             {
-                item.MarkDropped();
+                item.MarkCanceled();
                 DisposeState(item);
             }
         }

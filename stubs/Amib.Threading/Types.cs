@@ -42,30 +42,9 @@ namespace Amib.Threading
     public interface IWorkItemResult
     {
         /// <summary>
-        /// True once the item has run to its end (even if it threw).
-        /// </summary>
-        bool IsCompleted { get; }
-
-        /// <summary>
-        /// True if the item was cancelled, before it started or while it ran.
-        /// </summary>
-        bool IsCanceled { get; }
-
-        /// <summary>
-        /// The exception the item threw, or null.
-        /// </summary>
-        System.Exception Exception { get; }
-
-        /// <summary>
         /// Removes the item from the queue if it has not started; returns true if it did so.
         /// </summary>
         bool Cancel();
-
-        /// <summary>
-        /// Waits until the item has run or was dropped, and returns what it returned (null if it
-        /// threw or never ran).
-        /// </summary>
-        object GetResult();
     }
 
     /// <summary>

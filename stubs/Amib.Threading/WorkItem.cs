@@ -12,22 +12,10 @@ namespace Amib.Threading
     /// </summary>
     internal sealed class WorkItem : IWorkItemResult
     {
-        private enum Stage
-        {
-            Queued,
-            Running,
-            Completed,
-            Dropped,
-        }
-
         private readonly SmartThreadPool m_pool;
         private readonly WorkItemCallback m_callback;
         private readonly object m_state;
-        private readonly object m_signal = new object();
-        private Stage m_stage = Stage.Queued;
         private volatile bool m_canceled;
-        private object m_result;
-        private Exception m_exception;
 
         public WorkItem(SmartThreadPool pool, WorkItemCallback callback, object state, WorkItemPriority priority, ExecutionContext context)
         {
@@ -61,31 +49,12 @@ namespace Amib.Threading
             get { return m_state; }
         }
 
-        public bool IsCompleted
-        {
-            get
-            {
-                lock (m_signal)
-                {
-                    return m_stage == Stage.Completed;
-                }
-            }
-        }
-
+        /// <summary>
+        /// True if the item was cancelled, before it started or while it ran.
+        /// </summary>
         public bool IsCanceled
         {
             get { return m_canceled; }
-        }
-
-        public Exception Exception
-        {
-            get
-            {
-                lock (m_signal)
-                {
-                    return m_exception;
-                }
-            }
         }
 
         public bool Cancel()
@@ -93,21 +62,9 @@ namespace Amib.Threading
             return m_pool.CancelQueuedItem(this);
         }
 
-        public object GetResult()
-        {
-            lock (m_signal)
-            {
-                while (m_stage == Stage.Queued || m_stage == Stage.Running)
-                {
-                    Monitor.Wait(m_signal);
-                }
-
-                return m_result;
-            }
-        }
-
         /// <summary>
-        /// Flags the item as cancelled; a running item sees it through IsWorkItemCanceled.
+        /// Flags the item as cancelled; a running item sees it through IsWorkItemCanceled, and a
+        /// dropped one never runs.
         /// </summary>
         public void MarkCanceled()
         {
@@ -115,51 +72,16 @@ namespace Amib.Threading
         }
 
         /// <summary>
-        /// Notes that a worker took the item.
-        /// </summary>
-        public void MarkRunning()
-        {
-            lock (m_signal)
-            {
-                m_stage = Stage.Running;
-            }
-        }
-
-        /// <summary>
-        /// Notes that the item was removed from the queue without running.
-        /// </summary>
-        public void MarkDropped()
-        {
-            m_canceled = true;
-            lock (m_signal)
-            {
-                m_stage = Stage.Dropped;
-                Monitor.PulseAll(m_signal);
-            }
-        }
-
-        /// <summary>
-        /// Calls the callback, keeping its return value or the exception it threw.
+        /// Calls the callback; what it throws is swallowed, so the worker thread goes on.
         /// </summary>
         public void Run()
         {
-            object result = null;
-            Exception exception = null;
             try
             {
-                result = m_callback(m_state);
+                m_callback(m_state);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                exception = e;
-            }
-
-            lock (m_signal)
-            {
-                m_result = result;
-                m_exception = exception;
-                m_stage = Stage.Completed;
-                Monitor.PulseAll(m_signal);
             }
         }
     }

@@ -1,3 +1,5 @@
+// Part of ZalnoVelServer, the stand-in for the book store's API server written for this project
+// (see StoreServer.cs).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,3 +1,5 @@
+// Part of ZalnoVelServer, the stand-in for the book store's API server written for this project
+// (see StoreServer.cs).
 using System;
 using System.IO;
 using Org.BouncyCastle.Asn1.X509;

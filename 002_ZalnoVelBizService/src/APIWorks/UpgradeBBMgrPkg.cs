@@ -172,7 +172,7 @@ namespace ZalnoVel.BizService.APIWorks
         /// </summary>
         private void RecoverLocal()
         {
-            string localBackSavePath = GlobalData.BBMgrPath + "_bak";
+            string localBackSavePath = GlobalUtil.GetPublicAppDataPath() + "\\bb_local_bak";
             GlobalUtil.CopyDirectory(localBackSavePath, GlobalData.BBMgrPath);
             GlobalUtil.SendToRecycleBin(localBackSavePath);
         }
@@ -197,7 +197,7 @@ namespace ZalnoVel.BizService.APIWorks
                 }
 
                 ZipFile zipFile = ZipFile.Read(tempPath, new ReadOptions{Encoding = Encoding.UTF8});
-                zipFile.ExtractAll(GlobalData.BBMgrPath, ExtractExistingFileAction.OverwriteSilently);
+                zipFile.ExtractAll(GlobalUtil.GetPublicAppDataPath(), ExtractExistingFileAction.OverwriteSilently);
                 zipFile.Dispose();
             }
             catch (Exception e)
@@ -217,7 +217,7 @@ namespace ZalnoVel.BizService.APIWorks
             lock (this)
             {
                 // 备份目录路径
-                string localBackSavePath = GlobalData.BBMgrPath + "_bak";
+                string localBackSavePath = GlobalUtil.GetPublicAppDataPath() + "\\bb_local_bak";
                 // 备份过程
                 try
                 {

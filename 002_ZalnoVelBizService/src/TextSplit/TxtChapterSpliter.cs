@@ -41,8 +41,8 @@ namespace ZalnoVel.BizService.TextSplit
                 || NumberAtEndSplitReg.IsMatch(toCheckLine)
                 || NumberAtEndSplitReg1.IsMatch(toCheckLine);
 
-            // The English pattern is only consulted when no other pattern matched, and the result
-            // is returned unchanged from here.
+            // The English pattern is only consulted when no other pattern matched: "Chapter" and
+            // what follows it, shorter than RomaNumberMaxLength (a Roman numeral), is a heading.
             if (!flag)
             {
                 Match match = EnglishSplitReg.Match(toCheckLine);

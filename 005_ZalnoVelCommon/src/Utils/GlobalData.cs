@@ -14,7 +14,10 @@ namespace ZalnoVel.Common.Utils
         public static string SnbPath = DataPath + "\\Snb";
         public static string CachePath = DataPath + "\\Cache";
         public static string ConfigPath = DataPath + "\\Config";
-        public static string BBMgrPath = DataPath + "\\BBMgr";
+        /// <summary>
+        /// The device manager package, unpacked by UpgradeBBMgrPkg into the machine-wide data folder.
+        /// </summary>
+        public static string BBMgrPath = GlobalUtil.GetPublicAppDataPath() + "\\bb_local";
         public static string CrashPath = DataPath + "\\Crash";
         public static string CrashLogPath = CrashPath + "\\Crash.log";
         public static string AppLogFilePath = DataPath + "\\Log\\AppTrace.log";
