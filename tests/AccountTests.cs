@@ -165,7 +165,11 @@ namespace ZalnoVel.Tests
             Assert.NotNull(DBService.UserUBook(sdid, 9, 9001));
             Assert.False(DBService.FetchUserBySDID(sdid).IsFirstLogin);
 
-            Assert.True(new DefaultUserLogin().Execute());
+            // A later start holds no certificate in memory until it loads the stored one.
+            Qualarel.Api.BaseRequest.Context = new Qualarel.Api.QualarelContext();
+            ApiPoolData.Instance.SN = ApiPoolData.Instance.SDID = null;
+            Assert.Equal(WorkStatus.FAILURE, Run(new AutoLogin()).Status);
+            Assert.True(new DeviceRegist().Execute());
             Assert.Equal(WorkStatus.SUCCESS, Run(new AutoLogin()).Status);
             Assert.Equal(sdid, ApiPoolData.Instance.SDID);
 

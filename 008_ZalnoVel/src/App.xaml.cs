@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows;
 using System.Windows.Interop;
+using ZalnoVel.BizService.APIWorks;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.BizService.Native;
 using ZalnoVel.Common.Datas;
@@ -74,6 +75,12 @@ namespace ZalnoVel
                 { Constants.DB_LOG_ID, Path.Combine(dataFolder, "log.db") },
             });
             GC.KeepAlive(SnbEngine.Instance);
+            // A stored device certificate signs every later request; with none, the first login
+            // registers the device.
+            if (!string.IsNullOrEmpty(DBService.GetDeviceCert()))
+            {
+                new DeviceRegist().Execute();
+            }
 
             MainWindow mainWindow = new MainWindow();
             Current.MainWindow = mainWindow;

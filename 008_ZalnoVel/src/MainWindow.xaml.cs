@@ -153,8 +153,8 @@ namespace ZalnoVel
             Qualarel.Api.QualarelContext.AddAddtionalParam("c_ver", ApiPoolData.Version);
             Qualarel.Api.QualarelContext.AddAddtionalParam("c_chn", ApiPoolData.Channel);
 
-            // The local reading page is shown before the device signal is replayed and before any
-            // network work is queued, so a page is already current when messages arrive.
+            // The shelf page is shown before the device signal is replayed and before any network
+            // work is queued, so a page is already current when messages arrive; it logs in.
             UIMaster.GetUIMaster().GotoPage(PAGE.PAGE_LOCAL_READ, null);
             // The device may have reported a connection before this window existed. The flag
             // carries that state, and it is replayed here once the window has loaded.

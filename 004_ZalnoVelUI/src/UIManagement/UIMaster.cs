@@ -28,7 +28,7 @@ public enum PAGE
     LOCAL_READ_PAGE,
     ZALNOVEL,
     MOBILEAPP,
-    PAGE_LOCAL_READ = LOCAL_READ_PAGE
+    PAGE_LOCAL_READ = SHELF_PAGE
 }
 
 namespace ZalnoVel.UI.UIManagement
