@@ -140,7 +140,7 @@ namespace ZalnoVel.Tests
             card = accounts["cardholder"].Card;
             string[] cells = PasswordLogin("cardholder", "shuyuan#3").ECardPos;
             Assert.Equal(3, cells.Length);
-            wrong = Verify(new ClientLoginVerifyEKey("cardholder", cells.Select(c => "000").ToArray(), ClientLoginVerifyEKey.EKEY_LOGIN_TYPE.SafeCard));
+            wrong = Verify(new ClientLoginVerifyEKey("cardholder", cells.Select(c => "00").ToArray(), ClientLoginVerifyEKey.EKEY_LOGIN_TYPE.SafeCard));
             Assert.Equal("安全卡密码错误", wrong.Message);
             cells = PasswordLogin("cardholder", "shuyuan#3").ECardPos;
             right = Verify(new ClientLoginVerifyEKey("cardholder", cells.Select(c => card[c]).ToArray(), ClientLoginVerifyEKey.EKEY_LOGIN_TYPE.SafeCard));
@@ -235,6 +235,12 @@ namespace ZalnoVel.Tests
             Assert.Equal(server.Catalogue.SignInCoupon.Desc, coupon.title);
             Assert.Equal(server.User(sdid).Coupons.Single().couponCode, coupon.extend);
             Eventually(() => DBService.GetBMaxTag() > 0);
+
+            // The next login tells of the new coupon once.
+            Assert.Equal(WorkStatus.SUCCESS, Run(new AutoLogin()).Status);
+            Assert.Equal(1, ApiPoolData.Instance.NewCouponCount);
+            Assert.Equal(WorkStatus.SUCCESS, Run(new AutoLogin()).Status);
+            Assert.Equal(0, ApiPoolData.Instance.NewCouponCount);
         }
     }
 }

@@ -267,7 +267,7 @@ namespace ZalnoVel.Tests
                 using (var md5 = MD5.Create())
                 {
                     byte[] package = new WebClient().DownloadData(result.downloadUrl);
-                    Assert.Equal(result.MD5, BitConverter.ToString(md5.ComputeHash(package)).Replace("-", ""));
+                    Assert.Equal(result.MD5, string.Concat(md5.ComputeHash(package).Select(b => b.ToString("x2"))));
                 }
             }
             finally
@@ -291,10 +291,12 @@ namespace ZalnoVel.Tests
         public void NotificationSubscriptionsChangeOnTheStore()
         {
             string sdid = Login("subscriber");
-            Assert.Equal(WorkStatus.SUCCESS, Run(new SubscibeNotifications("1_1001,1_1002", sdid)).Status);
-            Assert.Equal(new[] { "1_1001", "1_1002" }, server.User(sdid).Subscriptions.OrderBy(s => s));
+            Assert.Equal(WorkStatus.SUCCESS, Run(new SubscibeNotifications("11_1001,1_1002", sdid)).Status);
+            // An id inside a longer subscribed one is a book of its own.
+            Assert.Equal(WorkStatus.SUCCESS, Run(new SubscibeNotifications("1_1001", sdid)).Status);
+            Assert.Equal(new[] { "11_1001", "1_1001", "1_1002" }, server.User(sdid).Subscriptions.OrderBy(s => s, StringComparer.Ordinal));
             Assert.Equal(WorkStatus.SUCCESS, Run(new UnSubscribeNotifications("1_1001", sdid)).Status);
-            Assert.Equal(new[] { "1_1002" }, server.User(sdid).Subscriptions);
+            Assert.Equal(new[] { "11_1001", "1_1002" }, server.User(sdid).Subscriptions.OrderBy(s => s, StringComparer.Ordinal));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using ZalnoVel.BizService.DataBase;
 using ZalnoVel.Common.Misc;
 using ZalnoVel.Common.Utils;
@@ -7,8 +8,8 @@ using ZalnoVel.Common.Utils;
 namespace ZalnoVel.Tests
 {
     /// <summary>
-    /// The program's folders under a fresh temporary folder, and its three databases opened
-    /// through DBUtils.InitAsync as the start opens them; done once per test run.
+    /// The program's folders (the machine-wide one too) under a fresh temporary folder, and its
+    /// three databases opened through DBUtils.InitAsync as the start opens them; once per run.
     /// </summary>
     public static class TestEnvironment
     {
@@ -16,6 +17,9 @@ namespace ZalnoVel.Tests
 
         static TestEnvironment()
         {
+            // The machine-wide data folder (the device manager package's) is /usr/share on Mono.
+            typeof(GlobalUtil).GetField("s_PublicAppDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Folder);
+            GlobalData.BBMgrPath = Path.Combine(Folder, "bb_local");
             GlobalData.CoverPath = Path.Combine(Folder, "Cover");
             GlobalData.SnbPath = Path.Combine(Folder, "Snb");
             GlobalData.CachePath = Path.Combine(Folder, "Cache");

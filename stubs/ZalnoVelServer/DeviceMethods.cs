@@ -139,7 +139,8 @@ namespace ZalnoVelServer
         }
 
         /// <summary>
-        /// A new token for the device, as the user or as the device alone.
+        /// A new token for the device, as the user or as the device alone; a user's reply carries
+        /// an extension item couponFlag=1 for each coupon received since their previous login.
         /// </summary>
         private Api_LoginResponse Login(DeviceState device, UserState user)
         {
@@ -153,6 +154,10 @@ namespace ZalnoVelServer
                 reply.oauserid = user.Sdid;
                 reply.pt = user.AuthToken;
                 reply.nickname = NickName(user);
+                for (; user.CouponsTold < user.Coupons.Count; user.CouponsTold++)
+                {
+                    reply.extension.Add(new Api_ExtensionItem { name = "couponFlag", value = "1" });
+                }
             }
             return reply;
         }

@@ -388,11 +388,14 @@ namespace ZalnoVelServer
             return BitConverter.ToString(bytes).Replace("-", "");
         }
 
+        /// <summary>
+        /// Lowercase hex, as the client writes a hash.
+        /// </summary>
         private static string Md5(byte[] data)
         {
             using (MD5 md5 = MD5.Create())
             {
-                return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "");
+                return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLowerInvariant();
             }
         }
 

@@ -31,6 +31,10 @@ namespace ZalnoVelServer
         public HashSet<string> Bought = new HashSet<string>();
         public HashSet<DateTime> SignIns = new HashSet<DateTime>();
         public List<Api_CouponItem> Coupons = new List<Api_CouponItem>();
+        /// <summary>
+        /// How many of Coupons a login reply has told of.
+        /// </summary>
+        public int CouponsTold;
         public List<Api_List_ChapterOrderResp> Orders = new List<Api_List_ChapterOrderResp>();
 
         public ShelfEntry OnShelf(int rpid, int bookid)

@@ -80,9 +80,9 @@ namespace ZalnoVel.BizService.APIWorks
             string allIds = bookIds.ToString();
             foreach (var aId in addedIds)
             {
-                // This is a substring test. For example, "1_2" counts as present when "11_23" is
-                // subscribed, and then it is skipped.
-                if (!allIds.Contains(aId))
+                // Ids are compared whole: "1_2" is not taken as present when "11_23" is
+                // subscribed.
+                if (!("," + allIds + ",").Contains("," + aId + ","))
                 {
                     Subscribe(aId);
                 }

@@ -80,9 +80,9 @@ namespace ZalnoVel.BizService.APIWorks.Common
             string allIds = bookIds.ToString();
             foreach (var aId in addedIds)
             {
-                // This is a substring test, so a shorter id inside a longer subscribed one also
-                // matches and is cancelled.
-                if (allIds.Contains(aId))
+                // Ids are compared whole, so a shorter id inside a longer subscribed one is not
+                // cancelled with it.
+                if (("," + allIds + ",").Contains("," + aId + ","))
                 {
                     UnSubscribe(aId);
                 }
