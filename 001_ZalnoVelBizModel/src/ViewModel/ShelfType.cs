@@ -9,7 +9,7 @@ namespace ZalnoVel.BizModel.ViewModel
         Zalnovel = 1,      // 书城中
         Search = 2,        // 搜索
         Update = 3,        // 更新
-        LocalBook = 4,     // 本地书
+        LocalBook = USER_BOOKS, // 本地书
         USER_BOOKS = Zalnovel, SEARCH = Search, UPDATE = Update,
     }
 }
