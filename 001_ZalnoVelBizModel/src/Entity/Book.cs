@@ -422,7 +422,6 @@ namespace ZalnoVel.BizModel.Entity
             this.DownloadedReadableChapterCount = userBook.DownloadedReadableChapterCount;
             this.IsAutoBuy = userBook.IsAutoBuy;
             this.ReadProgress = userBook.ReadProgress;
-            this.LastUpdateChapterId = userBook.LastReadChapterID;
             this.UpdateShelfStatusTime = userBook.UpdateShelfStatusTime;
             this.HasUpdate = userBook.HasUpdate;
             this.IsChapterInfoExists = userBook.IsChapterInfoExists;
@@ -452,6 +451,7 @@ namespace ZalnoVel.BizModel.Entity
             this.IsDeleted = book.IsDeleted;
             this.IsReserved = book.IsReserved;
             this.IsVip = book.IsVip;
+            this.LastUpdateChapterId = book.LastUpdateChapterId;
             this.LastUpdateChapterName = book.LastUpdateChapterName;
             this.BookName = book.BookName;
             this.Price = book.Price;
