@@ -22,7 +22,7 @@ namespace ZalnoVel.BizModel.ReadConfig
         public int FontSize { get { return _fontSize; } set { SetProperty(ref _fontSize, value, "FontSize"); } }
         public int ContentWidth { get { return _contentWidth; } set { SetProperty(ref _contentWidth, value, "ContentWidth"); } }
         public ImageBrush Background { get { return _background; } set { SetProperty(ref _background, value, "Background"); } }
-        public SolidColorBrush Fourground { get { return _foreground; } set { SetProperty(ref _foreground, value, "Foreground"); } }
+        public SolidColorBrush Fourground { get { return _foreground; } set { SetProperty(ref _foreground, value, "Fourground"); } }
         public FlipEffectEnum FlipEffect { get { return _flipEffect; } set { SetProperty(ref _flipEffect, value, "FlipEffect"); } }
         public bool IsAutoScrollScreen { get { return _isAutoScrollScreen; } set { SetProperty(ref _isAutoScrollScreen, value, "IsAutoScrollScreen"); } }
         /// <summary>
