@@ -218,8 +218,10 @@ namespace ZalnoVel.BizService.APIWorks
             {
                 string tempFile = filename + ".tmp";
 
+                string backupFile = filename + ".bak";
+
                 /// Backup
-                CommonUtils.MoveFile(filename, tempFile);
+                CommonUtils.MoveFile(filename, backupFile);
 
                 //  Connector.
                 HttpWebRequest req = WebRequest.Create(url) as HttpWebRequest;
@@ -274,11 +276,19 @@ namespace ZalnoVel.BizService.APIWorks
 
                 /// Rename.
                 File.Move(tempFile, filename);
+                if (File.Exists(backupFile))
+                {
+                    File.Delete(backupFile);
+                }
             }
             catch (Exception ex)
             {
                 GlobalTrace.CommonLog.Error(ex);
                 bResult = false;
+                if (!File.Exists(filename) && File.Exists(filename + ".bak"))
+                {
+                    File.Move(filename + ".bak", filename);
+                }
             }
             return bResult;
         }
