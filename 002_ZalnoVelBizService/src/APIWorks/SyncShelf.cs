@@ -281,7 +281,7 @@ namespace ZalnoVel.BizService.APIWorks
                 {
                     // On a first sync a server-side deletion is applied only to reserved books, so
                     // books added offline before the first login are not removed.
-                    if (!userFirstSync || reservedBookIds.Contains(rpidBookId))
+                    if (!userFirstSync || ("," + reservedBookIds).Contains("," + rpidBookId + ","))
                     {
                         if (_result.RemovedBooks == null)
                         {
@@ -318,7 +318,7 @@ namespace ZalnoVel.BizService.APIWorks
                     SyncWorkQueue.SyncWorksSingleton.RemoveFromQueue(removeBook.RpId, removeBook.BookId, SDID);
                     removeBooks.Add(removeBook);
                 }
-                else if (reservedBookIds.Contains(rpidBookId))
+                else if (("," + reservedBookIds).Contains("," + rpidBookId + ","))
                 {
                     removeBooks.Add(removeBook);
                 }
