@@ -222,7 +222,7 @@ namespace ZalnoVel.BizService.APIWorks
                 try
                 {
                     // 之前有备份数据的话进行清理
-                    if (Directory.Exists(localBackSavePath))
+                    if (Directory.Exists(localBackSavePath) && Directory.Exists(GlobalData.BBMgrPath))
                     {
                         GlobalUtil.SendToRecycleBin(localBackSavePath);
                     }
