@@ -58,8 +58,8 @@ namespace ZalnoVel.BizService.APIWorks
 
                     index++;
                     tempList.Add(book);
-                    // A full batch of 50 is sent at once; DoDelete empties the builder, and it
-                    // empties tempList only when the server call succeeds.
+                    // A full batch of 50 is sent at once; DoDelete empties the builder and
+                    // tempList after every server call.
                     if (index == 50)
                     {
                         DoDelete(sb, tempList);
@@ -104,7 +104,7 @@ namespace ZalnoVel.BizService.APIWorks
         /// </summary>
         private void DoDelete(StringBuilder sb, List<Book> tempList)
         {
-            if (sb.Length >= 1 || tempList.Count != 0)
+            if (sb.Length >= 1)
             {
                 // Drops the trailing comma, so "1_10,2_20," becomes "1_10,2_20".
                 sb.Length -= 1; //最有一个是逗号
@@ -125,8 +125,6 @@ namespace ZalnoVel.BizService.APIWorks
                         {
                             DBService.RemoveUserBook(SDID, book.RpId, book.BookId);
                         }
-
-                        tempList.Clear();
                 }
                 else
                 {
@@ -138,6 +136,7 @@ namespace ZalnoVel.BizService.APIWorks
 
                 // Empties the builder so the next batch starts with no ids.
                 sb.Remove(0, sb.Length);
+                tempList.Clear();
             }
         }
     }
