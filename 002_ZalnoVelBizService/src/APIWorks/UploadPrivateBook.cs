@@ -88,7 +88,7 @@ namespace ZalnoVel.BizService.APIWorks
                     }
                     else
                     {
-                        CompleteFirstBook();
+                        CompleteBook(ConvertDict[e.Msg.BookIndex]);
                     }
                     
                     DeleteTempDir(tempPath);
@@ -244,7 +244,7 @@ namespace ZalnoVel.BizService.APIWorks
                 GlobalTrace.CommonLog.Error("Error occured in upload private book:", e);
             }
 
-            CompleteFirstBook();
+            CompleteBook(book);
             return diskNotEnough;
         }
 
@@ -257,6 +257,25 @@ namespace ZalnoVel.BizService.APIWorks
                     return null;
                 }
                 return UnCompletedQuene.Dequeue();
+            }
+        }
+
+        private void CompleteBook(PrivateBook book)
+        {
+            lock (((ICollection)UnCompletedQuene).SyncRoot)
+            {
+                int count = UnCompletedQuene.Count;
+                bool removed = false;
+                for (int i = 0; i < count; i++)
+                {
+                    PrivateBook item = UnCompletedQuene.Dequeue();
+                    if (!removed && item == book)
+                    {
+                        removed = true;
+                        continue;
+                    }
+                    UnCompletedQuene.Enqueue(item);
+                }
             }
         }
 
