@@ -64,9 +64,9 @@ namespace ZalnoVel.BizService.DataBase
 			ICollection<T> entities;
 			lock(this)
 			{
-				// Returns the live value collection, not a copy, so later changes to the buffer
-				// show through it.
-				entities = buff.Values;
+				// Returns a copy of the value collection, so later changes to the buffer
+				// do not show through it.
+				entities = new List<T>(buff.Values);
 			}
 			return entities;
 		}
