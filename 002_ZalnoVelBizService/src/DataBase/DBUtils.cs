@@ -81,7 +81,10 @@ namespace ZalnoVel.BizService.DataBase
             if (DBService.IsFirstRun() || dbVersion != codeVersion)
             {
                 AddDBVersion();
-                DBUpgrade.UpgradeDB();
+                if (!DBUpgrade.UpgradeDB())
+                {
+                    return;
+                }
                 DBService.AddIfNotExist<Device>();
                 AddDefaultUser(); //添加默认用户
                 DBService.UpdateFirstRun(false);
