@@ -506,6 +506,7 @@ namespace ZalnoVel.BizService.DataBase
 					}
 					catch(Exception e)
 					{
+						ret = false;
 						Thread.Sleep(10);
 					}
 					retryForSqlBusy --;
@@ -668,6 +669,7 @@ namespace ZalnoVel.BizService.DataBase
 					}
 					catch(AccessViolationException e)
 					{
+						ret = false;
 					}
 					retryForSqlBusy --;
 				}
