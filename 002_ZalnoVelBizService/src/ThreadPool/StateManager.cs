@@ -151,19 +151,22 @@ namespace ZalnoVel.BizService.ThreadPool
         /// </summary>
         public void OnBookChapterInfoSyncEnded(int rpId, int bookId, int chapterCount, int localChapterCount, bool isSuccess)
         {
-            var key = rpId + "_" + bookId;
-            if (!books.ContainsKey(key))
+            lock (this)
             {
-                // 该书未登记在册
-                return;
-            }
-            // A chapterCount of -1 leaves the stored counts unchanged, but the event is still
-            // raised and carries the -1 through.
-            if (chapterCount != -1)
-            {
-                var book = books[key];
-                book.downloadableChapterCount = chapterCount;
-                book.localChapterCount = localChapterCount;
+                var key = rpId + "_" + bookId;
+                if (!books.ContainsKey(key))
+                {
+                    // 该书未登记在册
+                    return;
+                }
+                // A chapterCount of -1 leaves the stored counts unchanged, but the event is still
+                // raised and carries the -1 through.
+                if (chapterCount != -1)
+                {
+                    var book = books[key];
+                    book.downloadableChapterCount = chapterCount;
+                    book.localChapterCount = localChapterCount;
+                }
             }
             var args = new WorkEventArgs();
             args.Result = new SyncChapterInfoResult()
@@ -385,7 +388,10 @@ namespace ZalnoVel.BizService.ThreadPool
         /// </summary>
         public void Clear()
         {
-            books.Clear();
+            lock (this)
+            {
+                books.Clear();
+            }
         }
 
         #endregion
