@@ -114,7 +114,7 @@ namespace ZalnoVel.UI
                 {
                     // File contents are copied into memory so the bitmap, which needs its stream
                     // open for its whole life, does not keep the file locked.
-                    buf = File.ReadAllBytes(imageUri.OriginalString);
+                    buf = File.ReadAllBytes(imageUri.LocalPath);
                     gifStream = new MemoryStream(buf);
                 }
                 else if (imageUri.Authority == "application:,,,")
