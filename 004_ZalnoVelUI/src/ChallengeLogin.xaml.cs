@@ -111,7 +111,9 @@ namespace ZalnoVel.UI
             // Keypad digits and unshifted top-row digits pass through. Shift+digit is blocked
             // because it types a symbol.
             if ((e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9) ||
-                ((e.Key >= Key.D0 && e.Key <= Key.D9) && e.KeyboardDevice.Modifiers != ModifierKeys.Shift))
+                ((e.Key >= Key.D0 && e.Key <= Key.D9) && e.KeyboardDevice.Modifiers != ModifierKeys.Shift) ||
+                e.Key == Key.Back || e.Key == Key.Delete ||
+                e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down)
             {
                 e.Handled = false;
                 return;
@@ -130,7 +132,7 @@ namespace ZalnoVel.UI
                     e.Handled = true;
                 }
             }
-            // Every other key is marked handled, so only digits ever reach the text box.
+            // Every other key is marked handled, so only digits and editing keys ever reach the text box.
             e.Handled = true;
         }
 
