@@ -418,6 +418,7 @@ namespace ZalnoVel.UI.Native
 
                 if (_viewModel.Chapters.OrginalCollection.Count == 0)
                 {
+                    ShowLoadingMask(false);
                     return;
                 }
                 // A LastReadChapterId of 0 means no saved position, so reading starts at the first
@@ -437,6 +438,7 @@ namespace ZalnoVel.UI.Native
                     if (ch == null)
                     {
                         //没有匹配的章节无法阅读
+                        ShowLoadingMask(false);
                         return;
                     }
                     var index = _viewModel.Chapters.OrginalCollection.IndexOf(ch);
@@ -480,6 +482,10 @@ namespace ZalnoVel.UI.Native
                 if (index > _viewModel.CurrentChapterIndex)
                 {
                     index++;
+                    if (index >= _viewModel.Chapters.OrginalCollection.Count)
+                    {
+                        return false;
+                    }
                 }
                 else
                 {
@@ -939,13 +945,13 @@ namespace ZalnoVel.UI.Native
             // The timer keeps firing until it reaches the bottom or auto-scroll is switched off.
             // Then it stops and clears the flag. The Elapsed handler runs off the UI thread, so
             // the editor is only touched through the Dispatcher.
-            if (this.PART_Editor.IsBotton() || !this.IsScrollSreen)
-            {
-                StopTimer(scrollTimer);
-                IsScrollSreen = false;
-            }
             this.Dispatcher.Invoke(new System.Action(() =>
             {
+                if (this.PART_Editor.IsBotton() || !this.IsScrollSreen)
+                {
+                    StopTimer(scrollTimer);
+                    IsScrollSreen = false;
+                }
 
                 PART_Editor.ScrollToVerticalOffset(this.PART_Editor.VerticalOffset + 1);
                 CalculateReadProgress();
