@@ -161,8 +161,8 @@ namespace ZalnoVel.UI
         //检查文本框
         private static void ValidateTextBox(NumericTextBox curComboBox)
         {
-            // With Mask left at Any, the enum's default, a new limit does not re-clamp the current
-            // Value here.
+            // With Mask left at Any, the enum's default, the current Value is only re-coerced
+            // against the new limits.
             if (curComboBox.Mask != MaskType.Any)
             {
                 string result = curComboBox.ValidateValue(curComboBox.Mask, curComboBox.Value.ToString(), curComboBox.MinimumValue, curComboBox.MaximumValue);
@@ -170,6 +170,10 @@ namespace ZalnoVel.UI
                 // return it unchanged. Reassigning Value runs CoerceValue again against the new
                 // limits.
                 curComboBox.Value = Convert.ToInt32(result);
+            }
+            else
+            {
+                curComboBox.CoerceValue(ValueProperty);
             }
         }
 
@@ -631,15 +635,19 @@ namespace ZalnoVel.UI
 
         private void EditableTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Lets through only top-row and keypad digits, Backspace, Left, Right and Delete.
-            // Every other key is swallowed before the TextBox sees it.
+            // Lets through only top-row and keypad digits, Backspace, Left, Right, Delete, Up,
+            // Down, Tab, minus and separator keys. Every other key is swallowed before the TextBox
+            // sees it.
             if ((e.Key >= Key.D0) && (e.Key <= Key.D9)) //0 -9
             { }
             else
                  if ((e.Key >= Key.NumPad0) && (e.Key <= Key.NumPad9)) //0 - 9
             { }
             else
-                     if ((e.Key == Key.Back) || (e.Key == Key.Right) || (e.Key == Key.Left) || (e.Key == Key.Delete))  //back right left delete
+                     if ((e.Key == Key.Back) || (e.Key == Key.Right) || (e.Key == Key.Left) || (e.Key == Key.Delete)
+                         || (e.Key == Key.Up) || (e.Key == Key.Down) || (e.Key == Key.Tab)
+                         || (e.Key == Key.OemMinus) || (e.Key == Key.Subtract)
+                         || (e.Key == Key.OemPeriod) || (e.Key == Key.OemComma) || (e.Key == Key.Decimal))  //back right left delete up down tab minus separator
             { }
             else
                 e.Handled = true;
@@ -664,7 +672,9 @@ namespace ZalnoVel.UI
                 return;
             }
 
-            int value = Convert.ToInt32(currTextBox.Text);
+            int value;
+            if (!int.TryParse(currTextBox.Text, out value))
+                return;
 
             // ZeroValue follows the displayed text, not Value. It is raised on every text change
             // that reads as 0.
