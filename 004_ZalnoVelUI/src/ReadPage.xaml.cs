@@ -2555,7 +2555,6 @@ namespace ZalnoVel.UI
 		private void StopTimer(Timer t)
 		{
 			t.Stop();
-			t.Close();
 		}
 
 		/// <summary>
@@ -2573,13 +2572,13 @@ namespace ZalnoVel.UI
 		}
 
 		/// <summary>
-		/// Elapsed runs on a pool thread. The stop check happens before marshalling to the
-		/// dispatcher, so reaching the bottom or switching off ends the timer without touching the
-		/// editor.
+		/// Elapsed runs on a pool thread. Switching off ends the timer before marshalling to the
+		/// dispatcher. Reaching the bottom is checked on the dispatcher, because that check reads
+		/// the editor.
 		/// </summary>
 		private void timer_Elapsed(object s, ElapsedEventArgs e)
 		{
-			if (this.PART_Editor.IsBotton() || !this.IsScrollSreen)
+			if (!this.IsScrollSreen)
 			{
 				this.StopTimer(this.scrollTimer);
 				this.IsScrollSreen = false;
@@ -2589,6 +2588,12 @@ namespace ZalnoVel.UI
 			// one-pixel step and the progress refresh are done.
 			this.Dispatcher.Invoke(new Action(delegate
 			{
+				if (this.PART_Editor.IsBotton())
+				{
+					this.StopTimer(this.scrollTimer);
+					this.IsScrollSreen = false;
+					return;
+				}
 				this.PART_Editor.ScrollToVerticalOffset(this.PART_Editor.VerticalOffset + 1);
 				this.CalculateReadProgress();
 			}));
