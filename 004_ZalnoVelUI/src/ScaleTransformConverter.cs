@@ -18,7 +18,9 @@ namespace ZalnoVel.UI
         {
             double zoom = 1.0;
             var item = value as ListBoxItem;
-            ItemsControl listBox = ItemsControl.ItemsControlFromItemContainer(item);
+            ItemsControl listBox = item == null ? null : ItemsControl.ItemsControlFromItemContainer(item);
+            if (listBox == null)
+                return zoom;
             int index = listBox.ItemContainerGenerator.IndexFromContainer(item);
             // Indices above 2 all map to 2, so every item from the third on shares the smallest
             // zoom.
