@@ -889,9 +889,12 @@ namespace ZalnoVel.UI
                 switch (parameters.ToString())
                 {
                     case "Search":
-                        this.m_viewModel.ShelfType = BizModel.ViewModel.ShelfType.SEARCH;
+                        UIDispatcher.Invoke_Syn(() =>
+                        {
+                            this.m_viewModel.ShelfType = BizModel.ViewModel.ShelfType.SEARCH;
 
-                        PART_CanvasLoading.Visibility = BtnSync.Visibility = Visibility.Collapsed;
+                            PART_CanvasLoading.Visibility = BtnSync.Visibility = Visibility.Collapsed;
+                        });
                         break;
                     case "Update":
                         ShowUpdateBooks();
