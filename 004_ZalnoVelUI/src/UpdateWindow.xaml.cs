@@ -144,7 +144,7 @@ namespace ZalnoVel.UI
                 if (isDownloadCompleted)
                 {
                     //先拷贝到Temp文件夹
-                    FileInfo fileU = new FileInfo("Update.exe");
+                    FileInfo fileU = new FileInfo(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Update.exe"));
                     FileInfo destFile = fileU.CopyTo(tempFolder + "\\zalnovel_update.exe", true);
 
                     //启动之前下载的安装程序
@@ -248,7 +248,7 @@ namespace ZalnoVel.UI
                 {
                     //校验文件
                     String realMD5 = GetFileMD5Value(downloadFileName);
-                    if (realMD5.Equals(MD5))
+                    if (realMD5 != null && realMD5.Equals(MD5))
                     {
                         TextBlock_Download_File.Text = "下载完毕, 请按确认键开始更新...";
                         Button_Center.Content = "开始安装";
