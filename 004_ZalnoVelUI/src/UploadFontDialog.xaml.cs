@@ -260,6 +260,8 @@ namespace ZalnoVel.UI
         private void BtnUploadClicked(object sender, RoutedEventArgs e)
         {
             // SelectedValue is the FontData because SelectedValuePath is "Value".
+            if (LBoxFontList.SelectedItem == null)
+                return;
             var font = LBoxFontList.SelectedValue as FontData;
             var fontName = ((KeyValuePair<string, FontData>)LBoxFontList.SelectedItem).Key;
 
@@ -303,9 +305,14 @@ namespace ZalnoVel.UI
                         UploadCompleted();
                     });
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    GlobalTrace.CommonLog.Error("error occurred in upload font", ex);
+                    UIDispatcher.Invoke_Syn(() =>
+                    {
+                        Status = StringUtils.GetStringByID("SID_UploadFont_UploadFailed");
+                        UploadCompleted();
+                    });
                 }
             });
 
