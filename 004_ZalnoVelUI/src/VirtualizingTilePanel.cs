@@ -184,6 +184,11 @@ namespace ZalnoVel.UI
                     }
                     
                     break;
+                case NotifyCollectionChangedAction.Move:
+                    // A moved item's container is dropped from its old position; measure
+                    // regenerates it at the new one.
+                    RemoveInternalChildRange(args.OldPosition.Index, args.ItemUICount);
+                    break;
                 case NotifyCollectionChangedAction.Reset:
                     // Reset returns to the top; SetVerticalOffset also invalidates measure, which
                     // regenerates the containers.
