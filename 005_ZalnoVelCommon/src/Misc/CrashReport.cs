@@ -140,9 +140,10 @@ namespace ZalnoVel.Common.Misc
 			// This pause gives the closed zip file time to settle before the attachment opens it.
 			Thread.Sleep(1 * 1000);
 
+			MailMessage mailMessage = null;
 			try
 			{
-				MailMessage mailMessage = new MailMessage();
+				mailMessage = new MailMessage();
 				SmtpClient smtpClient = new SmtpClient(Constants.SMTP_SERVER);
 
 				StringBuilder retStr = new StringBuilder(100);
@@ -166,6 +167,7 @@ namespace ZalnoVel.Common.Misc
 				// On port 25, EnableSsl makes SmtpClient upgrade the connection with STARTTLS.
 				smtpClient.EnableSsl = true;
 				smtpClient.Send(mailMessage);
+				mailMessage.Dispose();
 
 				bResult = true;
 
@@ -177,6 +179,13 @@ namespace ZalnoVel.Common.Misc
 			}
 			catch (Exception exp)
 			{
+			}
+			finally
+			{
+				if (mailMessage != null)
+				{
+					mailMessage.Dispose();
+				}
 			}
 			return bResult;
 		}
