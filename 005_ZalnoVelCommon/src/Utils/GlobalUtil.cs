@@ -124,13 +124,17 @@ namespace ZalnoVel.Common.Utils
             indexsttmp = unicodestring.IndexOf("&#", indexstart);         //从0开始找
             while (indexsttmp != -1)
             {
-                // Assumes every "&#" has a later ";". Without one, IndexOf returns -1 and the
-                // Substring below throws.
+                // An "&#" with no later ";" ends the loop, and the rest is copied as it stands.
                 indexEnd = unicodestring.IndexOf(";", indexsttmp + 2);
+                if (indexEnd == -1)
+                {
+                    break;
+                }
                 showasstr += unicodestring.Substring(indexstart, indexsttmp - indexstart);
                 // The digits between "&#" and ";" are parsed as decimal (type 1), so "&#20013;" is
-                // code point 20013.
-                bt = GetUtf8Bytes(unicodestring.Substring(indexsttmp + 2, indexEnd - indexsttmp - 2), 1);
+                // code point 20013; an "x" or "X" prefix marks hex digits (type 0).
+                string entity = unicodestring.Substring(indexsttmp + 2, indexEnd - indexsttmp - 2);
+                bt = (entity.StartsWith("x") || entity.StartsWith("X")) ? GetUtf8Bytes(entity.Substring(1), 0) : GetUtf8Bytes(entity, 1);
                 showasstr += u.GetString(bt);
                 // Continues after the ";" so the entity text itself is never copied to the output.
                 indexstart = indexEnd + 1;
@@ -541,11 +545,13 @@ namespace ZalnoVel.Common.Utils
             {
                 return string.Empty;
             }
-            // With a trailing backslash this returns the path minus that separator, not just the
-            // last segment; only paths without one go through GetFileName.
+            // A trailing backslash is dropped before GetFileName takes the last segment; a drive
+            // root such as "C:\" gives "C:".
             if (dirPath[dirPath.Length - 1] == '\\')
             {
-                return dirPath.Substring(0, dirPath.Length - 1);
+                string trimmed = dirPath.Substring(0, dirPath.Length - 1);
+                string name = Path.GetFileName(trimmed);
+                return string.IsNullOrEmpty(name) ? trimmed : name;
             }
             return Path.GetFileName(dirPath);
         }
@@ -1117,10 +1123,12 @@ namespace ZalnoVel.Common.Utils
                 else
                 {
                     window.WindowStartupLocation = WindowStartupLocation.Manual;
-                    // PointToScreen returns device pixels while Top and Left are in
-                    // device-independent units, so the result moves when DPI is not 96.
-                    window.Top = owner.PointToScreen(new System.Windows.Point(0, 0)).Y + owner.ActualHeight / 2 - window.ActualHeight / 2;
-                    window.Left = owner.PointToScreen(new System.Windows.Point(0, 0)).X + owner.ActualWidth / 2 - window.ActualWidth / 2;
+                    // PointToScreen returns device pixels, so the point is turned into the
+                    // device-independent units used by Top and Left.
+                    System.Windows.Point ownerOrigin = owner.PointToScreen(new System.Windows.Point(0, 0));
+                    ownerOrigin = PresentationSource.FromVisual(owner).CompositionTarget.TransformFromDevice.Transform(ownerOrigin);
+                    window.Top = ownerOrigin.Y + owner.ActualHeight / 2 - window.ActualHeight / 2;
+                    window.Left = ownerOrigin.X + owner.ActualWidth / 2 - window.ActualWidth / 2;
                 }
             }
         }
@@ -1357,6 +1365,7 @@ namespace ZalnoVel.Common.Utils
                     return;
                 }
 
+                appopenPath = Convert.ToString(_open.GetValue(string.Empty));
                 baseKey.Close();
                 _open.Close();
             }
