@@ -97,7 +97,7 @@ namespace ZalnoVel.Common.Utils
 
                 // The callback runs on a thread-pool thread, and Start returns without waiting.
                 // That is why all handler calls are marshalled through dispatcher.
-                req.BeginGetResponse(callback =>
+                var asyncResult = req.BeginGetResponse(callback =>
                 {
                     try
                     {
@@ -126,15 +126,15 @@ namespace ZalnoVel.Common.Utils
                                 }
 
                                 buff.Append(responseData.Trim('\0'));
-                                // A message is delivered only when the collected text ends with
-                                // COMPLETE_FLAG. If the flag lands in the middle of a chunk, the
-                                // text keeps collecting until some later chunk ends with the flag.
-                                if (buff.ToString().EndsWith(COMPLETE_FLAG, StringComparison.Ordinal))
+                                // Each message ending with COMPLETE_FLAG is delivered on its own,
+                                // even when the flag lands in the middle of a chunk.
+                                int flagIndex;
+                                while ((flagIndex = buff.ToString().IndexOf(COMPLETE_FLAG, StringComparison.Ordinal)) >= 0)
                                 {
-                                    string response = buff.ToString();
-                                    // Clearing after each delivered message means the next message
-                                    // starts from empty text.
-                                    buff.Length = 0;
+                                    string response = buff.ToString(0, flagIndex + COMPLETE_FLAG.Length);
+                                    // Removing each delivered message leaves the start of the next
+                                    // message in place.
+                                    buff.Remove(0, flagIndex + COMPLETE_FLAG.Length);
                                     if (StreamingCallback != null && !string.IsNullOrEmpty(response))
                                     {
                                         // Invoke is synchronous, so reading pauses until the UI
@@ -144,15 +144,20 @@ namespace ZalnoVel.Common.Utils
                                 }
                             }
                             // This is reached only when Read returns 0, meaning the server ended
-                            // the stream. Any exception leaves it false, so ConnectionClosedAct is
-                            // not raised.
+                            // the stream. An IOException while reading also sets it; other
+                            // exceptions leave it false, so ConnectionClosedAct is not raised.
                             connectionClosed = true;
                         }
                         catch (IOException)
                         {
+                            connectionClosed = true;
                         }
                         catch (System.OutOfMemoryException)
                         {
+                        }
+                        finally
+                        {
+                            resp.Close();
                         }
                     }
                     catch (SocketException e)
@@ -192,6 +197,18 @@ namespace ZalnoVel.Common.Utils
                     }
                     
                 }, req);
+
+                ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, (state, timedOut) =>
+                {
+                    if (timedOut)
+                    {
+                        ((HttpWebRequest)state).Abort();
+                        if (ConnectTimeOutAct != null)
+                        {
+                            dispatcher.Invoke(() => ConnectTimeOutAct.Invoke());
+                        }
+                    }
+                }, req, connectTimeout, true);
             }
             catch (WebException)
             {
