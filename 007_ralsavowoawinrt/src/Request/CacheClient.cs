@@ -87,6 +87,7 @@ namespace ralsavo.woa.winrt.Request
                     {
                         if (r.Api_ReturnCode == 0)
                         {
+                            result = r.Data;
                             if (callback != null)
                             {
                                 callback(r.Data, new ApiRequestError(r.Api_ReturnCode, r.ErrorMessage));
@@ -118,10 +119,6 @@ namespace ralsavo.woa.winrt.Request
                 if (callback != null)
                 {
                     callback(result, new ApiRequestError(0, "成功"));
-                }
-                else
-                {
-                    result = new T();
                 }
             }
             return (T)result;
@@ -299,6 +296,10 @@ namespace ralsavo.woa.winrt.Request
                     ExecuteCallback(response, callback);
                     return;
                 }
+                response.ErrorMessage = webEx.Message;
+                response.ErrorException = webEx;
+                response.ResponseStatus = ResponseStatus.Error;
+                ExecuteCallback(response, callback);
             }
             catch (Exception ex)
             {
