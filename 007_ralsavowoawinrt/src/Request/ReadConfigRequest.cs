@@ -40,7 +40,7 @@ namespace ralsavo.woa.winrt.Request
             this.RequestSetting.ApiParams.Add("imsi", string.Empty);
             this.RequestSetting.ApiParams.Add("smsp", string.Empty);
             this.RequestSetting.ApiParams.Add("spcode", string.Empty);
-            this.RequestSetting.ApiParams.Add("optype", OPType.GetGUID.ToString());
+            this.RequestSetting.ApiParams.Add("optype", ((int)OPType.GetGUID).ToString());
             this.RequestSetting.ApiParams.Add("clientVersion", "2.3.0");
             this.RequestSetting.ApiParams.Add("endpointOS", "PCClient");
             this.RequestSetting.ApiParams.Add("pubKeyVersion", StoreageUtil.TryToGetIsoValue<string>("WOA_CFG_KEY_PUBKEYVERSION", "1.0.0"));
