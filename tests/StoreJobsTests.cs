@@ -179,12 +179,52 @@ namespace ZalnoVel.Tests
         }
 
         [Fact]
+        public void AReservedBookWithALongerIdLeavesTheShelfBookItContainsSynced()
+        {
+            var reserved = new Book { RpId = 21, BookId = 1001, BookName = "reserved", IsReserved = true };
+            DBService.UpdateTable(reserved);
+            try
+            {
+                string sdid = SyncedShelf("beside-reserved");
+                Assert.NotNull(DBService.UserUBook(sdid, 1, 1001));
+            }
+            finally
+            {
+                reserved.IsReserved = false;
+                DBService.UpdateTable(reserved);
+            }
+        }
+
+        [Fact]
         public void SyncBookDownloadsTheFreeChaptersAndOnlyThoseAreReadable()
         {
             string sdid = SyncedShelf("downloader");
             SyncBook(1, 1001, sdid);
             Assert.Equal(server.Catalogue.Book(1, 1001).Chapter(2).Text, Read(sdid, 1, 1001, 2));
             Assert.Null(Read(sdid, 1, 1001, 3, -3));
+        }
+
+        [Fact]
+        public void AFailedRedownloadKeepsTheChapterOnDisk()
+        {
+            string sdid = SyncedShelf("redownloader");
+            SyncBook(1, 1001, sdid);
+            CatalogueBook book = server.Catalogue.Book(1, 1001);
+            CatalogueChapter chapter = book.Chapter(2);
+            book.Chapters.Remove(chapter);
+            try
+            {
+                var download = new DownloadChapters(new System.Collections.Generic.List<Chapter> { DBService.BookChapter(1, 1001, 2) }, BOOK_FORMAT.TXT);
+                bool? succeeded = null;
+                download.ChapterDownloadEnded += (s, a) => succeeded = ((ChapterDownloadResult)a.Result).IsSuccess;
+                Run(download);
+                Assert.False(succeeded);
+            }
+            finally
+            {
+                book.Chapters.Insert(1, chapter);
+            }
+            Assert.Equal(chapter.Text, Read(sdid, 1, 1001, 2));
         }
 
         [Fact]
