@@ -2,7 +2,7 @@
 // reaches at 192.168.250.2:8080 over the device's USB network adapter), written for this project.
 // It answers on 127.0.0.1 what the program asks of the device, and keeps what is uploaded in a
 // storage folder:
-//   GET  /hello        the device probe (005 Misc), which needs only the connect; {"retcode":0}
+//   GET  /hello        the device probe (ZalnoVelCommon Misc), which needs only the connect; {"retcode":0}
 //   GET  /deviceinfo   {"retcode":0,"data":{"sn":"..."}} (FeedbackWindow); the serial number is
 //                      made at the first ask and kept in the file "sn" of the folder
 //   POST /books        one multipart/form-data file part (UploadPrivateBook), stored in books/;

@@ -20,14 +20,14 @@ namespace ZalnoVelServer
     public static class DeviceCertificate
     {
         /// <summary>
-        /// The password the client opens the PFX with (002 APIWorks/DeviceRegist.cs).
+        /// The password the client opens the PFX with (ZalnoVelBizService APIWorks/DeviceRegist.cs).
         /// </summary>
         public const string PfxPassword = "PFX_PASSWORD_PLACEHOLDER";
 
         private static readonly SecureRandom Random = new SecureRandom();
 
         /// <summary>
-        /// A PFX whose subject the client reads by position (005 X509Cert.ParsePfx): app id,
+        /// A PFX whose subject the client reads by position (ZalnoVelCommon X509Cert.ParsePfx): app id,
         /// device type, then the serial number's second and first halves.
         /// </summary>
         public static byte[] Issue(string appId, string deviceType, string sn, out X509Certificate certificate)

@@ -1,6 +1,6 @@
 /*
  * The passport (account sign-in) stand-in, part of ZalnoVelServer, written for this project from
- * the requests the passport SDK (007) sends to its base address, here Url + "woa":
+ * the requests the passport SDK (ralsavowoawinrt) sends to its base address, here Url + "woa":
  * config/obtain.shtm hands the client a GUID; passport/login.shtm signs an account of the
  * catalogue's "accounts" in with its password (RequestCode 201). An account marked with a second
  * step is then asked for it (Result "fail", ResultCode 3000, AuthenState 1 random code, 2

@@ -1,6 +1,6 @@
 /*
  * The push server stand-in, part of ZalnoVelServer, written for this project from what
- * PushService and PushWebSocket (002) do: the client opens
+ * PushService and PushWebSocket (ZalnoVelBizService) do: the client opens
  * ws://host:port/websocket?text=..&bmsg=<largest tag it has>&token=<its store token>&... The
  * WebSocket handshake (RFC 6455) is answered over a TcpListener, as Mono's HttpListener cannot
  * accept WebSockets. Each message the store's state produces (a sign-in coupon, a new chapter of

@@ -1,6 +1,6 @@
 /*
  * The statistics receiver stand-in, part of ZalnoVelServer, written for this project from what
- * ClientInfoUpload and ClientConnectRegister (002) send: GET /data/receive?st_id=..&data=.., data
+ * ClientInfoUpload and ClientConnectRegister (ZalnoVelBizService) send: GET /data/receive?st_id=..&data=.., data
  * being the report's "key=value&..." text RSA-encrypted (PKCS#1 v1.5, one 128-byte block per 117
  * bytes) with the statistics key, as hex. It decrypts with keys/statistics-private.xml beside the
  * exe (stubs/keys) and keeps each report in memory.

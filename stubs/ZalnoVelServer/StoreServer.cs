@@ -1,6 +1,6 @@
 /*
  * ZalnoVelServer - a stand-in for the book store's API server, written for this project from the
- * requests the client (003 QualarelApi) sends and the entities it reads. It answers the methods
+ * requests the client (QualarelApi) sends and the entities it reads. It answers the methods
  * the program's works call, serves the chapter packages and covers it hands out addresses for,
  * reads what it sells from store/catalogue.json and keeps each user's state in memory.
  *
