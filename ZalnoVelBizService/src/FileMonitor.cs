@@ -48,12 +48,12 @@ namespace ZalnoVel.BizService
         /// <summary>
         /// 为新增的书架目录添加FileSystemWatcher进行监听
         /// </summary>
-        /// <param name="fileDictionary"></param>
-        public void AddFileSystemWatcher(String fileDictionary)
+        /// <param name="directory"></param>
+        public void AddFileSystemWatcher(String directory)
         {
             // Only one watcher is kept per directory, so adding the same directory again is
             // ignored.
-            if (fileWatchersDic.Keys.Contains(fileDictionary))
+            if (fileWatchersDic.Keys.Contains(directory))
             {
                 return;
             }
@@ -68,14 +68,14 @@ namespace ZalnoVel.BizService
             fileSystemWatcher.Renamed += fileSystemWatcher_Renamed;
             // The notification buffer is 16 × 1024 = 16384 bytes.
             fileSystemWatcher.InternalBufferSize = 16 * 1024;//设置通知缓冲区的大小（以字节为单位）
-            fileSystemWatcher.Path = fileDictionary;
+            fileSystemWatcher.Path = directory;
             // Only files directly inside the directory are watched; files in subfolders raise no
             // events.
             fileSystemWatcher.IncludeSubdirectories = false;//一级目录下的文件组织方式
             fileSystemWatcher.EnableRaisingEvents = true;
 
             //记录目录-FileSystemWatcher
-            fileWatchersDic[fileDictionary]=fileSystemWatcher;
+            fileWatchersDic[directory]=fileSystemWatcher;
             // The list is what Suspend, Resume and Stop iterate over, so every new watcher must be
             // added here as well as to the dictionary.
             m_arrFileWatchers.Add(fileSystemWatcher);

@@ -120,14 +120,14 @@ namespace ZalnoVel.BizService.APIWorks
                         return false;
                     }
 
-                    Book_SyncBookList book_syncjsoninterface = new Book_SyncBookList(isb.ToString());
-                    book_syncjsoninterface.setNeedAuthInfo(true);
+                    Book_SyncBookList syncRequest = new Book_SyncBookList(isb.ToString());
+                    syncRequest.setNeedAuthInfo(true);
 
-                    Context.FillResponse(book_syncjsoninterface);
-                    Api_List_BookUpdateInfo resp_list = book_syncjsoninterface.GetResponse();
+                    Context.FillResponse(syncRequest);
+                    Api_List_BookUpdateInfo resp_list = syncRequest.GetResponse();
                     if (resp_list == null)
                     {
-                        GlobalTrace.CommonLog.Error("CheckUpdates.cs:Book_SyncBookList失败，原因：" + book_syncjsoninterface.GetReturnCode() + "|" + book_syncjsoninterface.GetReturnMessage());
+                        GlobalTrace.CommonLog.Error("CheckUpdates.cs:Book_SyncBookList失败，原因：" + syncRequest.GetReturnCode() + "|" + syncRequest.GetReturnMessage());
                         // A failed chunk is skipped; i has already advanced, so its books are not
                         // retried in this run.
                         continue;

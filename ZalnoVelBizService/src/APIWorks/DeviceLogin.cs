@@ -202,10 +202,10 @@ namespace ZalnoVel.BizService.APIWorks
 
 				if (!string.IsNullOrEmpty(SDID))
 				{
-					User binUser = DBService.FetchUserBySDID(SDID);
+					User localUser = DBService.FetchUserBySDID(SDID);
 					// A missing or unbound local user is bound using AuthToken. An already bound
 					// user logs in with its SDID.
-					if (binUser == null || !binUser.IsBinded)
+					if (localUser == null || !localUser.IsBinded)
 					{
 						if (!BindDevice())
 						{

@@ -237,21 +237,21 @@ namespace ZalnoVel.BizService.APIWorks
                 // stream is closed.
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    using (Stream outStream = response.GetResponseStream())
+                    using (Stream responseStream = response.GetResponseStream())
                     {
-                        using (Stream inStream = File.Open(tempFile, FileMode.Create, FileAccess.Write))
+                        using (Stream fileStream = File.Open(tempFile, FileMode.Create, FileAccess.Write))
                         {
                             //  Write bytes.
                             int bytesSize;
                             byte[] downloadBuffer = new byte[BufferSize];
-                            while ((bytesSize = outStream.Read(downloadBuffer, 0, BufferSize)) != 0)
+                            while ((bytesSize = responseStream.Read(downloadBuffer, 0, BufferSize)) != 0)
                             {
-                                inStream.Write(downloadBuffer, 0, bytesSize);
+                                fileStream.Write(downloadBuffer, 0, bytesSize);
                                 ms.Write(downloadBuffer, 0, bytesSize);
                             }
                             //  Flush and Close.
                         }
-                        outStream.Close();
+                        responseStream.Close();
                     }
                     bResult = true;
                     // With no stored hash the check is skipped and the download counts as valid.

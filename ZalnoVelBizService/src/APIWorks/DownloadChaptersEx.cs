@@ -59,16 +59,16 @@ namespace ZalnoVel.BizService.APIWorks
                     sb.Length -= 1;
                 }
 
-                Book_GetAuthorize update = new Book_GetAuthorize(RpId, BookId);
+                Book_GetAuthorize authorizeRequest = new Book_GetAuthorize(RpId, BookId);
 
-                update.setChapterIds(sb.ToString());
+                authorizeRequest.setChapterIds(sb.ToString());
 
                 #region 添加请求参数
 
-                BaseRequest.Context.FillResponse(update);
+                BaseRequest.Context.FillResponse(authorizeRequest);
                 #endregion
 
-                Api_List_Authorize response = update.GetResponse();
+                Api_List_Authorize response = authorizeRequest.GetResponse();
                 // A null response marks the work as failed but still returns true, and no keys are
                 // saved.
                 if (response == null)

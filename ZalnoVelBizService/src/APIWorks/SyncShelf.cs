@@ -202,8 +202,8 @@ namespace ZalnoVel.BizService.APIWorks
 
 				// The stored shelf tag advances only after details are fetched, so a run that dies
 				// earlier will request the same changes again.
-				GetBookDetails getDetailsProxy = new GetBookDetails(books, SDID);
-				getDetailsProxy.Ended += (s, a) =>
+				GetBookDetails detailsWork = new GetBookDetails(books, SDID);
+				detailsWork.Ended += (s, a) =>
 				{
                     //设置案更新时间标签
                     user = DBService.FetchUserBySDID(SDID);
@@ -211,7 +211,7 @@ namespace ZalnoVel.BizService.APIWorks
                     DBService.UpdateCurrentUser(user);
                 };
                 //异步获取书籍详细信息
-				ThreadPoolUtils.AddToCommon(getDetailsProxy);
+				ThreadPoolUtils.AddToCommon(detailsWork);
             }
             return true;
         }
@@ -273,11 +273,11 @@ namespace ZalnoVel.BizService.APIWorks
             }
 
             //2.遍历网络书架列表，检测第一次更新下是否有书籍误删
-            foreach (BizModel.Entity.Book removeBook in networkBooks)
+            foreach (BizModel.Entity.Book networkBook in networkBooks)
             {
-                string rpidBookId = removeBook.RpId + "_" + removeBook.BookId;
+                string rpidBookId = networkBook.RpId + "_" + networkBook.BookId;
                 //第一次更新时。
-                if (removeBook.IsDeleted)
+                if (networkBook.IsDeleted)
                 {
                     // On a first sync a server-side deletion is applied only to reserved books, so
                     // books added offline before the first login are not removed.
@@ -287,40 +287,40 @@ namespace ZalnoVel.BizService.APIWorks
                         {
                             _result.RemovedBooks = new List<BookExt>();
                         }
-                        var bookExt = DBService.UBookExt(SDID, removeBook.RpId, removeBook.BookId);
+                        var bookExt = DBService.UBookExt(SDID, networkBook.RpId, networkBook.BookId);
                         if (bookExt != null)
                         {
                             _result.RemovedBooks.Add(bookExt);
                         }
 
-                        DBService.RemoveUserBook(SDID, removeBook.RpId, removeBook.BookId);
-                        SyncWorkQueue.SyncWorksSingleton.RemoveFromQueue(removeBook.RpId, removeBook.BookId, SDID);
-                        GlobalTrace.CommonLog.Info("SyncShelf.cs/CheckShelfBooksChanged(): 删除书籍" + removeBook.BookName + "_" + removeBook.RpId + "_" + removeBook.BookId);
+                        DBService.RemoveUserBook(SDID, networkBook.RpId, networkBook.BookId);
+                        SyncWorkQueue.SyncWorksSingleton.RemoveFromQueue(networkBook.RpId, networkBook.BookId, SDID);
+                        GlobalTrace.CommonLog.Info("SyncShelf.cs/CheckShelfBooksChanged(): 删除书籍" + networkBook.BookName + "_" + networkBook.RpId + "_" + networkBook.BookId);
                     }
-                    removeBooks.Add(removeBook);
+                    removeBooks.Add(networkBook);
                 }
-                else if (removeBook.BookFormat != (uint)BOOK_FORMAT.TXT)
+                else if (networkBook.BookFormat != (uint)BOOK_FORMAT.TXT)
                 {
-                    removeBooks.Add(removeBook);
+                    removeBooks.Add(networkBook);
                 }
-                else if (removeBook.AuditStatus == -1)
+                else if (networkBook.AuditStatus == -1)
                 {
                     if (_result.RemovedBooks == null)
                     {
                         _result.RemovedBooks = new List<BookExt>();
                     }
-                    var bookExt = DBService.UBookExt(SDID, removeBook.RpId, removeBook.BookId);
+                    var bookExt = DBService.UBookExt(SDID, networkBook.RpId, networkBook.BookId);
                     if (bookExt != null)
                     {
                         _result.RemovedBooks.Add(bookExt);
                     }
-                    DBService.RemoveUserBook(SDID, removeBook.RpId, removeBook.BookId);
-                    SyncWorkQueue.SyncWorksSingleton.RemoveFromQueue(removeBook.RpId, removeBook.BookId, SDID);
-                    removeBooks.Add(removeBook);
+                    DBService.RemoveUserBook(SDID, networkBook.RpId, networkBook.BookId);
+                    SyncWorkQueue.SyncWorksSingleton.RemoveFromQueue(networkBook.RpId, networkBook.BookId, SDID);
+                    removeBooks.Add(networkBook);
                 }
                 else if (("," + reservedBookIds).Contains("," + rpidBookId + ","))
                 {
-                    removeBooks.Add(removeBook);
+                    removeBooks.Add(networkBook);
                 }
             }
 

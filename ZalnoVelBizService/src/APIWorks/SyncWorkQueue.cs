@@ -210,7 +210,7 @@ namespace ZalnoVel.BizService.APIWorks
                             return;
                         }
                     }
-                    Queue<SyncBook> topWorks = new Queue<SyncBook>();
+                    Queue<SyncBook> otherWorks = new Queue<SyncBook>();
                     Int32 count = waitingQueue.Count;
                     for (Int32 i = 0; i < count; i++)
                     {
@@ -219,18 +219,18 @@ namespace ZalnoVel.BizService.APIWorks
                         {
                             GlobalTrace.CommonLog.Info("SyncWorkQueue.cs/MoveUpWork():" + workInQueue.BookName + " SyncBook任务移至等待队列队首。");
                             // The matching book is enqueued while the queue is still being
-                            // drained, so it ends up ahead of the books collected in topWorks.
+                            // drained, so it ends up ahead of the books collected in otherWorks.
                             waitingQueue.Enqueue(workInQueue);
                             continue;
                         }
                         else
                         {
-                            topWorks.Enqueue(workInQueue);
+                            otherWorks.Enqueue(workInQueue);
                         }
                     }
-                    while (topWorks.Count > 0)
+                    while (otherWorks.Count > 0)
                     {
-                        waitingQueue.Enqueue(topWorks.Dequeue());
+                        waitingQueue.Enqueue(otherWorks.Dequeue());
                     }
                 }
             }

@@ -909,9 +909,9 @@ namespace ZalnoVel.BizService.DataBase
             }
             // Local chapters are indexed by ChapterId. Any that remain in idmap after matching the
             // server list are deleted, so the local list ends as exactly the server's chapter set.
-            ICollection<Chapter> lchs = BookChapters(rpId, bookId);
+            ICollection<Chapter> localChapters = BookChapters(rpId, bookId);
             IDictionary<int, Chapter> idmap = new Dictionary<int, Chapter>();
-            foreach (Chapter o in lchs)
+            foreach (Chapter o in localChapters)
             {
                 idmap[o.ChapterId] = o;
             }
@@ -949,10 +949,10 @@ namespace ZalnoVel.BizService.DataBase
             {
                 //用户章节的更新
 
-                ICollection<UserChapter> userId = BookUserChapters(sdid, rpId, bookId);
+                ICollection<UserChapter> userChapters = BookUserChapters(sdid, rpId, bookId);
                 UserChapter uc;
                 IDictionary<int, UserChapter> ucIdmap = new Dictionary<int, UserChapter>();
-                foreach (UserChapter o in userId)
+                foreach (UserChapter o in userChapters)
                 {
                     ucIdmap[o.ChapterID] = o;
                 }
@@ -1061,20 +1061,20 @@ namespace ZalnoVel.BizService.DataBase
             {
                 IList<Chapter> updates = new List<Chapter>();
                 //将url,key信息转储至Chapter
-                Chapter cpr;
+                Chapter localChapter;
                 foreach (ChapterDownloadInfo info in infoes)
                 {
                     bool needUpdate;
                     if (idmap.ContainsKey(info.ChapterId))
                     {
-                        cpr = idmap[info.ChapterId];
+                        localChapter = idmap[info.ChapterId];
                         needUpdate = false;
                         ChapterDownloadInfo tmpInfo = new ChapterDownloadInfo()
                         {
-                            DecryptKey = cpr.DecryptKey,
-                            SnbHash = cpr.SnbHash,
-                            ChapterId = cpr.ChapterId,
-                            DownURL = cpr.DownloadUrl,
+                            DecryptKey = localChapter.DecryptKey,
+                            SnbHash = localChapter.SnbHash,
+                            ChapterId = localChapter.ChapterId,
+                            DownURL = localChapter.DownloadUrl,
                         };
                         // Compares the stored url, key and hash with the server values through
                         // ChapterDownloadInfo.Equals. Only a difference marks the chapter for
@@ -1082,20 +1082,20 @@ namespace ZalnoVel.BizService.DataBase
                         if (!tmpInfo.Equals(info))
                         {
                             needUpdate = true;
-                            cpr.DownloadUrl = info.DownURL;
-                            cpr.DecryptKey = info.DecryptKey;
-                            cpr.SnbHash = info.SnbHash;
+                            localChapter.DownloadUrl = info.DownURL;
+                            localChapter.DecryptKey = info.DecryptKey;
+                            localChapter.SnbHash = info.SnbHash;
                         }
-                        string snbPath = CommonUtils.GenSnbPath(cpr.RpID, cpr.BookId, cpr.ChapterId);
-                        if (!snbPath.Equals(cpr.SNBPath))
+                        string snbPath = CommonUtils.GenSnbPath(localChapter.RpID, localChapter.BookId, localChapter.ChapterId);
+                        if (!snbPath.Equals(localChapter.SNBPath))
                         {
                             needUpdate = true;
 
-                            cpr.SNBPath = snbPath;
+                            localChapter.SNBPath = snbPath;
                         }
                         if (needUpdate)
                         {
-                            updates.Add(cpr);
+                            updates.Add(localChapter);
                         }
 
                     }
@@ -1708,11 +1708,11 @@ namespace ZalnoVel.BizService.DataBase
             }
         }
 
-        public static ICollection<Bookmark_LocalText> FetchAllBookmarks_LocalText(string p)
+        public static ICollection<Bookmark_LocalText> FetchAllBookmarks_LocalText(string filePath)
         {
             string whereCtl = " s_filepath = ?";
             IList<object> param = new List<object>();
-            param.Add(p);
+            param.Add(filePath);
             return DBUtils.Fetch<Bookmark_LocalText>(whereCtl, param);
         }
 
@@ -1790,7 +1790,7 @@ namespace ZalnoVel.BizService.DataBase
                 code2Coupon.Add(coupon.CouponCode, coupon);
             }
             {
-                ICollection<Coupon> snew = new List<Coupon>();
+                ICollection<Coupon> newCoupons = new List<Coupon>();
                 foreach (Coupon coupon in coupons)
                 {
                     // Only coupons with unseen codes are stored, and they are flagged New.
@@ -1798,11 +1798,11 @@ namespace ZalnoVel.BizService.DataBase
                     if (!code2Coupon.ContainsKey(coupon.CouponCode))
                     {
                         coupon.New = true;
-                        snew.Add(coupon);
+                        newCoupons.Add(coupon);
                     }
                 }
-                DBUtils.BatchAdd<Coupon>(snew);
-                return snew;
+                DBUtils.BatchAdd<Coupon>(newCoupons);
+                return newCoupons;
             }
         }
 

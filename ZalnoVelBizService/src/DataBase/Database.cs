@@ -577,10 +577,10 @@ namespace ZalnoVel.BizService.DataBase
 		
 		private void ParseToInstance(Table table, Statement stmt, TableBase entity)
 		{
-			var cls = table.Columns;
-			for (int i = 0 ;i < cls.Count();i ++ )
+			var columns = table.Columns;
+			for (int i = 0 ;i < columns.Count();i ++ )
 			{
-				Column column = cls[i];
+				Column column = columns[i];
 				System.Type columnType = column.ColumnType;
 				
 				if (columnType.Equals(SqlType.INT))

@@ -42,11 +42,11 @@ namespace ZalnoVel.BizService.Native
                 do
                 {
                     comparand = onsnbConvtProgressEvent;
-                    EventHandler<SnbConvtEventArgs> handler2 = (EventHandler<SnbConvtEventArgs>)Delegate.Combine(comparand, value);
+                    EventHandler<SnbConvtEventArgs> newHandlers = (EventHandler<SnbConvtEventArgs>)Delegate.Combine(comparand, value);
                     // Lock-free add: if another thread replaced the handler list since it was
                     // read, CompareExchange returns that newer list and the loop retries with it,
                     // so no subscription is lost.
-                    onsnbConvtProgressEvent = System.Threading.Interlocked.CompareExchange<EventHandler<SnbConvtEventArgs>>(ref _onsnbConvtProgressEvent, handler2, comparand);
+                    onsnbConvtProgressEvent = System.Threading.Interlocked.CompareExchange<EventHandler<SnbConvtEventArgs>>(ref _onsnbConvtProgressEvent, newHandlers, comparand);
                 }
                 while (onsnbConvtProgressEvent != comparand);
             }
@@ -59,8 +59,8 @@ namespace ZalnoVel.BizService.Native
                     comparand = onsnbConvtProgressEvent;
                     // Same retry loop as add; removing a handler that was never added leaves the
                     // list unchanged.
-                    EventHandler<SnbConvtEventArgs> handler2 = (EventHandler<SnbConvtEventArgs>)Delegate.Remove(comparand, value);
-                    onsnbConvtProgressEvent = System.Threading.Interlocked.CompareExchange<EventHandler<SnbConvtEventArgs>>(ref _onsnbConvtProgressEvent, handler2, comparand);
+                    EventHandler<SnbConvtEventArgs> newHandlers = (EventHandler<SnbConvtEventArgs>)Delegate.Remove(comparand, value);
+                    onsnbConvtProgressEvent = System.Threading.Interlocked.CompareExchange<EventHandler<SnbConvtEventArgs>>(ref _onsnbConvtProgressEvent, newHandlers, comparand);
                 }
                 while (onsnbConvtProgressEvent != comparand);
             }

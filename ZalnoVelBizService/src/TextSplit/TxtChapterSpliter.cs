@@ -122,7 +122,7 @@ namespace ZalnoVel.BizService.TextSplit
             #endregion
 
             string strLine = string.Empty;
-            int prevPartLineCounter = 0;
+            int chapterStartLine = 0;
             int lineNumber = 0;
 
             using (StreamReader sr = FileReader.OpenFile(sourceFile, Encoding.Default))
@@ -154,7 +154,7 @@ namespace ZalnoVel.BizService.TextSplit
                                         EndLineNumber = lineNumber > 0 ? lineNumber - 1 : 0,
                                         ChapterId = chapterList.Count
                                     };
-                                prevPartLineCounter = lineNumber;
+                                chapterStartLine = lineNumber;
                                 chapterList.Add(info);
                             }
                             chapterName = tempChapterName;
@@ -172,13 +172,13 @@ namespace ZalnoVel.BizService.TextSplit
                                 SplitedChapterInfo info = new SplitedChapterInfo()
                                 {
                                     ChapterName = chapterName,
-                                    StartLineNumber = prevPartLineCounter,
+                                    StartLineNumber = chapterStartLine,
                                     EndLineNumber = lineNumber > 0 ? lineNumber - 1 : 0,
                                     ChapterId = chapterList.Count
                                 };
                                 chapterList.Add(info);
                                 chapterName = tempChapterName;
-                                prevPartLineCounter = lineNumber;
+                                chapterStartLine = lineNumber;
                             }
                         }
                     }
@@ -188,7 +188,7 @@ namespace ZalnoVel.BizService.TextSplit
                 SplitedChapterInfo lastInfo = new SplitedChapterInfo()
                 {
                     ChapterName = chapterName,
-                    StartLineNumber = prevPartLineCounter,
+                    StartLineNumber = chapterStartLine,
                     EndLineNumber = lineNumber > 0 ? lineNumber - 1 : 0,
                     ChapterId = chapterList.Count
                 };

@@ -93,7 +93,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
         {
             string[] oldVersion = oldFileVersion.Split('.');
             string[] newVersion = newFileVersion.Split('.');
-            int templen = (oldVersion.Length < newVersion.Length) ? newVersion.Length : oldVersion.Length;
+            int maxLength = (oldVersion.Length < newVersion.Length) ? newVersion.Length : oldVersion.Length;
 
             var odVerLists = new List<string>();
             var newVerLists = new List<string>();
@@ -104,7 +104,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 odVerLists.Add(oldVersion[i]);
             }
 
-            for (; i < templen; i++)
+            for (; i < maxLength; i++)
             {
                 odVerLists.Add("0");
             }
@@ -115,12 +115,12 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 newVerLists.Add(newVersion[i]);
             }
 
-            for (; i < templen; i++)
+            for (; i < maxLength; i++)
             {
                 newVerLists.Add("0");
             }
 
-            for (i = 0; i < templen; ++i)
+            for (i = 0; i < maxLength; ++i)
             {
                 if (int.Parse(newVerLists[i]) != int.Parse(odVerLists[i]))
                 {

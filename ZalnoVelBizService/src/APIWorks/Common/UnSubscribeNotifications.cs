@@ -59,8 +59,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
             Book_GetSubscribedBooks reqGetSubBooks = new Book_GetSubscribedBooks();
             Context.FillResponse(reqGetSubBooks);
             var ret = reqGetSubBooks.GetResponse();
-            // Despite the name, these are the ids to remove.
-            var addedIds = RemovedBookIds.Split(',');
+            var removedIds = RemovedBookIds.Split(',');
 
             var bookIds = new StringBuilder();
             if (ret != null)
@@ -78,7 +77,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
             
 
             string allIds = bookIds.ToString();
-            foreach (var aId in addedIds)
+            foreach (var aId in removedIds)
             {
                 // Ids are compared whole, so a shorter id inside a longer subscribed one is not
                 // cancelled with it.
