@@ -35,7 +35,7 @@ namespace ZalnoVel.BizService.APIWorks
             }
 
             string sdid = ApiPoolData.Instance.SDID;
-            int fm = (int)ZalnoVel.BizService.DataBase.DBService.FetchBookByBizPK(RpId, BookId).BookFormat;
+            int fm = ZalnoVel.BizService.DataBase.DBService.FetchBookByBizPK(RpId, BookId).BookFormat;
             // The download inherits this work's priority below, keeping it in step with the
             // caller's request.
             OrderDownloadMultiChapter downloadWork = new OrderDownloadMultiChapter(sdid, RpId, BookId, (BizModel.Entity.BOOK_FORMAT)fm, Chapters);

@@ -25,7 +25,7 @@ namespace ZalnoVel.BizService.APIWorks
             //get book format
             string sdid = ApiPoolData.Instance.SDID;
             // Assumes the book is already in the local database; a missing row would throw here.
-            int fm = (int)ZalnoVel.BizService.DataBase.DBService.FetchBookByBizPK(RpId, BookId).BookFormat;
+            int fm = ZalnoVel.BizService.DataBase.DBService.FetchBookByBizPK(RpId, BookId).BookFormat;
             OrderDownloadWholeBook downloadWork = new OrderDownloadWholeBook(sdid, RpId, BookId, ReadingChapter, (BizModel.Entity.BOOK_FORMAT)fm);
             if (SpecEnded != null)
             {

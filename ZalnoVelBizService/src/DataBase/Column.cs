@@ -27,8 +27,7 @@ namespace ZalnoVel.BizService.DataBase
 			// Only the types that SqlType accepts may be set; any other type throws, which stops
 			// the table from being parsed.
 			set{
-				var isValid = SqlType.IsValid(value);
-				if (!isValid)
+				if (!SqlType.IsValid(value))
 				{
 					throw new Exception("Sql 字段类型必须是" + typeof(SqlType).FullName + "的类型之一");
 				}

@@ -96,7 +96,7 @@ namespace ZalnoVel.BizService.DataBase
         {
             // The settings-style tables keep their single row at id 1. When it is missing, a
             // default instance from GetTable is inserted.
-            TableBase table = (TableBase)DBUtils.FetchById<T>(1);
+            TableBase table = DBUtils.FetchById<T>(1);
             if (table == null)
             {
                 table = DBUtils.GetTable<T>().Instance;
@@ -291,8 +291,7 @@ namespace ZalnoVel.BizService.DataBase
             IList<object> param = new List<object>();
             param.Add(_bookId);
             param.Add(_rpId);
-            int count = DBUtils.Count<Book>(whereCtl, param);
-            return count > 0 ? true : false;
+            return DBUtils.Count<Book>(whereCtl, param) > 0;
         }
 
         /// <summary>
@@ -1588,14 +1587,12 @@ namespace ZalnoVel.BizService.DataBase
         /// <returns></returns>
         public static SystemX GetSystem()
         {
-            SystemX result = DBUtils.FetchById<SystemX>(1);
-            return result;
+            return DBUtils.FetchById<SystemX>(1);
         }
 
         public static SystemExt GetSystemExt()
         {
-            SystemExt result = DBUtils.FetchById<SystemExt>(1);
-            return result;
+            return DBUtils.FetchById<SystemExt>(1);
         }
 
         public static int AddBookmark(string sdid, int rpid, int bookid, int chapterId, string excerpt, string chapterName, int offset, string readTheme, int linenum, int countnum)

@@ -430,8 +430,7 @@ namespace ZalnoVel.BizService.DataBase
 				}
 				else
 				{
-					var stmt = _dbEngine.PrepareStatement(sql);
-					return stmt;	
+					return _dbEngine.PrepareStatement(sql);
 				}	
 			}
 		}
@@ -467,7 +466,7 @@ namespace ZalnoVel.BizService.DataBase
 			int returnId = -1;
 			if (retVal)
 			{
-				returnId = (int)Convert.ToInt64(_dbEngine.LastInsertRowId);
+				returnId = (int)_dbEngine.LastInsertRowId;
 			}
 			
 			if (!ClearBindingsAndSave(sql,stmt))
@@ -492,7 +491,7 @@ namespace ZalnoVel.BizService.DataBase
 			bool ret = true;
 			foreach(T t in entities)
 			{
-				var entity = (TableBase)t;
+				TableBase entity = t;
 				var stmt = GetPreparedStatement(sql);
 				BindInstance(stmt, table, entity);
 				
@@ -553,7 +552,7 @@ namespace ZalnoVel.BizService.DataBase
 			{
 				// A new entity comes from table.Instance; a missing row returns null, or
 				// default(T).
-				instance = table.Instance as TableBase;
+				instance = table.Instance;
 				ParseToInstance(table, stmt , instance);
 			}
 			
@@ -655,7 +654,7 @@ namespace ZalnoVel.BizService.DataBase
 			bool ret = true;
 			foreach(T t in entities)
 			{
-				var entity = (TableBase)t;
+				TableBase entity = t;
 				var stmt = GetPreparedStatement(sql);
 				BindInstance(stmt, table, entity);
 
@@ -725,7 +724,7 @@ namespace ZalnoVel.BizService.DataBase
 			
 			foreach (T t in entities)
 			{
-				var entity = (TableBase)t;
+				TableBase entity = t;
 				var stmt = GetPreparedStatement(sql);
 				// The key is the only parameter of the DELETE, so it is bound at index 1.
 				stmt.BindParamInt(1,entity.Id);
@@ -812,7 +811,7 @@ namespace ZalnoVel.BizService.DataBase
 			
 			while(hasRow)
 			{
-				var instance = table.Instance as TableBase;
+				var instance = table.Instance;
 				ParseToInstance(table, stmt, instance);
 				instances.Add((T)instance);
 				hasRow = stmt.GetNextRow();

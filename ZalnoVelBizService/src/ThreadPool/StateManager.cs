@@ -323,13 +323,12 @@ namespace ZalnoVel.BizService.ThreadPool
             {
                 Status = success ? WorkStatus.SUCCESS : WorkStatus.FAILED
             };
-            var result = new SyncBookResult()
+            args.Result = new SyncBookResult()
             {
                 SubmitBySyncShelf = submitBySyncShelf,
                 RpId = rpId,
                 BookId = bookId
             };
-            args.Result = result;
             if (BookSyncEnded != null)
             {
                 BookSyncEnded(this, args);

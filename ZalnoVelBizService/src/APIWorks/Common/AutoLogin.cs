@@ -99,9 +99,8 @@ namespace ZalnoVel.BizService.APIWorks.Common
                     ApiPoolData.Instance.SDID = response.sdid;
                     ApiPoolData.Instance.UserID = response.oauserid;
 
-                    Type t = typeof(BizModel.Entity.User);
                     // Saves the login reply into the User table.
-                    DBService.CopyMsgToTable(response, t);
+                    DBService.CopyMsgToTable(response, typeof(BizModel.Entity.User));
 
                     CheckCoupon(response.extension);
 

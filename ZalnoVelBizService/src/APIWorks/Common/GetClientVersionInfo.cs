@@ -27,8 +27,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
             {
                 // On any failure the version falls back to "1.0.0", so the update request is still
                 // sent.
-                string fileVersionTemp = Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
-                fileVersion = fileVersionTemp;
+                fileVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
             }
             catch (Exception) { }
 

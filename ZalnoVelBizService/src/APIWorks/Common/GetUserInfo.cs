@@ -37,8 +37,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 {
                     ApiPoolData.Instance.NickName = resp.nickname;
                     ApiPoolData.Instance.Balance = resp.balance;
-                    var type = typeof(User);
-                    DBService.CopyMsgToTable<Api_UserbaseInfo>(resp, type, null, null);
+                    DBService.CopyMsgToTable<Api_UserbaseInfo>(resp, typeof(User), null, null);
                     Args.Status = WorkStatus.SUCCESS;
                     return true;
                 }

@@ -89,8 +89,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 return false;
             }
             user.IsBinded = false;
-            bool retFlag = DBService.UpdateTable<User>(user);
-            if (!retFlag)
+            if (!DBService.UpdateTable<User>(user))
             {
                 Args.Status = WorkStatus.FAILURE;
                 return false;
