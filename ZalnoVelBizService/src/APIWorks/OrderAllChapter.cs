@@ -60,7 +60,7 @@ namespace ZalnoVel.BizService.APIWorks
                 result.Succeed = false;
                 // Error code 300001 gets a whole-book specific message; every other failure passes
                 // the server's message through.
-                if (request_order.HandleError() == 300001)
+                if (request_order.HandleError() == ApiCode.ORDER_BALANCE_LOW)
                 {
                     result.FailedInfo = StringUtils.GetStringByID("SID_ORDER_NOT_ENOUGH_FOR_WHOLE");
                 }
@@ -99,7 +99,7 @@ namespace ZalnoVel.BizService.APIWorks
             // all four statuses, e.g. total:5, 0=2,1=1,2=2,3=0.
             DataCollectSDK.Instance.ReportWholeBookBuy(this.SDID, this.BillingType, this.RpId, this.BookId,
                 orderResult.OrderResponse != null ? orderResult.OrderResponse.item.Count : 0,
-                orderResult.OrderResponse != null ? orderResult.OrderResponse.item.Count(i => i.status == 0 || i.status == 1) : 0,
+                orderResult.OrderResponse != null ? orderResult.OrderResponse.item.Count(i => i.status == (int)ChapterOrderStatus.NO_PAY || i.status == (int)ChapterOrderStatus.HAS_PAY) : 0,
                 string.Format("code:{0};msg:{1};total:{2},chpaters status count:0={3},1={4},2={5},3={6}",
                 orderResult.Code, orderResult.Msg,
                 orderResult.OrderResponse != null ? orderResult.OrderResponse.item.Count : 0,

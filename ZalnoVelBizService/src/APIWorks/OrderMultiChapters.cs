@@ -70,7 +70,7 @@ namespace ZalnoVel.BizService.APIWorks
             Order order = ProtoConverter.ChapterOrderList_To_Order(response_order);
             // Success needs at least one chapter with status 0 or 1, the same pair the stats treat
             // as bought; the paid amount is not checked.
-            if (!order.Chpaters.Any(c => c.Status == 0 || c.Status == 1))
+            if (!order.Chpaters.Any(c => c.Status == (int)ChapterOrderStatus.NO_PAY || c.Status == (int)ChapterOrderStatus.HAS_PAY))
             {
                 result.Succeed = false;
                 result.FailedInfo = StringUtils.GetStringByID("SID_Order_PoorForAnyChapter"); 
@@ -93,7 +93,7 @@ namespace ZalnoVel.BizService.APIWorks
         private void SaveOrderStat(OrderResult result)
         {
             DataCollectSDK.Instance.ReportMultiChapterBuy(this.SDID, this.BillingType, RpId, BookId, ChapterId, ChapterNum,
-                result.OrderResponse != null ? result.OrderResponse.item.Count(i => i.status == 0 || i.status == 1) : 0,
+                result.OrderResponse != null ? result.OrderResponse.item.Count(i => i.status == (int)ChapterOrderStatus.NO_PAY || i.status == (int)ChapterOrderStatus.HAS_PAY) : 0,
                 string.Format("code:{0};msg:{1};total:{2},chpaters status count:0={3},1={4},2={5},3={6}",
                 result.Code, result.Msg,
                 result.OrderResponse != null ? result.OrderResponse.item.Count : 0,

@@ -71,10 +71,10 @@ namespace ZalnoVel.BizService.APIWorks
         {
             switch (e.Msg.Msg)
             {
-                case 2033:
+                case SnbConvertManager.WIN32_CONVERT_PROGRESS:
                     SetUploadProgress(ConvertDict[e.Msg.BookIndex], e.Msg.Progress);
                     break;
-                case 2032:
+                case SnbConvertManager.WIN32_CONVERT_DONE:
                     string tempPath = Path.Combine(GlobalUtil.GetPrivateBookPath(), string.Format("{0}[{1}]", Path.GetFileNameWithoutExtension(ConvertDict[e.Msg.BookIndex].Path), Path.GetExtension(ConvertDict[e.Msg.BookIndex].Path).Trim('.')));
                     ConvertDict[e.Msg.BookIndex].TargetPath = tempPath + ".snb";
                     SetBookStatus(ConvertDict[e.Msg.BookIndex], e.Msg.RetCode == 0 ? UploadStatus.转换完成 : UploadStatus.转换失败);
@@ -93,10 +93,10 @@ namespace ZalnoVel.BizService.APIWorks
                     
                     DeleteTempDir(tempPath);
                     break;
-                case 2034:
+                case SnbConvertManager.WIN32_CONVERT_START:
                     SetBookStatus(ConvertDict[e.Msg.BookIndex], UploadStatus.正在转换);
                     break;
-                case 2031:
+                case SnbConvertManager.WIN32_CONVERT_ALLDONE:
                     break;
             }
         }

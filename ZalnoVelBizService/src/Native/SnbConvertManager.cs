@@ -10,10 +10,10 @@ namespace ZalnoVel.BizService.Native
 {
     public class SnbConvertManager
     {
-        private const int WIN32_CONVERT_ALLDONE = 2031;
-        private const int WIN32_CONVERT_DONE = 2032;
-        private const int WIN32_CONVERT_PROGRESS = 2033;
-        private const int WIN32_CONVERT_START = 2034;
+        internal const int WIN32_CONVERT_ALLDONE = 2031;
+        internal const int WIN32_CONVERT_DONE = 2032;
+        internal const int WIN32_CONVERT_PROGRESS = 2033;
+        internal const int WIN32_CONVERT_START = 2034;
 
         Process pipeClient = null;
 

@@ -26,7 +26,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
         /// <summary>
         /// The default flag of 1 is sent unless SetFlag is called before Execute.
         /// </summary>
-        private int _flag = 1;
+        private int _flag = (int)Flag.openView;
         
         public GetCoupon(string sdid)
         {

@@ -25,7 +25,7 @@ namespace ZalnoVel.BizService.APIWorks.Common
                 Device_UpdateRsaPublicKey req = new Device_UpdateRsaPublicKey(key);
                 Context.FillResponse(req);
                 // Both a null response and a nonzero return code count as upload failure.
-                if (req.GetResponse() == null || req.GetReturnCode() != 0)
+                if (req.GetResponse() == null || req.GetReturnCode() != ApiCode.SUCCESS)
                 {
                     GlobalTrace.CommonLog.Fatal("UpdateRsaPublicKey.cs: 上传公钥失败！");
                     return false;
