@@ -63,10 +63,10 @@ namespace Qualarel.Api
         {
            // Copies the keys as they are, already lowercased by the source list. Any key already
            // present throws partway through, leaving the earlier entries added.
-           Dictionary<string,string>.Enumerator rator = ps.paramList.GetEnumerator();
-           while (rator.MoveNext())
+           Dictionary<string,string>.Enumerator enumerator = ps.paramList.GetEnumerator();
+           while (enumerator.MoveNext())
            {
-               paramList.Add(rator.Current.Key, rator.Current.Value);
+               paramList.Add(enumerator.Current.Key, enumerator.Current.Value);
            }
         }
 

@@ -143,8 +143,8 @@ namespace Qualarel.Api
         public long FillResponse(BaseRequest request)
         {
             try {
-                string url = GetParameterString(request);
-                byte[] data = GetResponse(url);
+                string body = GetParameterString(request);
+                byte[] data = GetResponse(body);
                 if (data.Length > 4) { // first 4 bytes is length
                     int a1 = data[0] >= 0 ? data[0] : data[0] + 256;
                     int a2 = data[1] >= 0 ? data[1] : data[1] + 256;

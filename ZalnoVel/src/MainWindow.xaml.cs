@@ -308,8 +308,8 @@ namespace ZalnoVel
             {
                 if (arg.Result != null)
                 {
-                    GetClientVersionInfoResult localGCVIR = arg.Result as GetClientVersionInfoResult;
-                    if (localGCVIR.isHasNewVersion)
+                    GetClientVersionInfoResult versionInfo = arg.Result as GetClientVersionInfoResult;
+                    if (versionInfo.isHasNewVersion)
                     {
                         // The update window is created on the UI thread because Ended can be
                         // raised on a pool thread. The check for an already open window is
@@ -318,7 +318,7 @@ namespace ZalnoVel
                         {
                             if (!UpdateWindow.isUpdateWindowsOpen)
                             {
-                                UpdateWindow uw = new UpdateWindow(localGCVIR);
+                                UpdateWindow uw = new UpdateWindow(versionInfo);
                                 uw.ShowWindowAnimation(true, false);
                             }
                         }));

@@ -43,7 +43,7 @@ namespace ZalnoVel.BizModel.DataModel
         /// ChapterId of the first chapter seen in the current run of one volume name. Together with
         /// lastVolumeName it forms the group key.
         /// </summary>
-        private int lastChapterId = -1;
+        private int volumeFirstChapterId = -1;
         private string lastVolumeName;
 
         /// <summary>
@@ -226,10 +226,10 @@ namespace ZalnoVel.BizModel.DataModel
             // cd must be the title row; its chapters are copied in order from OrginalCollection,
             // which still holds them.
             int index = NormalCollection.IndexOf(cd);
-            int i1 = OrginalCollection.IndexOf(cd);
+            int originalIndex = OrginalCollection.IndexOf(cd);
             for (int i = 0; i < count; i++)
             {
-                ChapterData oCd = OrginalCollection[i1 + i + 1];
+                ChapterData oCd = OrginalCollection[originalIndex + i + 1];
                 NormalCollection.Insert(index + i + 1, oCd);                                
             }
         }
@@ -371,7 +371,7 @@ namespace ZalnoVel.BizModel.DataModel
             goupCount = 0;
             isGroupTitleBefore = false;
             _posYToIndex.Clear();
-            lastChapterId = -1;
+            volumeFirstChapterId = -1;
             lastVolumeName = null;
         }
 
@@ -387,13 +387,13 @@ namespace ZalnoVel.BizModel.DataModel
             // key from its new first ChapterId.
             if (!cd.VolumeName.Equals(this.lastVolumeName))
             {
-                this.lastChapterId = cd.ChapterId;
+                this.volumeFirstChapterId = cd.ChapterId;
                 this.lastVolumeName = cd.VolumeName;
             }
             //章节目录没有卷名称，以作品目录卷名称代替上一个的章节名或章节名称
             cd.VolumeName = cd.VolumeName.Equals("") ? "作品目录" : cd.VolumeName;
             // Example: volume "Vol1" whose first chapter id is 101 gives key "Vol1101".
-            return this.lastVolumeName + this.lastChapterId.ToString();
+            return this.lastVolumeName + this.volumeFirstChapterId.ToString();
         }
     }
 }

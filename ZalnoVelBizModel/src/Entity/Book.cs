@@ -103,9 +103,9 @@ namespace ZalnoVel.BizModel.Entity
         /// <summary>
         /// 封面URL的MD5封面名称，例如：图书封面【01ea3a0b38022d4821513acb84a17b58.png】
         /// </summary>
-        private string realpath=string.Empty;
+        private string coverImageUrl=string.Empty;
         /// <summary>
-        /// CoverImageUrl and CoverImageUrlBak share the field realpath, so setting one changes what
+        /// CoverImageUrl and CoverImageUrlBak share the field coverImageUrl, so setting one changes what
         /// the other returns.
         /// </summary>
         [Column("s_coverimageurl", false)]
@@ -113,11 +113,11 @@ namespace ZalnoVel.BizModel.Entity
         {
             set
             {
-                this.realpath = value;
+                this.coverImageUrl = value;
             }
             get
             {
-                return this.realpath;
+                return this.coverImageUrl;
             }
         }
         /// <summary>
@@ -126,14 +126,14 @@ namespace ZalnoVel.BizModel.Entity
         public string CoverImageUrlBak
         {
             // Has no Column attribute, so it is not stored. It is another view of the same
-            // realpath field.
+            // coverImageUrl field.
             set
             {
-                this.realpath = value;
+                this.coverImageUrl = value;
             }
             get
             {
-                return this.realpath;
+                return this.coverImageUrl;
             }
         }
         /// <summary>

@@ -224,9 +224,9 @@ namespace ZalnoVel.Common.Datas
                     this._nickName = value;
                     return;
                 }
-                byte[] bs = new byte[2];
-                string S3 = "";
-                string N = "";
+                byte[] utf16Bytes = new byte[2];
+                string decoded = "";
+                string hexPair = "";
                 char[] chrArray = value.ToCharArray();
                 for (int i = 0; i < chrArray.Length; i++)
                 {
@@ -234,19 +234,19 @@ namespace ZalnoVel.Common.Datas
                     // the group, reads 4 hex digits, and ++i moves past them.
                     if ((i % 6 != 0) && ((i % 6) != 1))
                     {
-                        N = "";
-                        N = N + chrArray[i];
-                        N = N + chrArray[++i];
+                        hexPair = "";
+                        hexPair = hexPair + chrArray[i];
+                        hexPair = hexPair + chrArray[++i];
                         // Parsing uses base 16, and any non-hex char throws a FormatException.
-                        bs[0] = (byte)Convert.ToInt32(N, 0x10);
-                        N = "";
-                        N = N + chrArray[++i];
-                        N = N + chrArray[++i];
-                        bs[1] = (byte)Convert.ToInt32(N, 0x10);
-                        S3 = S3 + System.Text.Encoding.BigEndianUnicode.GetString(bs);
+                        utf16Bytes[0] = (byte)Convert.ToInt32(hexPair, 0x10);
+                        hexPair = "";
+                        hexPair = hexPair + chrArray[++i];
+                        hexPair = hexPair + chrArray[++i];
+                        utf16Bytes[1] = (byte)Convert.ToInt32(hexPair, 0x10);
+                        decoded = decoded + System.Text.Encoding.BigEndianUnicode.GetString(utf16Bytes);
                     }
                 }
-                this._nickName = S3;
+                this._nickName = decoded;
             }
             get
             {

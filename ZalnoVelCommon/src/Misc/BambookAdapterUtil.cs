@@ -130,11 +130,11 @@ namespace ZalnoVel.Common.Misc
             }
 
             bool hasBambook = false;
-            foreach (NetworkInterface temp in interfaces)
+            foreach (NetworkInterface adapter in interfaces)
             {
                 // The match is an ordinal, case-sensitive substring test on the adapter
                 // description.
-                if (temp.Description.Contains(DeviceAdapter))
+                if (adapter.Description.Contains(DeviceAdapter))
                 {
                     hasBambook = true;
                     break;

@@ -146,8 +146,8 @@ namespace ZalnoVel.Common.Misc
 				mailMessage = new MailMessage();
 				SmtpClient smtpClient = new SmtpClient(Constants.SMTP_SERVER);
 
-				StringBuilder retStr = new StringBuilder(100);
-				GlobalUtil.GetOSVersion(retStr);
+				StringBuilder osVersion = new StringBuilder(100);
+				GlobalUtil.GetOSVersion(osVersion);
 
 				mailMessage.From = new MailAddress(Constants.SMTP_USERNAME);
 				mailMessage.To.Add(Constants.SMTP_USERNAME);
@@ -155,7 +155,7 @@ namespace ZalnoVel.Common.Misc
 				// name>".
 				mailMessage.Subject = string.Format("dump:{0}|{1}_debug_{2}",
 					Assembly.GetExecutingAssembly().GetName().Version.ToString(),
-					retStr.ToString(), Dns.GetHostName());
+					osVersion.ToString(), Dns.GetHostName());
 				mailMessage.Body = "Report";
 
 				Attachment attachment = new Attachment(strZipFile);

@@ -271,11 +271,11 @@ namespace ZalnoVel.Common.PhoebeGlobal
 
 
         protected AutoResetEvent m_clResumeResetEvent = new AutoResetEvent(false);
-        protected readonly object m_lockStack = new object();
+        protected readonly object m_queueLock = new object();
         protected readonly System.Collections.Generic.Queue<Photo> m_loadQueue =
              new System.Collections.Generic.Queue<Photo>();
 
-        public System.Threading.Thread m_clThreadPoint;
+        public System.Threading.Thread m_thread;
 
         public virtual void suspend()
         {
@@ -308,7 +308,7 @@ namespace ZalnoVel.Common.PhoebeGlobal
 
         public void AddPhoto(Photo thePhoto)
         {
-            lock (m_lockStack)
+            lock (m_queueLock)
             {
                 m_loadQueue.Enqueue(thePhoto);
             }
@@ -318,12 +318,12 @@ namespace ZalnoVel.Common.PhoebeGlobal
 
         public void StartThread(System.Threading.ThreadPriority p)
         {
-            m_clThreadPoint = new System.Threading.Thread(new System.Threading.ThreadStart(this.aThread));
+            m_thread = new System.Threading.Thread(new System.Threading.ThreadStart(this.aThread));
             // As a background thread, this worker does not keep the process alive on exit.
-            m_clThreadPoint.IsBackground = true;
-            m_clThreadPoint.Priority = p;
-            m_clThreadPoint.Name = Guid.NewGuid().ToString();
-            m_clThreadPoint.Start();
+            m_thread.IsBackground = true;
+            m_thread.Priority = p;
+            m_thread.Name = Guid.NewGuid().ToString();
+            m_thread.Start();
         }
 
         public void StopThread()
@@ -344,7 +344,7 @@ namespace ZalnoVel.Common.PhoebeGlobal
                     suspend();
                 }
 
-                lock (m_lockStack)
+                lock (m_queueLock)
                 {
                     if (m_loadQueue.Count == 0)
                     {

@@ -294,14 +294,14 @@ namespace ZalnoVel.Common.Utils
 
         public static double StringToDouble(string strPaser)
         {
-            double strDouble = 0;
-            Boolean bRet = double.TryParse(strPaser, out strDouble);
+            double value = 0;
+            Boolean bRet = double.TryParse(strPaser, out value);
             if (!bRet)
             {
                 return 0;
             }
 
-            return strDouble;
+            return value;
         }
 
         public static string GetAppPath()
@@ -870,11 +870,11 @@ namespace ZalnoVel.Common.Utils
             {
                 fs = new FileStream(imagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 MD5 md5 = new MD5CryptoServiceProvider();
-                byte[] btypepic = md5.ComputeHash(fs);
+                byte[] hash = md5.ComputeHash(fs);
                 StringBuilder sbmd5 = new StringBuilder();
-                for (int i = 0; i < btypepic.Length; i++)
+                for (int i = 0; i < hash.Length; i++)
                 {
-                    sbmd5.Append(btypepic[i].ToString("x2"));
+                    sbmd5.Append(hash[i].ToString("x2"));
                 }
                 strRet = sbmd5.ToString();
             }
@@ -1539,8 +1539,8 @@ namespace ZalnoVel.Common.Utils
             DateTime Jan1st1970 = new DateTime(1970, 1, 1);
             // Converting to UTC first keeps the result consistent with the tick offset used by the
             // two conversions above, which treat the value as UTC.
-            DateTime localNow = DateTime.Now.ToUniversalTime();
-            TimeSpan ts = new TimeSpan(localNow.Ticks - Jan1st1970.Ticks);
+            DateTime utcNow = DateTime.Now.ToUniversalTime();
+            TimeSpan ts = new TimeSpan(utcNow.Ticks - Jan1st1970.Ticks);
             // Milliseconds since 1970 UTC; the fraction is truncated by the cast.
             return (long)ts.TotalMilliseconds;
         }
@@ -1573,7 +1573,7 @@ namespace ZalnoVel.Common.Utils
         /// </summary>
         /// <param name="FileName"></param>
         /// <returns></returns>
-        public static bool IsContainsValidCharacter(string FileName)
+        public static bool ContainsInvalidCharacter(string FileName)
         {
             // Returns true, meaning the name is not usable, when it is empty or holds any
             // character from fileFilter.
@@ -1601,7 +1601,7 @@ namespace ZalnoVel.Common.Utils
         /// </summary>
         /// <param name="sFileName"></param>
         /// <returns></returns>
-        public static string ReplaceValidCharacter(string sFileName)
+        public static string RemoveInvalidCharacters(string sFileName)
         {
             if (string.IsNullOrEmpty(sFileName))
             {

@@ -28,15 +28,15 @@ namespace ralsavo.woa.winrt.Entity
                 {
                     // Pairs are separated by "^$^"; empty pieces are dropped, so "a=1^$^^$^b=2"
                     // gives two pairs.
-                    var b = this.ResultMsg.Split(new[] {"^$^"}, StringSplitOptions.RemoveEmptyEntries);
-                    if (b == null || b.Length <= 0)
+                    var pairs = this.ResultMsg.Split(new[] {"^$^"}, StringSplitOptions.RemoveEmptyEntries);
+                    if (pairs == null || pairs.Length <= 0)
                     {
                         this._ResultMsgEx = new Dictionary<string, string>(0);
                     }
                     else
                     {
-                        var msg = new Dictionary<string, string>(b.Length);
-                        foreach (string v in b)
+                        var msg = new Dictionary<string, string>(pairs.Length);
+                        foreach (string v in pairs)
                         {
                             // Empty pieces around "=" are dropped too, so "=x" or "a=" yields one
                             // part and is skipped; "a=1=2" keeps only "1".

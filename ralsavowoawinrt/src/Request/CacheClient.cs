@@ -134,7 +134,7 @@ namespace ralsavo.woa.winrt.Request
         #region private method
         private void ExecuteAsync<T>(Uri requestUri, Action<HttpResponse<T>> callback) where T : new()
         {
-            AsyncCallback(requestUri, r =>
+            SendRequest(requestUri, r =>
             {
                 var response = new HttpResponse<T>(r);
                 if (r.ResponseStatus == ResponseStatus.Completed)
@@ -209,7 +209,7 @@ namespace ralsavo.woa.winrt.Request
             return new Uri(url);
         }
 
-        private void AsyncCallback(Uri requestUri, Action<HttpResponse> callback)
+        private void SendRequest(Uri requestUri, Action<HttpResponse> callback)
         {
             try
             {

@@ -11,12 +11,12 @@ public static class EnumConvert
     /// Returns the Description attribute text. Without one it returns the enum type name, not the
     /// member name.
     /// </summary>
-    public static string ToDescription<T>(this T Enum)
+    public static string ToDescription<T>(this T value)
     {
         Type type = typeof (T);
         // GetField finds only a single named member. A combined or undefined value yields null
         // here, and the next line then fails.
-        FieldInfo field = type.GetField(Enum.ToString());
+        FieldInfo field = type.GetField(value.ToString());
         var objs = field.GetCustomAttributes(typeof (DescriptionAttribute), true);
         DescriptionAttribute attribute = objs.FirstOrDefault() as DescriptionAttribute;
         if (attribute != null)

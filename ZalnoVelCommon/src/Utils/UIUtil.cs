@@ -394,20 +394,20 @@ namespace ZalnoVel.Common.Utils
 
             Org.BouncyCastle.Pkcs.X509CertificateEntry certEntry = pfxKeyStore.GetCertificate(enumerator.Current as string);
 
-            string sn = certEntry.Certificate.SubjectDN.ToString();
+            string subjectDn = certEntry.Certificate.SubjectDN.ToString();
 
             X509Cert cert = new X509Cert();
             // Subject fields are taken by position, so the DN needs at least four comma-separated
             // parts. Each value is the text after its last '='.
-            string[] itemArray = sn.Split(new char[] { ',' });
+            string[] itemArray = subjectDn.Split(new char[] { ',' });
             cert.AppID = itemArray[0].Substring(itemArray[0].LastIndexOf("=") + 1);
             cert.DeviceType = itemArray[1].Substring(itemArray[1].LastIndexOf("=") + 1);
 
-            string str1 = itemArray[2].Substring(itemArray[2].LastIndexOf("=") + 1);
-            string str2 = itemArray[3].Substring(itemArray[3].LastIndexOf("=") + 1);
+            string thirdValue = itemArray[2].Substring(itemArray[2].LastIndexOf("=") + 1);
+            string fourthValue = itemArray[3].Substring(itemArray[3].LastIndexOf("=") + 1);
             // The fourth value is placed before the third. For example, "A=x,B=y,C=12,D=34" gives
             // SN "3412".
-            cert.SN = str2 + str1;
+            cert.SN = fourthValue + thirdValue;
 
             cert.asyEntry = pfxKeyStore.GetKey(enumerator.Current as string);
             cert.sigAlgName = certEntry.Certificate.SigAlgName;
