@@ -92,10 +92,9 @@ namespace ZalnoVel
                     GlobalUtil.BringWindowToTop(Application.Current.MainWindow);
                     break;
                 case 2029: // 升级窗口
-                    bool isUpdateWindowsOpen = UpdateWindow.isUpdateWindowsOpen;
                     // Only one update window is opened at a time. A repeated message while one is
                     // showing does nothing.
-                    if (!isUpdateWindowsOpen)
+                    if (!UpdateWindow.isUpdateWindowsOpen)
                     {
                         UpdateWindow uw = new UpdateWindow(null);
                         uw.Owner = Application.Current.MainWindow;
@@ -180,8 +179,7 @@ namespace ZalnoVel
             //截获tab按键
             this.PreviewKeyDown += new KeyEventHandler(OnKeyDownHandler);
 
-            ClientInfoUpload u = new ClientInfoUpload();
-            ThreadPoolUtils.AddToCommon(u);
+            ThreadPoolUtils.AddToCommon(new ClientInfoUpload());
 
             MW_FrameMain.Focus();
             //创建发送报表的定时器，3秒后启动，启动的时候检查缓存的报表
@@ -201,8 +199,7 @@ namespace ZalnoVel
                 DataCollectSDK.Instance.UploadOfflineData();
 
                 //serviceChecker
-                ServiceChecker gt = new ServiceChecker();
-                ThreadPoolUtils.AddToCommon(gt);
+                ThreadPoolUtils.AddToCommon(new ServiceChecker());
             };
             this.sendReportTimer.Enabled = true;
             //初始化adapter库
@@ -212,8 +209,7 @@ namespace ZalnoVel
             }));
 
             //升级管理包
-            UpgradeBBMgrPkg upgrade = new UpgradeBBMgrPkg();
-            ThreadPoolUtils.AddToCommon(upgrade);
+            ThreadPoolUtils.AddToCommon(new UpgradeBBMgrPkg());
 
             //获取配置
             GetConfig getConfig = new GetConfig();

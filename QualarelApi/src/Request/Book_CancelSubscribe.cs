@@ -27,8 +27,6 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -37,13 +35,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_State GetResponse()
 		{
-			Api.Entity.Api_State ret;
 			if (response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_State>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_State>(this.response.result);
 				}
 				catch (Exception e)
 				{

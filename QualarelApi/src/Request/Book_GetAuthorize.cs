@@ -26,7 +26,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
 			// BOOK_NOT_EXIST is matched but changes nothing; the code is still returned as is.
 			switch (this.response.code)
 			{
@@ -40,15 +39,13 @@ namespace Qualarel.Api.Request
 		}
 		public Api.Entity.Api_List_Authorize GetResponse()
 		{
-			Api.Entity.Api_List_Authorize ret;
 			// Decodes only on success with a non-empty body; otherwise null, so a null result does
 			// not by itself say whether the call failed.
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_Authorize>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_Authorize>(this.response.result);
 				}
 				catch (Exception e)
 				{

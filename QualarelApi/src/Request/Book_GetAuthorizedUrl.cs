@@ -28,8 +28,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -37,13 +35,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_PackageInfo GetResponse()
 		{
-			Api.Entity.Api_List_PackageInfo ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_PackageInfo>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_PackageInfo>(this.response.result);
 				}
 				catch (Exception e)
 				{

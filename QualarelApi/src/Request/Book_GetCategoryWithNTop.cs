@@ -33,8 +33,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -42,13 +40,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_CategoryWithNTop GetResponse()
 		{
-			Api.Entity.Api_List_CategoryWithNTop ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_CategoryWithNTop>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_CategoryWithNTop>(this.response.result);
 				}
 				catch (Exception e)
 				{

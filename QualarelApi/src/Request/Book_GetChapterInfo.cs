@@ -38,7 +38,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
 			return this.response.code;
 		}
 		/// <summary>
@@ -46,13 +45,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_ChapterInfo GetResponse()
 		{
-			Api.Entity.Api_List_ChapterInfo ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_ChapterInfo>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_ChapterInfo>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -35,8 +35,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-
 			return this.response.code;
 		}
 		/// <summary>
@@ -44,15 +42,13 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_ChapterInfo GetResponse()
 		{
-			Api.Entity.Api_List_ChapterInfo ret;
 			// Compares against ApiCode.SUCCESS, which is zero, the same test the sibling requests
 			// write as a literal.
 			if (this.response.code == ApiCode.SUCCESS && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_ChapterInfo>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_ChapterInfo>(this.response.result);
 				}
 				catch (Exception e)
 				{

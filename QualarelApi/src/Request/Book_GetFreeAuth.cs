@@ -24,7 +24,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
 			// The matched code adds no handling; the caller sees the raw code.
 			switch (this.response.code)
 			{
@@ -41,13 +40,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_Authorize GetResponse()
 		{
-			Api.Entity.Api_List_Authorize ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_Authorize>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_Authorize>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -26,7 +26,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
 			return this.response.code;
 		}
 		/// <summary>
@@ -34,13 +33,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_UserBookDetail GetResponse()
 		{
-			Api.Entity.Api_UserBookDetail ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_UserBookDetail>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_UserBookDetail>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -23,8 +23,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -32,13 +30,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_BookmarkInfo GetResponse()
 		{
-			Api.Entity.Api_List_BookmarkInfo ret;
 			if (this.response.code == 0 && this.response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_BookmarkInfo>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_BookmarkInfo>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -25,8 +25,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -34,13 +32,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_SectionMD5 GetResponse()
 		{
-			Api.Entity.Api_SectionMD5 ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_SectionMD5>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_SectionMD5>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -19,8 +19,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -28,13 +26,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_UserBookState GetResponse()
 		{
-			Api.Entity.Api_List_UserBookState ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_UserBookState>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_UserBookState>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -69,8 +69,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -79,13 +77,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_BookInfo GetResponse()
 		{
-			Api.Entity.Api_List_BookInfo ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_BookInfo>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_BookInfo>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -26,8 +26,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -36,13 +34,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_State GetResponse()
 		{
-			Api.Entity.Api_State ret;
 			if (this.response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_State>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_State>(this.response.result);
 				}
 				catch (Exception e)
 				{

@@ -23,7 +23,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
 			// BOOK_NOT_EXIST is matched with no extra handling.
 			switch (this.response.code)
 			{
@@ -40,13 +39,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_Authorize GetResponse()
 		{
-			Api.Entity.Api_List_Authorize ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_Authorize>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_Authorize>(this.response.result);
 				}
 				catch (Exception e)
 				{

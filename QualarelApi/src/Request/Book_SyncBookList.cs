@@ -29,8 +29,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
-			
 			return this.response.code;
 		}
 		/// <summary>
@@ -39,13 +37,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_List_BookUpdateInfo GetResponse()
 		{
-			Api.Entity.Api_List_BookUpdateInfo ret;
 			if (this.response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_BookUpdateInfo>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_List_BookUpdateInfo>(this.response.result);
 				}
 				catch (Exception e)
 				{

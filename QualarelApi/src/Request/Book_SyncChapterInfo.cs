@@ -20,7 +20,6 @@ namespace Qualarel.Api.Request
 		}
 		public int HandleError()
 		{
-			int ret = this.response.code;
 			return this.response.code;
 		}
 		/// <summary>
@@ -28,13 +27,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_ChapterSyncInfo GetResponse()
 		{
-			Api.Entity.Api_ChapterSyncInfo ret;
 			if (this.response.code == 0 && response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_ChapterSyncInfo>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_ChapterSyncInfo>(this.response.result);
 				}
 				catch (Exception e)
 				{

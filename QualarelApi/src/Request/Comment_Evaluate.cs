@@ -44,13 +44,11 @@ namespace Qualarel.Api.Request
 		/// </summary>
 		public Api.Entity.Api_State GetResponse()
 		{
-			Api.Entity.Api_State ret;
 			if (this.response.code == 0 && this.response.length > 0)
 			{
 				try
 				{
-					ret = ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_State>((Stream)this.response.result);
-					return ret;
+					return ProtoBuf.Serializer.Deserialize<Qualarel.Api.Entity.Api_State>(this.response.result);
 				}
 				catch (Exception e)
 				{

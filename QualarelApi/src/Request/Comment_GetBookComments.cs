@@ -34,7 +34,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -43,8 +42,7 @@ namespace Qualarel.Api.Request
 			// A nonzero code or an empty body yields null rather than a thrown error.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_CommentInfo result = null;
-				return result;
+				return null;
 			}
 			try
 			{

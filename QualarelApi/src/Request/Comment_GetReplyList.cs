@@ -32,7 +32,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -41,8 +40,7 @@ namespace Qualarel.Api.Request
 			// An error code or an empty reply returns null, so callers must check before use.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_ReplyInfo result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -32,7 +32,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -41,8 +40,7 @@ namespace Qualarel.Api.Request
 			// Null is returned for an error code or an empty body; HandleError gives the code.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_State result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -24,7 +24,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -34,8 +33,7 @@ namespace Qualarel.Api.Request
 			// success.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_StringResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

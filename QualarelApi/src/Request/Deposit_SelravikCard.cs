@@ -22,7 +22,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -31,8 +30,7 @@ namespace Qualarel.Api.Request
 			// Null is returned when the code is nonzero or no bytes arrived.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_SelravikCardDepositResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -21,7 +21,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -30,8 +29,7 @@ namespace Qualarel.Api.Request
 			// A server error or an empty reply returns null instead of a result.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_SmsDepositResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -88,8 +88,7 @@ namespace Qualarel.Api.Request
 			// Null on an error code or an empty body.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_LoginResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

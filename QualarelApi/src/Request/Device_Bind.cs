@@ -60,8 +60,7 @@ namespace Qualarel.Api.Request
 			// A failed or empty response returns null.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_LoginResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -18,7 +18,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -27,8 +26,7 @@ namespace Qualarel.Api.Request
 			// Null means an error code or an empty body.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_Challenge result = null;
-				return result;
+				return null;
 			}
 			try
 			{

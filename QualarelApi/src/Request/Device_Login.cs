@@ -56,8 +56,7 @@ namespace Qualarel.Api.Request
 			// An error or an empty reply returns null.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_LoginResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

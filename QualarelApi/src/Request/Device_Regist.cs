@@ -91,8 +91,7 @@ namespace Qualarel.Api.Request
 			// Null means failure or an empty body; check HandleError for the code.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_RegistResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -51,8 +51,7 @@ namespace Qualarel.Api.Request
 			// Null on an error code or an empty reply.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_LoginResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -20,7 +20,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -29,8 +28,7 @@ namespace Qualarel.Api.Request
 			// Null when the server reports an error or sends no bytes.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_State result = null;
-				return result;
+				return null;
 			}
 			try
 			{

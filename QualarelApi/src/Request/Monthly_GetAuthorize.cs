@@ -21,7 +21,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -30,8 +29,7 @@ namespace Qualarel.Api.Request
 			// An error or an empty body returns null, not an empty list.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_Authorize result = null;
-				return result;
+				return null;
 			}
 			try
 			{

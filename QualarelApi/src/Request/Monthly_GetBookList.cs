@@ -32,7 +32,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -41,8 +40,7 @@ namespace Qualarel.Api.Request
 			// Null on a nonzero code or an empty body.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_BookListInPkg result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -20,7 +20,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -29,8 +28,7 @@ namespace Qualarel.Api.Request
 			// Null means an error code or an empty response.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_MonthlyPackage result = null;
-				return result;
+				return null;
 			}
 			try
 			{

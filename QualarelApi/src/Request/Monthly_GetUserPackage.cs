@@ -15,7 +15,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -24,8 +23,7 @@ namespace Qualarel.Api.Request
 			// Returns null for an error code or a zero-length body.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_MonthlyPackage result = null;
-				return result;
+				return null;
 			}
 			try
 			{

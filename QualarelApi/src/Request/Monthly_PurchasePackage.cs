@@ -46,8 +46,7 @@ namespace Qualarel.Api.Request
 			// Any nonzero code, even one of those listed, yields null.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_State result = null;
-				return result;
+				return null;
 			}
 			try
 			{

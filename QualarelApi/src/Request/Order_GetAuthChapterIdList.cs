@@ -21,7 +21,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -30,8 +29,7 @@ namespace Qualarel.Api.Request
 			// Null when the code is nonzero or the body is empty.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_StringResponse result = null;
-				return result;
+				return null;
 			}
 			try
 			{

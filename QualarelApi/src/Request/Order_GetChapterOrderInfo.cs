@@ -22,7 +22,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -31,8 +30,7 @@ namespace Qualarel.Api.Request
 			// An error or an empty reply returns null.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_ChapterOrderInfo result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -27,7 +27,6 @@ namespace Qualarel.Api.Request
 		
 		public int HandleError()
 		{
-			int code = response.code;
 			return response.code;
 		}
 		
@@ -36,8 +35,7 @@ namespace Qualarel.Api.Request
 			// Null on an error code or an empty body.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_ChapterOrderInfo result = null;
-				return result;
+				return null;
 			}
 			try
 			{

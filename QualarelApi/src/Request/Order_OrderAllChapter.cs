@@ -64,8 +64,7 @@ namespace Qualarel.Api.Request
 			// A nonzero code, listed or not, yields null.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_ChapterOrderResp result = null;
-				return result;
+				return null;
 			}
 			try
 			{

@@ -78,8 +78,7 @@ namespace Qualarel.Api.Request
 			// first.
 			if (response.code != 0 || response.length <= 0)
 			{
-				Api_List_ChapterOrderResp result = null;
-				return result;
+				return null;
 			}
 			try
 			{

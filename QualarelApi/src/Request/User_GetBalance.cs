@@ -19,8 +19,7 @@ namespace Qualarel.Api.Request
 
 		public int HandleError()
 		{
-			int code = response.code;
-			return code;
+			return response.code;
 		}
 
 		public Api_NumberResponse GetResponse()

@@ -27,8 +27,7 @@ namespace Qualarel.Api.Request
 
 		public int HandleError()
 		{
-			int code = response.code;
-			return code;
+			return response.code;
 		}
 
 		public Api_State GetResponse()

@@ -150,8 +150,7 @@ namespace ZalnoVel.BizModel.DataModel
                 // A title always starts a fresh row of its own at column 0.
                 lastPosX = 0;
                 lastPosY++;
-                ItemPosition p = new ItemPosition(0, lastPosY);
-                _itemPositions.Add(p);     //增加新的行对象
+                _itemPositions.Add(new ItemPosition(0, lastPosY));     //增加新的行对象
                 _posYToIndex.Add(lastPosY, OrginalCollection.Count - 1); //从开始第几行 到每行第一个item的index
 
                 goupCount++;
@@ -175,23 +174,20 @@ namespace ZalnoVel.BizModel.DataModel
                 // own row.
                 isGroupTitleBefore = false;
                 lastPosY++;
-                ItemPosition p = new ItemPosition(0, lastPosY);
-                _itemPositions.Add(p);
+                _itemPositions.Add(new ItemPosition(0, lastPosY));
                 _posYToIndex.Add(lastPosY, OrginalCollection.Count - 1);
             }
             else if (lastPosX == 2)
             {
                 lastPosX = 0;
                 lastPosY++;
-                ItemPosition p = new ItemPosition(0, lastPosY);
-                _itemPositions.Add(p);
+                _itemPositions.Add(new ItemPosition(0, lastPosY));
                 _posYToIndex.Add(lastPosY, OrginalCollection.Count - 1);
             }
             else
             {
                 lastPosX++;
-                ItemPosition p = new ItemPosition(lastPosX, lastPosY);
-                _itemPositions.Add(p);
+                _itemPositions.Add(new ItemPosition(lastPosX, lastPosY));
             }
         }
 
@@ -262,8 +258,7 @@ namespace ZalnoVel.BizModel.DataModel
         /// <returns></returns>
         public bool IsGroupTitle(int index)
         {
-            ChapterData cd = OrginalCollection[index];
-            return cd.IsGroupTitle;
+            return OrginalCollection[index].IsGroupTitle;
         }
 
         /// <summary>
@@ -306,9 +301,7 @@ namespace ZalnoVel.BizModel.DataModel
                 // throwing.
                 index = index < 0 ? 0 : index;
                 index = index > (_itemPositions.Count - 1) ? (_itemPositions.Count - 1) : index;
-                ItemPosition ip = _itemPositions[index];
-
-                return ip.y;
+                return _itemPositions[index].y;
             }
             else
             {
@@ -326,8 +319,7 @@ namespace ZalnoVel.BizModel.DataModel
             // empty.
             if (_itemPositions.Count > 0)
             {
-                ItemPosition p = _itemPositions.Last();
-                return p.y + 1;  //返回的是从第几行开始 (行数 + 1)
+                return _itemPositions.Last().y + 1;  //返回的是从第几行开始 (行数 + 1)
             }
             else
             {

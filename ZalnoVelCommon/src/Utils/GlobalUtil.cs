@@ -57,8 +57,7 @@ namespace ZalnoVel.Common.Utils
 
         public static bool IsDiskAvailableFreeSpaceEnough(long lowestSpace)
         {
-            string commoneAppPath = GlobalUtil.GetPublicAppDataPath();
-            string commonAppDataPath = commoneAppPath;
+            string commonAppDataPath = GlobalUtil.GetPublicAppDataPath();
             if (!string.IsNullOrEmpty(commonAppDataPath))
             {
                 // The drive is taken from the first character of the path, so this assumes a
@@ -204,14 +203,12 @@ namespace ZalnoVel.Common.Utils
         public static byte[] GetUtf8Bytes(string unicodestring, int nType)
         {
             long charvalue = 0;
-            string showasstr;
             // Any nType other than 0 or 1 leaves charvalue at 0, which gives a single zero byte.
             if (nType == 0)
             {
-                showasstr = "0x" + unicodestring;
                 // Hex is parsed into an int, so at most 8 hex digits are accepted; more digits
                 // overflow and throw.
-                charvalue = Convert.ToInt32(showasstr, 16);            //转换成UTF8对应的正14位二进制组成的编码
+                charvalue = Convert.ToInt32("0x" + unicodestring, 16);            //转换成UTF8对应的正14位二进制组成的编码
             }
             else if (nType == 1)
             {
@@ -624,8 +621,7 @@ namespace ZalnoVel.Common.Utils
             // SHFileOperation takes a list ended by a double null; the string already ends in one
             // null from marshalling, and these make the end explicit.
             op.pFrom = filePath + '\0' + '\0';
-            int iRet = NativeMethods.SHFileOperation(ref op);
-            return iRet;
+            return NativeMethods.SHFileOperation(ref op);
         }
 
         //定义常用操作

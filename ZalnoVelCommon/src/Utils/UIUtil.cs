@@ -231,8 +231,7 @@ namespace ZalnoVel.Common.Utils
         /// </summary>
         public static T GetVisualChild<T>(object parent) where T : Visual 
         {
-            var obj = parent as DependencyObject;
-            return InternalGetVisualChild<T>(obj);
+            return InternalGetVisualChild<T>(parent as DependencyObject);
         }
 
         private static T InternalGetVisualChild<T>(DependencyObject parent) where T : Visual
@@ -298,8 +297,7 @@ namespace ZalnoVel.Common.Utils
         {
             NativeMethods.Win32Point mousePosition = new NativeMethods.Win32Point();
             NativeMethods.GetCursorPos(ref mousePosition);
-            Point scPos = new Point(mousePosition.X, mousePosition.Y);
-            return scPos;
+            return new Point(mousePosition.X, mousePosition.Y);
         }
     }
 

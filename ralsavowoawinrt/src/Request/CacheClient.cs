@@ -121,7 +121,7 @@ namespace ralsavo.woa.winrt.Request
                     callback(result, new ApiRequestError(0, "成功"));
                 }
             }
-            return (T)result;
+            return result;
         }
 
         /// <summary>

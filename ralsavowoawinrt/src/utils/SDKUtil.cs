@@ -63,9 +63,7 @@ namespace ralsavo.woa.winrt.utils
         /// <returns></returns>  
         public static string GetOpenApiUrl()
         {
-            SortedList<string, string> dict = _requestParam;
-            string urlStr = DictToStr(dict, "&", true);
-            return urlStr;
+            return DictToStr(_requestParam, "&", true);
         }
         #endregion
 
@@ -73,9 +71,7 @@ namespace ralsavo.woa.winrt.utils
         {
             get {
                 // Produces 32 hex characters with the dashes removed.
-                string uuid = Guid.NewGuid().ToString().Replace("-", "");
-
-                return uuid;
+                return Guid.NewGuid().ToString().Replace("-", "");
             }
         }
         public static string GetEncryptKey()
