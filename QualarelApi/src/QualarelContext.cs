@@ -5,9 +5,11 @@ using System.Text;
 using System.Net;
 using System.IO;
 using Qualarel.Api.Entity;
+using Qualarel.Api.Request;
 using System.Security.Cryptography;
 using ZalnoVel.Common.Datas;
 using ZalnoVel.Common.Utils;
+using ZalnoVel.Common.Misc;
 
 namespace Qualarel.Api
 {
@@ -157,16 +159,16 @@ namespace Qualarel.Api
                             long systime = protoResp.systime;
                             List<Api_CallStatus> statusList = protoResp.response;
                             foreach (Api_CallStatus status in statusList) {
-                                if (status.code == -1050 || status.code == -1020){
+                                if (status.code == ApiCode.INVALID_TOKEN || status.code == ApiCode.ACCESS_DENIED){
                                     GlobalTrace.CommonLog.Error("QualarelContext: -1050和-1020错误，method:" + request.list.Get("method"));
                                 }
                                 // 版本需要更新
                                 if (status.code == -1100){
                                     UIDispatcher.Invoke_Asyn(new System.Threading.ThreadStart(delegate(){
-                                        UIUtil.PostMsgToMainWindow(2029, 0, 0);
+                                        UIUtil.PostMsgToMainWindow(Constants.WM_USER_NEEDUPDATE, 0, 0);
                                     }));
                                 }
-                                if (status.code == -1040){
+                                if (status.code == ApiCode.TOKEN_TIMEOUT){
                                     ApiPoolData.OnTokenTimeout(this, null);
                                 }
                                 request.FillResponse(status.code, status.length, status.message,

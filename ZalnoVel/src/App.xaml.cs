@@ -22,7 +22,7 @@ namespace ZalnoVel
     /// </summary>
     public partial class App : Application
     {
-        private const int WM_SECOND_INSTANCE = 11002;
+        internal const int WM_SECOND_INSTANCE = 11002;
         private static Mutex singleInstance;
         private static SplashWindow splash;
 

@@ -78,20 +78,20 @@ namespace ZalnoVel
             handled = false;
             switch (msg)
             {
-                case 2027: // 自定义最大化消息
+                case Constants.WM_USER_ENTERFULLSCREEN: // 自定义最大化消息
                     // IsFullWindow is set before the maximize command so the chrome already knows
                     // which mode it is in when it handles the resulting resize.
                     PART_WindowChrome.IsFullWindow = true;
                     SystemCommands.MaximizeWindow(this);
                     break;
-                case 2028: // 自定义还原消息
+                case Constants.WM_USER_EXITFULLSCREEN: // 自定义还原消息
                     PART_WindowChrome.IsFullWindow = false;
                     SystemCommands.RestoreWindow(this);
                     break;
-                case 11002:         // 第二个客户端启动过来的消息，如果能定位到这里说明已经有客户端出现，那么显示windows默认警告窗口
+                case App.WM_SECOND_INSTANCE:         // 第二个客户端启动过来的消息，如果能定位到这里说明已经有客户端出现，那么显示windows默认警告窗口
                     GlobalUtil.BringWindowToTop(Application.Current.MainWindow);
                     break;
-                case 2029: // 升级窗口
+                case Constants.WM_USER_NEEDUPDATE: // 升级窗口
                     // Only one update window is opened at a time. A repeated message while one is
                     // showing does nothing.
                     if (!UpdateWindow.isUpdateWindowsOpen)
@@ -101,14 +101,14 @@ namespace ZalnoVel
                         uw.ShowWindowAnimation(true, false);
                     }
                     break;
-                case 2030: //登出
+                case Constants.WM_USER_FORCE_LOGOUT: //登出
                     UI.StatusBar.StatusBarManager.Instance.Logout(true);
                     break;
                 //加载固件
-                case 2031:
-                case 2032:
-                case 2033:
-                case 2034:
+                case Constants.WM_ALL_COMPLETE:
+                case Constants.WM_BOOK_COMPLETE:
+                case Constants.WM_BOOK_PROGRESS:
+                case Constants.WM_BOOK_START:
                     // Messages 2031 to 2034 are passed on to the conversion manager with a
                     // reference to handled, so it decides whether the window stops processing
                     // them. Every other case leaves handled false.

@@ -58,24 +58,24 @@ namespace Qualarel.Api.Request
 			// listed or not, is returned unchanged.
 			switch (response.code)
 			{
-				case 200001:
-				case 200002:
-				case 200003:
-				case 200004:
-				case 200005:
+				case ApiCode.DEVICE_EKPWD_ERROR:
+				case ApiCode.DEVICE_INVALID_DEVICE_TYPE:
+				case ApiCode.DEVICE_INVALID_AUTH_TYPE:
+				case ApiCode.DEVICE_INVALID_OA_TOKEN:
+				case ApiCode.DEVICE_AUTH_FAILED:
 				case 200006:
-				case 200007:
-				case 200008:
-				case 200009:
-				case 200010:
-				case 200011:
-				case 200012:
-				case 200013:
-				case 200014:
-				case 200015:
-				case 200016:
-				case 200017:
-				case 200018:
+				case ApiCode.DEVICE_OA_VALIDATE_TIMEOUT:
+				case ApiCode.DEVICE_INVALID_CERTIFICATE:
+				case ApiCode.DEVICE_SN_EXISTING:
+				case ApiCode.DEVICE_DUPLICATE_CERTIFICATE:
+				case ApiCode.DEVICE_NOT_ACTIVATE:
+				case ApiCode.CONTENTKEY_NOT_EXIST:
+				case ApiCode.DEVICE_CHALLENGE_TIMEOUT:
+				case ApiCode.DEVICE_DENIED:
+				case ApiCode.DEVICE_WOA_USER_NOT_EXIST:
+				case ApiCode.DEVICE_WOA_PWD_ERROR:
+				case ApiCode.DEVICE_WOA_VALID_CODE_ERROR:
+				case ApiCode.DEVICE_WOA_DYNAMIC_PWD_ERROR:
 				{
 					break;
 				}

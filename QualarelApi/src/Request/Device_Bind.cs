@@ -39,15 +39,15 @@ namespace Qualarel.Api.Request
 			// codes this call expects.
 			switch (response.code)
 			{
-				case 200003:
-				case 200004:
-				case 200005:
+				case ApiCode.DEVICE_INVALID_AUTH_TYPE:
+				case ApiCode.DEVICE_INVALID_OA_TOKEN:
+				case ApiCode.DEVICE_AUTH_FAILED:
 				case 200006:
-				case 200007:
-				case 200015:
-				case 200016:
-				case 200017:
-				case 200018:
+				case ApiCode.DEVICE_OA_VALIDATE_TIMEOUT:
+				case ApiCode.DEVICE_WOA_USER_NOT_EXIST:
+				case ApiCode.DEVICE_WOA_PWD_ERROR:
+				case ApiCode.DEVICE_WOA_VALID_CODE_ERROR:
+				case ApiCode.DEVICE_WOA_DYNAMIC_PWD_ERROR:
 				{
 					break;
 				}

@@ -39,11 +39,11 @@ namespace Qualarel.Api.Request
 			// Listed codes take no extra action; every code is returned as is.
 			switch (response.code)
 			{
-				case 200001:
-				case 200002:
-				case 200011:
-				case 200012:
-				case 200013:
+				case ApiCode.DEVICE_EKPWD_ERROR:
+				case ApiCode.DEVICE_INVALID_DEVICE_TYPE:
+				case ApiCode.DEVICE_NOT_ACTIVATE:
+				case ApiCode.CONTENTKEY_NOT_EXIST:
+				case ApiCode.DEVICE_CHALLENGE_TIMEOUT:
 				{
 					break;
 				}

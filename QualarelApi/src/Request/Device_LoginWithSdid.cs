@@ -40,11 +40,11 @@ namespace Qualarel.Api.Request
 			// The switch only breaks, so the raw code is always returned whatever its value.
 			switch (response.code)
 			{
-				case 200001:
-				case 200002:
-				case 200011:
-				case 200012:
-				case 200013:
+				case ApiCode.DEVICE_EKPWD_ERROR:
+				case ApiCode.DEVICE_INVALID_DEVICE_TYPE:
+				case ApiCode.DEVICE_NOT_ACTIVATE:
+				case ApiCode.CONTENTKEY_NOT_EXIST:
+				case ApiCode.DEVICE_CHALLENGE_TIMEOUT:
 				{
 					break;
 				}

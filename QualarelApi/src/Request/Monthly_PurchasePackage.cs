@@ -30,10 +30,10 @@ namespace Qualarel.Api.Request
 			// returned as is.
 			switch (code)
 			{
-				case -1070:
-				case 1:
-				case 300001:
-				case 300009:
+				case ApiCode.UNKNOWN_USER:
+				case ApiCode.SERVER_ERROR:
+				case ApiCode.ORDER_BALANCE_LOW:
+				case ApiCode.ORDER_REPAY_PACKAGE:
 				{
 					break;
 				}

@@ -48,23 +48,23 @@ namespace Qualarel.Api.Request
 			// is always returned.
 			switch (code)
 			{
-				case -1070:
-				case 100001:
-				case 300001:
-				case 300002:
-				case 300003:
-				case 300004:
-				case 300005:
-				case 300006:
-				case 300007:
-				case 300008:
-				case 300009:
-				case 300010:
-				case 300011:
-				case 300012:
-				case 300013:
-				case 300014:
-				case 300015:
+				case ApiCode.UNKNOWN_USER:
+				case ApiCode.BOOK_NOT_EXIST:
+				case ApiCode.ORDER_BALANCE_LOW:
+				case ApiCode.ORDER_BILLING_TYPE_ERROR:
+				case ApiCode.ORDER_BOOK_FREE:
+				case ApiCode.ORDER_WHOLE_BOOK_PAID_ERROR:
+				case ApiCode.ORDER_WHOLE_BOOK_PAY_ERROR:
+				case ApiCode.ORDER_CHAPTER_PAY_ONLY:
+				case ApiCode.ORDER_ALL_CHAPTER_PAID:
+				case ApiCode.ORDER_PAY_FORBIDDEN:
+				case ApiCode.ORDER_REPAY_PACKAGE:
+				case ApiCode.ORDER_BLOCK_OUT:
+				case ApiCode.ORDER_UNLOCKCONFIRM_ERROR:
+				case ApiCode.ORDER_UNLOCKROLLBACK_ERROR:
+				case ApiCode.ORDER_PRELOCK_ERROR:
+				case ApiCode.ORDER_BILLINGSERVERBUSY:
+				case ApiCode.ORDER_AUTHLOG_ERROR:
 				{
 					break;
 				}
