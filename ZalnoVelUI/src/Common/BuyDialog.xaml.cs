@@ -86,7 +86,7 @@ namespace ZalnoVel.UI.Common
                     // up to that value.
                     MaxValue = (int)maxCount;
 
-                    //修复ubuy-17-【阅读器、2.0客户端】在“购买本书”页面连续购买本书出现提示点卷不足且点卷数量不变问题
+                    //整本购买时购买数量的范围为1到maxCount
                     PART_BuyNum.MinimumValue = 1;
                     PART_BuyNum.MaximumValue = (int)maxCount;
                     break;
@@ -228,7 +228,7 @@ namespace ZalnoVel.UI.Common
         {
             int num = e.NewValue;
 
-            //修复ubuy-17-【阅读器、2.0客户端】在“购买本书”页面连续购买本书出现提示点卷不足且点卷数量不变问题
+            //购买数量为0时显示消费0点卷，不再计算价格
             if (num == 0)
             {
                 PAET_PriceMessage.Text = string.Format("购买{0}章，消费{1}点卷", 0, 0);
@@ -266,7 +266,7 @@ namespace ZalnoVel.UI.Common
             // branch below.
             int.TryParse(BuyQuantity, out num);
 
-            //修复ubuy-17-【阅读器、2.0客户端】在“购买本书”页面连续购买本书出现提示点卷不足且点卷数量不变问题
+            //购买数量为0时显示消费0点卷，不再计算价格
             if (num == 0)
             {
                 PAET_PriceMessage.Text = string.Format("购买{0}章，消费{1}点卷", 0, 0);

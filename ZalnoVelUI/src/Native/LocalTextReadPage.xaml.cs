@@ -497,7 +497,7 @@ namespace ZalnoVel.UI.Native
                 }
                 chapter = _viewModel.Chapters.OrginalCollection[index];
             }
-            if (index < 0) //EDM: #48875:没有上一章时，点击上一章后APM会crash
+            if (index < 0) //没有上一章时直接返回，否则点击上一章后APM会crash
             {
                 return false;
             }
@@ -1470,7 +1470,7 @@ namespace ZalnoVel.UI.Native
             }
             _isFullScreen = !_isFullScreen;
 
-            //EDM: #48646:[R2][regression]点击“进入全屏”或“退出全屏”后未能停留在书籍正文区域指定的同一段落处（阅读位置未保存下来）
+            //进入或退出全屏后保存阅读位置，使正文停留在同一段落处
             SetReadPosition();
         }
 
