@@ -19,8 +19,8 @@ namespace ZalnoVel.UI
                 // A first tiny measure makes sure the item's template is applied, so its Border
                 // child can be read below.
                 item.Measure(new Size(1, 1));
-                var firstPage = VisualTreeHelper.GetChild(item as ListBoxItem, 0) as Border;
-                var st = firstPage.RenderTransform as ScaleTransform;
+                var border = VisualTreeHelper.GetChild(item as ListBoxItem, 0) as Border;
+                var st = border.RenderTransform as ScaleTransform;
                 // Base item height is 25; at ScaleX 0.95 the slot is 23.75.
                 heightItem = 25 * st.ScaleX;
                 item.Measure(new Size(finalSize.Width, heightItem));
@@ -37,8 +37,8 @@ namespace ZalnoVel.UI
             for (int i = 0; i < Children.Count; ++i)
             {
                 var item = Children[i];
-                var firstPage = VisualTreeHelper.GetChild(item as ListBoxItem, 0) as Border;
-                var st = firstPage.RenderTransform as ScaleTransform;
+                var border = VisualTreeHelper.GetChild(item as ListBoxItem, 0) as Border;
+                var st = border.RenderTransform as ScaleTransform;
                 heightItem = 25 * st.ScaleX;
                 item.Arrange(new Rect(0, top, finalSize.Width, heightItem));
                 // Must advance by the same amount MeasureOverride adds, or the arranged items will

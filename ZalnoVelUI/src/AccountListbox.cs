@@ -17,8 +17,8 @@ namespace ZalnoVel.UI
         /// </summary>
         private void SetScaleTransform(object element, double zoom)
         {
-            var firstPage = VisualTreeHelper.GetChild(element as ListBoxItem, 0) as Border;
-            var st = firstPage.RenderTransform as ScaleTransform;
+            var border = VisualTreeHelper.GetChild(element as ListBoxItem, 0) as Border;
+            var st = border.RenderTransform as ScaleTransform;
             st.SetValue(ScaleTransform.ScaleXProperty, 1.00);
             st.SetValue(ScaleTransform.ScaleYProperty, zoom);
         }

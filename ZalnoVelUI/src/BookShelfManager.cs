@@ -51,7 +51,7 @@ namespace ZalnoVel.UI
 
         public Action<string> UserShelfUpdated;
 
-        private static int Updatestemp = 0;
+        private static int lastShelfGetTimes = 0;
 
         public static BookShelfManager Instance
         {
@@ -473,7 +473,7 @@ namespace ZalnoVel.UI
                     // shelf book is kept only if its "rpid_bookid" key occurs somewhere in the
                     // text, for example "12_345" is found inside "...12_345...". Local books are
                     // looked up by the same rpid_bookid form here, not by file path.
-                    var invalidUrls = sb.ToString();
+                    var cachedKeys = sb.ToString();
                     List<string> toDelete = new List<string>();
                     // The shelf collection is copied to an array first because removals are
                     // marshalled to the UI thread while this loop runs on a pool thread.
@@ -482,7 +482,7 @@ namespace ZalnoVel.UI
                     foreach (var book in books)
                     {
                         var key = book.RpId + "_" + book.BookId;
-                        if (!invalidUrls.Contains(key))
+                        if (!cachedKeys.Contains(key))
                         {
                             toDelete.Add(key);
                         }
@@ -749,9 +749,9 @@ namespace ZalnoVel.UI
                 // repeated or out-of-order shelf pushes are ignored. A missing or unparsable
                 // extend value gives 0 and never fires. The counter is static and is shared for
                 // the whole process.
-                if (Updatestemp<shelfGetTimes)
+                if (lastShelfGetTimes<shelfGetTimes)
                 {
-                    Updatestemp = shelfGetTimes;
+                    lastShelfGetTimes = shelfGetTimes;
                     if (this.UserShelfUpdated != null)
                     {
                         this.UserShelfUpdated(ApiPoolData.Instance.SDID);

@@ -167,7 +167,7 @@ namespace ZalnoVel.UI
         
         static byte[] RequestGet(string url)
         {
-            byte[] request = null;
+            byte[] responseBytes = null;
             HttpWebRequest webAdressRequest = (HttpWebRequest)WebRequest.Create(url);
             webAdressRequest.Method = "GET";
 
@@ -192,13 +192,13 @@ namespace ZalnoVel.UI
                         serverMemStrmWriter.Write(buffer, 0, byteCount);
                     }
 
-                    request = serverMemStrmWriter.ToArray();
+                    responseBytes = serverMemStrmWriter.ToArray();
                 }
             }
             catch (Exception)
             {
             }
-            return request;
+            return responseBytes;
         }
 
         private void addSuggest_Ended(object sender, WorkEventArgs args)

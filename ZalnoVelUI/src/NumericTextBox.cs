@@ -136,15 +136,15 @@ namespace ZalnoVel.UI
         //当MinimumValue最小值改变后运行
         private static void OnMinimumValueChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            NumericTextBox curComboBox = d as NumericTextBox;
-            ValidateTextBox(curComboBox);
+            NumericTextBox numericBox = d as NumericTextBox;
+            ValidateTextBox(numericBox);
         }
 
         //当MaximumValue最大值改变后运行
         private static void OnMaximumValueChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            NumericTextBox curComboBox = d as NumericTextBox;
-            ValidateTextBox(curComboBox);
+            NumericTextBox numericBox = d as NumericTextBox;
+            ValidateTextBox(numericBox);
         }
         //Time计时
         private static void OnValueChangeOnTime(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -154,26 +154,26 @@ namespace ZalnoVel.UI
         //当Mask盖子改变
         private static void OnMaskChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            NumericTextBox curComboBox = d as NumericTextBox;
-            ValidateTextBox(curComboBox);
+            NumericTextBox numericBox = d as NumericTextBox;
+            ValidateTextBox(numericBox);
         }
 
         //检查文本框
-        private static void ValidateTextBox(NumericTextBox curComboBox)
+        private static void ValidateTextBox(NumericTextBox numericBox)
         {
             // With Mask left at Any, the enum's default, the current Value is only re-coerced
             // against the new limits.
-            if (curComboBox.Mask != MaskType.Any)
+            if (numericBox.Mask != MaskType.Any)
             {
-                string result = curComboBox.ValidateValue(curComboBox.Mask, curComboBox.Value.ToString(), curComboBox.MinimumValue, curComboBox.MaximumValue);
+                string result = numericBox.ValidateValue(numericBox.Mask, numericBox.Value.ToString(), numericBox.MinimumValue, numericBox.MaximumValue);
                 // Value.ToString() is always a whole-number string, so Integer and Decimal masks
                 // return it unchanged. Reassigning Value runs CoerceValue again against the new
                 // limits.
-                curComboBox.Value = Convert.ToInt32(result);
+                numericBox.Value = Convert.ToInt32(result);
             }
             else
             {
-                curComboBox.CoerceValue(ValueProperty);
+                numericBox.CoerceValue(ValueProperty);
             }
         }
 

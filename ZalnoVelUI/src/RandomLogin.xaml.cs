@@ -120,15 +120,15 @@ namespace ZalnoVel.UI
                 LoginWindow loginWindow = _parent as LoginWindow;
 
                 // The four digits are joined in box order, e.g. 3, 0, 7, 1 gives "3071".
-                string startPiont = PART_First_Num.Text + PART_Second_Num.Text + PART_Third_Num.Text + PART_Fourth_Num.Text;
+                string randomCode = PART_First_Num.Text + PART_Second_Num.Text + PART_Third_Num.Text + PART_Fourth_Num.Text;
 
-                ClientLoginVerifyEKey slv = new ClientLoginVerifyEKey(_userName, startPiont, ClientLoginVerifyEKey.EKEY_LOGIN_TYPE.COMMENT);
+                ClientLoginVerifyEKey verifyWork = new ClientLoginVerifyEKey(_userName, randomCode, ClientLoginVerifyEKey.EKEY_LOGIN_TYPE.COMMENT);
 
-                slv.woaErrorCallback += WOAErrorCallback;
+                verifyWork.woaErrorCallback += WOAErrorCallback;
 
                 // This callback is not assumed to run on the UI thread; UI work goes through the
                 // dispatcher while the report call is made directly.
-                slv.woaCallback = (resCode, resMsg, session) =>
+                verifyWork.woaCallback = (resCode, resMsg, session) =>
                 {
                     UIDispatcher.Invoke_Asyn(() =>
                     {
@@ -154,7 +154,7 @@ namespace ZalnoVel.UI
                         resCode.Equals("0"), string.Format("code:{0};msg:{1}", resCode, resMsg));
                 };
 
-                ThreadPoolUtils.AddToCommon(slv);
+                ThreadPoolUtils.AddToCommon(verifyWork);
             }
         }
 

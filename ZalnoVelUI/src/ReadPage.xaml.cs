@@ -164,7 +164,7 @@ namespace ZalnoVel.UI
 			this.scrollTimer.Elapsed += new ElapsedEventHandler(this.timer_Elapsed);
 
 			this.popTimer = new Timer(1200);
-			this.popTimer.Elapsed += new ElapsedEventHandler(this.dispatcherTimer_Tick);
+			this.popTimer.Elapsed += new ElapsedEventHandler(this.popTimer_Elapsed);
 			#endregion
 
 			//加载动画Readpage.xaml
@@ -2389,11 +2389,11 @@ namespace ZalnoVel.UI
 				return;
 			}
 			var tempGroupCountBeforeIndex = _viewModel.Chapters.GetGruopCountBeforeIndex(_viewModel.CurrentChapterIndex);
-			var isButton = (this.PART_Editor.IsBotton() && (_viewModel.CurrentBook.BillingType != "0011" && _viewModel.CurrentBook.Status != 0));
+			var atBottomOfUpdatableBook = (this.PART_Editor.IsBotton() && (_viewModel.CurrentBook.BillingType != "0011" && _viewModel.CurrentBook.Status != 0));
 			// This is true only on the last real chapter, with group titles left out of the count.
 			// The update reminder is then shown at the bottom unless the book is whole-book billed
 			// or has status 0.
-			var isButton2 = _viewModel.CurrentChapterIndex >= 0 && _viewModel.CurrentChapterIndex + 1 - tempGroupCountBeforeIndex == _viewModel.Chapters.ItemCount;
+			var isLastChapter = _viewModel.CurrentChapterIndex >= 0 && _viewModel.CurrentChapterIndex + 1 - tempGroupCountBeforeIndex == _viewModel.Chapters.ItemCount;
 			UIDispatcher.Invoke_Asyn(delegate()
 			{
 				// Group titles before the current index are subtracted, so progress counts
@@ -2413,9 +2413,9 @@ namespace ZalnoVel.UI
 					this.TextTotalProcess.Text = string.Format("({0:0.00}%)", progressChapter);
 					this.TxtChapterProgress.Text = string.Format("{0}章/{1}章", _viewModel.CurrentChapterIndex + 1 - tempGroupCountBeforeIndex, _viewModel.Chapters.ItemCount);
 				}
-				if (isButton2)
+				if (isLastChapter)
 				{
-					if (isButton)
+					if (atBottomOfUpdatableBook)
 					{
 						this.PartMyToastGrid.Visibility = Visibility.Visible;
 					}
@@ -2531,7 +2531,7 @@ namespace ZalnoVel.UI
 		/// <summary>
 		/// 弹出运营推广，阅读界面中使用到
 		/// </summary>
-		private void dispatcherTimer_Tick(object sender, EventArgs e)
+		private void popTimer_Elapsed(object sender, EventArgs e)
 		{
 			this.StopTimer(this.popTimer);
 			if (this.IsScrollSreen)
@@ -2758,11 +2758,11 @@ namespace ZalnoVel.UI
 			{
 				return 100;
 			}
-			double prored = this.PART_Editor.GetChapterPercentage(50);
+			double chapterFraction = this.PART_Editor.GetChapterPercentage(50);
 			// Progress is the chapters already read plus the fraction of the current one, over the
 			// total. For example, the third chapter (pro 2) read halfway in a book of 10 gives
 			// (0.5+2)*100/10 = 25%.
-			var ret = ((prored + pro) * 100 / tot);
+			var ret = ((chapterFraction + pro) * 100 / tot);
 			if (double.IsNaN(ret) || double.IsInfinity(ret))
 			{
 				ret = 100;
@@ -3109,11 +3109,11 @@ namespace ZalnoVel.UI
 			}
 			// The subscription key is the RpId and BookId joined by an underscore. The local flag
 			// is set first and the server call runs on the pool.
-			string chapter = string.Format("{0}_{1}", _viewModel.RpId, _viewModel.BookId);
+			string subscriptionKey = string.Format("{0}_{1}", _viewModel.RpId, _viewModel.BookId);
 			DBService.SetSubscribe(ApiPoolData.Instance.SDID, _viewModel.RpId, _viewModel.BookId, false);
 			BookShelfManager.Instance.ThreadPool.QueueWorkItem(new Amib.Threading.Action(() =>
 			{
-				var notify = new UnSubscribeNotifications(chapter, ApiPoolData.Instance.SDID);
+				var notify = new UnSubscribeNotifications(subscriptionKey, ApiPoolData.Instance.SDID);
 				notify.Execute();
 			}));
 		}
@@ -3121,11 +3121,11 @@ namespace ZalnoVel.UI
 		private void PartToast_OnChecked(object sender, RoutedEventArgs e)
 		{
 			if (this._viewModel == null) return;
-			string chapter = string.Format("{0}_{1}", _viewModel.RpId, _viewModel.BookId);
+			string subscriptionKey = string.Format("{0}_{1}", _viewModel.RpId, _viewModel.BookId);
 			DBService.SetSubscribe(ApiPoolData.Instance.SDID, _viewModel.RpId, _viewModel.BookId, true);
 			BookShelfManager.Instance.ThreadPool.QueueWorkItem(new Amib.Threading.Action(() =>
 			{
-				var notify = new SubscibeNotifications(chapter, ApiPoolData.Instance.SDID);
+				var notify = new SubscibeNotifications(subscriptionKey, ApiPoolData.Instance.SDID);
 				notify.Execute();
 			}));
 		}

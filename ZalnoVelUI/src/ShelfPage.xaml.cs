@@ -663,36 +663,36 @@ namespace ZalnoVel.UI
             LocalBookEx localBook = dataSource as LocalBookEx;
             Book zalnovelBook = dataSource as Book;
 
-            bool doAskAgain = false;
+            bool confirmed = false;
             // Once the user has turned off the prompt, where "ShowDelAgain" is "False", deletion
             // proceeds without asking.
             if (UserConfig.Instance.GetItem(ApiPoolData.Instance.SDID, "ShowDelAgain", true.ToString()) == false.ToString())
             {
-                doAskAgain = true;
+                confirmed = true;
             }
             else
             {
-                var result = new DeleteConfirmDialog();
-                result.Owner = Application.Current.MainWindow;
+                var dialog = new DeleteConfirmDialog();
+                dialog.Owner = Application.Current.MainWindow;
                 if (localBook != null)
                 {
-                    result.SetTipContent(String.Format(StringUtils.GetStringByID("SID_SHELF_DELETECONFIRM"), zalnovelBook.BookName));
-                    result.SetMessageContent1Visibility(false);
+                    dialog.SetTipContent(String.Format(StringUtils.GetStringByID("SID_SHELF_DELETECONFIRM"), zalnovelBook.BookName));
+                    dialog.SetMessageContent1Visibility(false);
                 }
                 else
                 {
-                    result.SetBookName(zalnovelBook.BookName);
-                    result.SetTipContent(StringUtils.GetStringByID("SID_SHELF_FINDBACKTIP"));
+                    dialog.SetBookName(zalnovelBook.BookName);
+                    dialog.SetTipContent(StringUtils.GetStringByID("SID_SHELF_FINDBACKTIP"));
                 }
                 // The dialog's choice is stored only when the user confirms, so cancelling never
                 // changes the prompt setting.
-                doAskAgain = result.ShowWindowAnimation(true);
-                if (doAskAgain)
+                confirmed = dialog.ShowWindowAnimation(true);
+                if (confirmed)
                 {
-                    UserConfig.Instance.SetItem(ApiPoolData.Instance.SDID, "ShowDelAgain", result.TipAgain.ToString());
+                    UserConfig.Instance.SetItem(ApiPoolData.Instance.SDID, "ShowDelAgain", dialog.TipAgain.ToString());
                 }
             }
-            if (!doAskAgain)
+            if (!confirmed)
                 return;
             if (localBook != null)
             {

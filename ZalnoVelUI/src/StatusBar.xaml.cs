@@ -201,13 +201,13 @@ namespace ZalnoVel.UI
             {
                 // Read the sign-in date before entering the synchronous UI call, so the UserConfig
                 // lookup does not run inside the dispatcher delegate.
-                bool tiped = GetSignInedToday();
+                bool signedInToday = GetSignInedToday();
                 ZalnoVel.Common.Utils.UIDispatcher.Invoke_Syn(delegate()
                 {
                     // The tip shows when sign-in tips are on and the user has not signed in today,
                     // or when coupon tips are on and the user is still the default (not logged-in)
                     // user. Otherwise it is hidden.
-                    if ((ApiPoolData.Instance.SigninTipOn && !tiped) ||
+                    if ((ApiPoolData.Instance.SigninTipOn && !signedInToday) ||
                        (ApiPoolData.Instance.CouponTipOn && ApiPoolData.Instance.IsDefaultUser))
                     {
                         if (_model.NeedJump)

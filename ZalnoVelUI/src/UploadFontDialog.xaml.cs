@@ -255,7 +255,7 @@ namespace ZalnoVel.UI
         /// 点击上传
         /// </summary>
         /// <remarks>
-        /// 禁用"上传"按钮,创建defaultFontSettingWork工作项加入ThreadPoolUtils队列进行处理.
+        /// 禁用"上传"按钮,创建uploadWork工作项加入ThreadPoolUtils队列进行处理.
         /// </remarks>
         private void BtnUploadClicked(object sender, RoutedEventArgs e)
         {
@@ -272,7 +272,7 @@ namespace ZalnoVel.UI
             CloseButtonVisibility = Visibility.Hidden;
             CanCancel = false;
 
-            DelegateWork defaultFontSettingWork = new DelegateWork(() =>
+            DelegateWork uploadWork = new DelegateWork(() =>
             {
                 try
                 {
@@ -316,7 +316,7 @@ namespace ZalnoVel.UI
                 }
             });
 
-            ThreadPoolUtils.AddToCommon(defaultFontSettingWork);
+            ThreadPoolUtils.AddToCommon(uploadWork);
 
         }
 
@@ -378,7 +378,7 @@ namespace ZalnoVel.UI
             string data = builder.ToString();
             // The header is UTF-8 so a non-ASCII font name in the filename is sent as UTF-8 bytes;
             // boundary lines are ASCII.
-            byte[] after_data = Encoding.UTF8.GetBytes(data);
+            byte[] headerBytes = Encoding.UTF8.GetBytes(data);
 
             //设置上传服务器
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(addr));
@@ -389,7 +389,7 @@ namespace ZalnoVel.UI
             request.ContentType = "multipart/form-data; boundary=" + boundary;
             // Used only for the progress percentage; it counts the file and header but not the
             // closing boundary.
-            long length = fs.Length + after_data.Length;//需要上传的文件大小
+            long length = fs.Length + headerBytes.Length;//需要上传的文件大小
 
             long filesize = fs.Length;
             try
@@ -398,14 +398,14 @@ namespace ZalnoVel.UI
                 int bufferLength = 1024 * 4;
                 //实际已上传的文件大小
                 byte[] b = new byte[bufferLength];
-                long ected = 0;
+                long uploadedBytes = 0;
                 int i = binaryReader.Read(b, 0, bufferLength);//一次读的大小
                 Stream stream = request.GetRequestStream();
                 // The part header must precede the file bytes in the body.
-                stream.Write(after_data, 0, after_data.Length);
+                stream.Write(headerBytes, 0, headerBytes.Length);
                 while (i > 0)
                 {
-                    ected += i;
+                    uploadedBytes += i;
                     stream.Write(b, 0, i);//已上传的大小
                     //自定义一个进度函数。实现在窗口显示值
 
@@ -415,7 +415,7 @@ namespace ZalnoVel.UI
                         {
                             // With a 4096-byte file and a 200-byte header, the last call reports
                             // 4096*100/4296 = 95, not 100.
-                            callback((int)((ected * 100) / length));
+                            callback((int)((uploadedBytes * 100) / length));
                         }
                         catch (Exception e)
                         {

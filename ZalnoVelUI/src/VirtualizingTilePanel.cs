@@ -79,18 +79,18 @@ namespace ZalnoVel.UI
             int childIndex = (startPos.Offset == 0) ? startPos.Index : startPos.Index + 1;
 
             // allowStartAtRealizedItem is true, so containers that already exist come back with
-            // nrt false and are only measured again.
+            // isNewlyRealized false and are only measured again.
             using (generator.StartAt(startPos, GeneratorDirection.Forward, true))
             {
                 UIElement child = null;
-                bool nrt = false;
+                bool isNewlyRealized = false;
                 for (int itemIndex = firstVisibleItemIndex; itemIndex <= lastVisibleItemIndex; itemIndex++, childIndex++)
                 {
-                    child = generator.GenerateNext(out nrt) as UIElement;
+                    child = generator.GenerateNext(out isNewlyRealized) as UIElement;
 
                     // Only new containers are inserted, and childIndex keeps InternalChildren in
                     // item order.
-                    if (nrt)
+                    if (isNewlyRealized)
                     {
                         if (childIndex >= children.Count)//add
                             AddInternalChild(child);
@@ -253,11 +253,11 @@ namespace ZalnoVel.UI
         private void ArrangeChild(int itemIndex, UIElement child, Size finalSize)
         {
             int childrenPerRow = CalculateChildrenPerRow(finalSize);
-            // x is the row and y the column. Example: item 7 with 3 per row is row 2, column 1.
+            // Example: item 7 with 3 per row is row 2, column 1.
             // _offset.X shifts the whole grid sideways.
-            int x = itemIndex / childrenPerRow;
-            int y = itemIndex % childrenPerRow;
-            child.Arrange(new Rect(y * ChildSizeX + _offset.X, x * ChildSizeY, ChildSizeX, ChildSizeY));
+            int row = itemIndex / childrenPerRow;
+            int column = itemIndex % childrenPerRow;
+            child.Arrange(new Rect(column * ChildSizeX + _offset.X, row * ChildSizeY, ChildSizeX, ChildSizeY));
         }
 
         private int CalculateChildrenPerRow(Size availableSize)
@@ -439,30 +439,30 @@ namespace ZalnoVel.UI
                     int itemIndex = 0;
                     GeneratorPosition genPos = new GeneratorPosition(childIndex, 0);
                     itemIndex = generator.IndexFromGeneratorPosition(genPos);
-                    int row = CalculateChildrenPerRow(_viewport);
-                    int index = (itemIndex / row);
-                    if ((index + 1) * ChildSizeY <= _offset.Y)
+                    int childrenPerRow = CalculateChildrenPerRow(_viewport);
+                    int row = (itemIndex / childrenPerRow);
+                    if ((row + 1) * ChildSizeY <= _offset.Y)
                     {
-                        SetVerticalOffset(index*ChildSizeY);
+                        SetVerticalOffset(row*ChildSizeY);
                         break;
                     }
 
-                    if ((index + 1) * ChildSizeY > _offset.Y && index * ChildSizeY <= _offset.Y)
+                    if ((row + 1) * ChildSizeY > _offset.Y && row * ChildSizeY <= _offset.Y)
                     {
-                        SetVerticalOffset(index * ChildSizeY);
+                        SetVerticalOffset(row * ChildSizeY);
                         break;
                     }
 
-                    if (index * ChildSizeY >= (_offset.Y + ViewportHeight))
+                    if (row * ChildSizeY >= (_offset.Y + ViewportHeight))
                     {
-                        SetVerticalOffset((index + 1) * ChildSizeY - ViewportHeight);
+                        SetVerticalOffset((row + 1) * ChildSizeY - ViewportHeight);
                         break;
                     }
 
-                    if ((index + 1) * ChildSizeY > (_offset.Y + ViewportHeight)
-                        && index * ChildSizeY <= (_offset.Y + ViewportHeight))
+                    if ((row + 1) * ChildSizeY > (_offset.Y + ViewportHeight)
+                        && row * ChildSizeY <= (_offset.Y + ViewportHeight))
                     {
-                        SetVerticalOffset((index + 1) * ChildSizeY  - ViewportHeight);
+                        SetVerticalOffset((row + 1) * ChildSizeY  - ViewportHeight);
                         break;
                     }
 

@@ -29,24 +29,24 @@ namespace ZalnoVel.UI
             {
                 // The left part takes the value's share of the width, less DefHafWidth: width 200,
                 // range 0..100 and value 30 give 60, then 55.
-                double LIn = (newValue - Minimum) * GetControlMax() / (Maximum - Minimum);
+                double partWidth = (newValue - Minimum) * GetControlMax() / (Maximum - Minimum);
                 // DefHafWidth is subtracted only when the width exceeds it, so the width never
                 // goes negative; widths of 5 or less are kept as they are.
-                if (LIn > DefHafWidth)
+                if (partWidth > DefHafWidth)
                 {
-                    LIn -= DefHafWidth;
+                    partWidth -= DefHafWidth;
                 }
-                _lefBorder.Width = LIn;
+                _lefBorder.Width = partWidth;
             }
             if (null != _rigBorder)
             {
                 // The right part takes the rest: 200 - 60 = 140, then 135.
-                double LIn = GetControlMax() - (newValue - Minimum) * GetControlMax() / (Maximum - Minimum);
-                if (LIn > DefHafWidth)
+                double partWidth = GetControlMax() - (newValue - Minimum) * GetControlMax() / (Maximum - Minimum);
+                if (partWidth > DefHafWidth)
                 {
-                    LIn -= DefHafWidth;
+                    partWidth -= DefHafWidth;
                 }
-                _rigBorder.Width = LIn;
+                _rigBorder.Width = partWidth;
             }
         }
 
@@ -73,22 +73,22 @@ namespace ZalnoVel.UI
             _rigBorder = GetTemplateChild("RigBorder") as Border;
             if (null != _rigBorder)
             {
-                double LIn = GetControlMax() - (Value - Minimum) * GetControlMax() / (Maximum - Minimum);
-                if (LIn > DefHafWidth)
+                double partWidth = GetControlMax() - (Value - Minimum) * GetControlMax() / (Maximum - Minimum);
+                if (partWidth > DefHafWidth)
                 {
-                    LIn -= DefHafWidth;
+                    partWidth -= DefHafWidth;
                 }
-                _rigBorder.Width = LIn;
+                _rigBorder.Width = partWidth;
                 _rigBorder.MouseLeftButtonDown += new MouseButtonEventHandler(RepeatButtonMouseLeftButtonDown);
             }
             if (null != _lefBorder)
             {
-                double LIn = (Value - Minimum) * GetControlMax() / (Maximum - Minimum);
-                if (LIn > DefHafWidth)
+                double partWidth = (Value - Minimum) * GetControlMax() / (Maximum - Minimum);
+                if (partWidth > DefHafWidth)
                 {
-                    LIn -= DefHafWidth;
+                    partWidth -= DefHafWidth;
                 }
-                _lefBorder.Width = LIn;
+                _lefBorder.Width = partWidth;
                 _lefBorder.MouseLeftButtonDown += new MouseButtonEventHandler(RepeatButtonMouseLeftButtonDown);
             }
         }

@@ -218,7 +218,7 @@ namespace ZalnoVel.UI.Native
             scrollTimer.Elapsed += new System.Timers.ElapsedEventHandler(timer_Elapsed);//到达时间的时候执行事件；
 
             popTimer = new System.Timers.Timer(1200);
-            popTimer.Elapsed += new System.Timers.ElapsedEventHandler(dispatcherTimer_Tick);//到达时间的时候执行事件；
+            popTimer.Elapsed += new System.Timers.ElapsedEventHandler(popTimer_Elapsed);//到达时间的时候执行事件；
 
             FadeOutAnimation = this.FindResource("FadeOutAnimation") as Storyboard;
             FadeInAnimation = this.FindResource("FadeInAnimation") as Storyboard;
@@ -305,17 +305,17 @@ namespace ZalnoVel.UI.Native
 
             // The point (0,1) sits at the top-left of the text view, so this is the first visible
             // position. With no position there, 0,0 is saved.
-            var v = PART_Editor.GetPositionFromPoint(new Point(0, 1));
+            var position = PART_Editor.GetPositionFromPoint(new Point(0, 1));
 
-            if (!v.HasValue)
-                v = new TextViewPosition(0, 0);
+            if (!position.HasValue)
+                position = new TextViewPosition(0, 0);
 
             //本地TXT的阅读记录
             DBService.UpdateLocalBookReadProgress(
                         _viewModel.CurrentBook.LocalBookEntity.FilePath,
                         _viewModel.CurrentBook.ReadPercent,
                         _viewModel.CurrentChapter.ChapterId,
-                        v.Value.Line, v.Value.Column);
+                        position.Value.Line, position.Value.Column);
         }
 
         public override void OnNavigateToOverride(object sender, object parameters)
@@ -669,7 +669,7 @@ namespace ZalnoVel.UI.Native
             CalculateReadProgress();
         }
 
-        private void TurnNextTripLine()
+        private void TurnNextLine()
         {
             if (PART_Editor.IsBotton())
             {
@@ -685,7 +685,7 @@ namespace ZalnoVel.UI.Native
             CalculateReadProgress();
         }
 
-        private void TurnPrevTripLine()
+        private void TurnPrevLine()
         {
             if (PART_Editor.IsTop())
             {
@@ -711,11 +711,11 @@ namespace ZalnoVel.UI.Native
             // such notch moves one line.
             if (d > 100)
             {
-                TurnPrevTripLine();
+                TurnPrevLine();
             }
             else if (d < -100)
             {
-                TurnNextTripLine();
+                TurnNextLine();
             }
             this.OnScrollContent();
         }
@@ -768,13 +768,13 @@ namespace ZalnoVel.UI.Native
                     }
                 case Key.Down:
                     {
-                        TurnNextTripLine();
+                        TurnNextLine();
                         e.Handled = true;
                         break;
                     }
                 case Key.Up:
                     {
-                        TurnPrevTripLine();
+                        TurnPrevLine();
                         e.Handled = true;
                         break;
                     }
@@ -906,7 +906,7 @@ namespace ZalnoVel.UI.Native
         /// popTimer stops itself on the first tick, so it acts as a single delayed call after
         /// navigation. It only reapplies the speed if auto-scroll is already running.
         /// </summary>
-        private void dispatcherTimer_Tick(object sender, EventArgs e)
+        private void popTimer_Elapsed(object sender, EventArgs e)
         {
             StopTimer((System.Timers.Timer)sender);
             if (IsScrollSreen)
@@ -1023,9 +1023,9 @@ namespace ZalnoVel.UI.Native
                     // This is an older-style bookmark with no stored document offset. Its Offset
                     // is a fraction of the chapter text length. For example, 0.25 of a
                     // 4000-character text is offset 1000.
-                    var d1 = (int)(mark.Offset * this.PART_Editor.Text.Count());
+                    var offset = (int)(mark.Offset * this.PART_Editor.Text.Count());
 
-                    var pos = PART_Editor.GetPositionFromDocumentOffset(d1);
+                    var pos = PART_Editor.GetPositionFromDocumentOffset(offset);
                     PART_Editor.ScrollTo(pos.Line, pos.Column);
                 }
                 else
@@ -1120,21 +1120,21 @@ namespace ZalnoVel.UI.Native
             // count. For example, pro 4, percent 0.5 and tot 10 give (0.5 + 4) * 100 / 10 = 45%.
             // When tot is 0 the result is NaN or infinity, so it falls to 0, and the result is
             // then clamped to 0..100.
-            double tp = ((double)percent + (double)pro) * 100 / (double)tot;
-            if (Double.IsNaN(tp) || Double.IsInfinity(tp))
+            double progress = ((double)percent + (double)pro) * 100 / (double)tot;
+            if (Double.IsNaN(progress) || Double.IsInfinity(progress))
             {
-                tp = 0;
+                progress = 0;
             }
-            if (tp < 0)
+            if (progress < 0)
             {
-                tp = 0;
+                progress = 0;
             }
-            if (tp > 100)
+            if (progress > 100)
             {
-                tp = 100;
+                progress = 100;
             }
-            this.TextTotalProcess.Text = string.Format("({0:0.00}%)", tp);
-            return tp;
+            this.TextTotalProcess.Text = string.Format("({0:0.00}%)", progress);
+            return progress;
         }
         #endregion
         #region 书签相关
@@ -1151,8 +1151,8 @@ namespace ZalnoVel.UI.Native
                     // Bookmarks whose offset, line and column are all zero are placed by their
                     // fractional Offset. Other bookmarks use their stored document offset. Either
                     // way, they are tested against the visible range.
-                    var d11 = (int)(b.Offset * this.PART_Editor.Text.Count());
-                    if (d11 >= start && d11 <= end)
+                    var offset = (int)(b.Offset * this.PART_Editor.Text.Count());
+                    if (offset >= start && offset <= end)
                     {
                         list.Add(b);
                     }

@@ -68,9 +68,9 @@ namespace ZalnoVel.UI.Native
             // range.
             if (ChapterDatas != null && index < ChapterDatas.Count)
             {
-                var dd = ChapterDatas[index];
-                StartLineNumber = dd.StartLineNumber;
-                EndLineNumber = dd.EndLineNumber;
+                var chapter = ChapterDatas[index];
+                StartLineNumber = chapter.StartLineNumber;
+                EndLineNumber = chapter.EndLineNumber;
             }
             
             string txt = TxtChapterSpliter.GetContent(BookData.LocalBookEntity.FilePath, StartLineNumber, EndLineNumber);
