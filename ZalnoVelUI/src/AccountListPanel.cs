@@ -19,7 +19,7 @@ namespace ZalnoVel.UI
                 // A first tiny measure makes sure the item's template is applied, so its Border
                 // child can be read below.
                 item.Measure(new Size(1, 1));
-                var border = VisualTreeHelper.GetChild(item as ListBoxItem, 0) as Border;
+                var border = VisualTreeHelper.GetChild(item, 0) as Border;
                 var st = border.RenderTransform as ScaleTransform;
                 // Base item height is 25; at ScaleX 0.95 the slot is 23.75.
                 heightItem = 25 * st.ScaleX;

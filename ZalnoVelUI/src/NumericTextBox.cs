@@ -121,16 +121,12 @@ namespace ZalnoVel.UI
 
             // ValueString must hold a plain whole number here, since int.Parse throws on anything
             // else. CoerceValue then clamps the result into the limits.
-            int CurrentValue = int.Parse(ValueString);
-
-            SetValue(ValueProperty, CurrentValue);
+            SetValue(ValueProperty, int.Parse(ValueString));
         }
         //修改ValueString值
         private void UpdateValueString()
         {
-            string CurrentValue = Value.ToString();
-
-            SetValue(ValueStringProperty, CurrentValue);
+            SetValue(ValueStringProperty, Value.ToString());
         }
 
         //当MinimumValue最小值改变后运行

@@ -48,13 +48,13 @@ namespace ZalnoVel.UI
             LoginWindow parent = UIUtil.TryFindParent<LoginWindow>(this);
             Storyboard sb = this.FindResource("EnterLoginsStoryboard") as Storyboard;
             if (sb != null && parent != null)
-                sb.Begin(parent as FrameworkElement);
+                sb.Begin(parent);
 
             // parent is used here without the null check made above.
             LoginBase commonLogin = parent.FindName("commonLogin") as LoginBase;
             Storyboard sbTip = commonLogin.FindResource("HideTipStoryboard") as Storyboard;
             if (sbTip != null)
-                sbTip.Begin(commonLogin as FrameworkElement);
+                sbTip.Begin(commonLogin);
 
             ShowTip(false);
         }
@@ -66,12 +66,12 @@ namespace ZalnoVel.UI
             LoginWindow parent = UIUtil.TryFindParent<LoginWindow>(this);
             Storyboard sb = this.FindResource("ExitLoginsStoryboard") as Storyboard;
             if (sb != null && parent != null)
-                sb.Begin(parent as FrameworkElement);
+                sb.Begin(parent);
 
             LoginBase commonLogin = parent.FindName("commonLogin") as LoginBase;
             Storyboard sbTip = commonLogin.FindResource("HideTipStoryboard") as Storyboard;
             if (sbTip != null)
-                sbTip.Begin(commonLogin as FrameworkElement);
+                sbTip.Begin(commonLogin);
         }
 
         private void Clear()

@@ -1548,8 +1548,7 @@ namespace ZalnoVel.UI
 					OrderMultiChapterFinished order = new OrderMultiChapterFinished(this._viewModel.RpId,
 						this._viewModel.BookId, this._viewModel.Chapters.OrginalCollection[index].ChapterId,
 						1, new[] { this._viewModel.Chapters.OrginalCollection[index].ChapterId });
-					OrderMultiChapterFinished bo = order;
-					bo.SpecEnded = (sender, arg) =>
+					order.SpecEnded = (sender, arg) =>
 					{
 						var ret = arg.Result as DownloadResult;
 						if (ret != null && ret.Succeed)
@@ -1562,7 +1561,7 @@ namespace ZalnoVel.UI
 							RecoverLastState();
 						}
 					};
-					bo.ChapterEXDownloaded += MutliChapterDownLoad;
+					order.ChapterEXDownloaded += MutliChapterDownLoad;
 					order.Priority = WorkItemPriority.AboveNormal;
 					ThreadPoolUtils.AddToCommon(order);
 					break;
@@ -1687,8 +1686,7 @@ namespace ZalnoVel.UI
 			multiorderFinished.ChapterEXDownloaded = MutliChapterDownLoad;
 			multiorderFinished.Priority = WorkItemPriority.AboveNormal;
 			
-			OrderMultiChapterFinished orderMulCompleted = multiorderFinished;
-			orderMulCompleted.SpecEnded = (sender, args) =>
+			multiorderFinished.SpecEnded = (sender, args) =>
 			{
 				var ret = args.Result as DownloadResult;
 				if (ret != null && ret.Succeed)
@@ -2868,10 +2866,9 @@ namespace ZalnoVel.UI
 			};
 			// The database id is copied onto the in-memory mark, so a later delete removes the
 			// same row.
-			int id = DBService.AddBookmark(ApiPoolData.Instance.SDID,
+			bk.Id = DBService.AddBookmark(ApiPoolData.Instance.SDID,
 				_viewModel.RpId, _viewModel.BookId, _viewModel.CurrentChapter.ChapterId,
 				highlighted, _viewModel.CurrentChapter.ChapterName, startOffset, readTheme.SerializeTheme(), point.Line, point.Column);
-			bk.Id = id;
 			bk = bk.SaveTheme(readTheme);
 			this._viewModel.Bookmarks.Add(bk);
 			this._viewModel.BookmarksInCurrentChapter.Add(bk);

@@ -175,7 +175,7 @@ namespace ZalnoVel.UI
                 {
                     if (local.BookName.ToLower().Contains(kw) || local.AuthorName.ToLower().Contains(kw))
                     {
-                        UIDispatcher.Invoke_Asyn(() => m_viewModel.SearchResult.Add((Book)local));
+                        UIDispatcher.Invoke_Asyn(() => m_viewModel.SearchResult.Add(local));
                     }
                 }
 
@@ -1330,8 +1330,7 @@ namespace ZalnoVel.UI
             AddFileDialog dlg = new AddFileDialog();
             dlg.Owner = Application.Current.MainWindow;
 
-            var switchValue = dlg.ShowWindowAnimation(true);
-            if (!switchValue)
+            if (!dlg.ShowWindowAnimation(true))
             {
                 return;
             }
@@ -1452,10 +1451,8 @@ namespace ZalnoVel.UI
             toAdd.FilePath = file;
             //2012-11-21 新扫描导入的本地书设添加时间为扫描时间
             toAdd.AddedTime = DateTime.Now;
-            string tmpimg = ImageUtil.CreateCover(toAdd.BookName, toAdd.FilePath, null);
-            toAdd.CoverImageLocalURL = tmpimg;
-            string tmpDelImg = ImageUtil.CreateDeleteCover(toAdd.BookName, toAdd.FilePath, null);
-            toAdd.DeleteCoverImageLocalURL = tmpDelImg;
+            toAdd.CoverImageLocalURL = ImageUtil.CreateCover(toAdd.BookName, toAdd.FilePath, null);
+            toAdd.DeleteCoverImageLocalURL = ImageUtil.CreateDeleteCover(toAdd.BookName, toAdd.FilePath, null);
             return toAdd;
         }
 
@@ -1472,10 +1469,8 @@ namespace ZalnoVel.UI
             toAdd.BookName = fileName.Replace(extension, string.Empty);
             //2012-11-21 新扫描导入的本地书设添加时间为扫描时间
             toAdd.AddedTime = DateTime.Now;
-            string tmpimg = ImageUtil.CreateCover(toAdd.BookName, toAdd.FilePath, null);
-            toAdd.CoverImageLocalURL = tmpimg;
-            string tmpDelImg = ImageUtil.CreateDeleteCover(toAdd.BookName, toAdd.FilePath, null);
-            toAdd.DeleteCoverImageLocalURL = tmpDelImg;
+            toAdd.CoverImageLocalURL = ImageUtil.CreateCover(toAdd.BookName, toAdd.FilePath, null);
+            toAdd.DeleteCoverImageLocalURL = ImageUtil.CreateDeleteCover(toAdd.BookName, toAdd.FilePath, null);
             return toAdd;
         }
 

@@ -245,8 +245,7 @@ namespace ZalnoVel.UI
                 // True only when the stored value parses and falls on today's local date. A
                 // missing, empty or unparsable value counts as not signed in. The key is per SDID,
                 // so each account has its own date.
-                bool ret = !string.IsNullOrEmpty(lastSignInTime) && DateTime.TryParse(lastSignInTime, out dt) && dt.Date == DateTime.Today;
-                return ret;
+                return !string.IsNullOrEmpty(lastSignInTime) && DateTime.TryParse(lastSignInTime, out dt) && dt.Date == DateTime.Today;
             }
 
             private void SetLastSignInDate(DateTime lastSignInDate)
@@ -552,10 +551,7 @@ namespace ZalnoVel.UI
                                 cp.New = cp.New == true ? isValid : false;
                             }
 
-                            bool foundNew = false;
-                            foundNew = coupons.Any(c => c.New);
-
-                            if (foundNew)
+                            if (coupons.Any(c => c.New))
                             {
                                 CouponWindowWithTip couponWindow = new CouponWindowWithTip();
                                 couponWindow.Owner = System.Windows.Application.Current.MainWindow;

@@ -27,8 +27,7 @@ namespace ZalnoVel.UI
                 int width = int.Parse(xywh[2]);
                 int height = int.Parse(xywh[3]);
                 Int32Rect rect = new Int32Rect(x, y, width, height);
-                CroppedBitmap bg = BackgroudImageManager.GetBackgroundImage(rect);
-                return bg;
+                return BackgroudImageManager.GetBackgroundImage(rect);
             }
 
             return new CroppedBitmap();

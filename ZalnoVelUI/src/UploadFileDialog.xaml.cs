@@ -218,9 +218,7 @@ namespace ZalnoVel.UI
                 return null;
 
 
-            string[] filename = opDlg.FileNames;
-
-            return filename;
+            return opDlg.FileNames;
         }
         #endregion
 

@@ -375,10 +375,9 @@ namespace ZalnoVel.UI
             builder.Append("application/octet-stream");
             builder.Append("\r\n");
             builder.Append("\r\n");
-            string data = builder.ToString();
             // The header is UTF-8 so a non-ASCII font name in the filename is sent as UTF-8 bytes;
             // boundary lines are ASCII.
-            byte[] headerBytes = Encoding.UTF8.GetBytes(data);
+            byte[] headerBytes = Encoding.UTF8.GetBytes(builder.ToString());
 
             //设置上传服务器
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(addr));

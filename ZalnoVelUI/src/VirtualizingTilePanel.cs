@@ -132,7 +132,7 @@ namespace ZalnoVel.UI
             UIElementCollection children = InternalChildren;
             for (int i = 0; i < children.Count; i++)
             {
-                child = children[i] as UIElement;
+                child = children[i];
                 // A child's position comes from its item index, not from its slot in
                 // InternalChildren.
                 itemIndex = generator.IndexFromGeneratorPosition(new GeneratorPosition(i, 0));

@@ -136,8 +136,7 @@ namespace ZalnoVel.UI.Common
             string fontName = FontFamily.ToString();
             if (fontName.Equals(DEFAULT_FONTFAMILY) || fontName.Equals(StringUtils.GetStringByID("SID_Reader_FZFontName")))
             {
-                FontFamily fz = new FontFamily(new Uri("pack://application:,,,/"), "./resources/#FZLanTingHeiS-R-GB");
-                return fz;
+                return new FontFamily(new Uri("pack://application:,,,/"), "./resources/#FZLanTingHeiS-R-GB");
             }
             else
             {

@@ -157,8 +157,7 @@ namespace ZalnoVel.UI.Native
         {
             // A siteoforigin pack URI: the PNG is read from a Resources/Images folder beside the
             // application rather than from embedded resources.
-            string path = "pack://siteoforigin:,,,/Resources/Images/" + imageName + ".png";
-            return path;
+            return "pack://siteoforigin:,,,/Resources/Images/" + imageName + ".png";
         }
 
         #region 赋空

@@ -817,12 +817,10 @@ namespace ZalnoVel.UI.Native
             var tempGroupCountBeforeIndex = _viewModel.Chapters.GetGruopCountBeforeIndex(_viewModel.CurrentChapterIndex);
             UIDispatcher.Invoke_Asyn(new ThreadStart(() =>
             {
-                double temp = 0.00;
                 // Group titles sit in the same list as chapters, so the count of titles before the
                 // current index is taken off. That way only real chapters count toward the
                 // progress and the "n章/m章" label.
-                temp = SetTotalReadPor(_viewModel.CurrentChapterIndex - tempGroupCountBeforeIndex, _viewModel.Chapters.ItemCount);
-                _viewModel.CurrentBook.ReadPercent = (int)temp;
+                _viewModel.CurrentBook.ReadPercent = (int)SetTotalReadPor(_viewModel.CurrentChapterIndex - tempGroupCountBeforeIndex, _viewModel.Chapters.ItemCount);
                 TxtChapterProgress.Text = string.Format("{0}章/{1}章", _viewModel.CurrentChapterIndex + 1 - tempGroupCountBeforeIndex, _viewModel.Chapters.ItemCount);
             }));
         }
@@ -876,8 +874,7 @@ namespace ZalnoVel.UI.Native
 
         private void GetReadPosition()
         {
-            var cp = PART_Editor.GetPositionFromPoint(new Point(0.0, 1.0));
-            ReadPosition = cp;
+            ReadPosition = PART_Editor.GetPositionFromPoint(new Point(0.0, 1.0));
         }
 
         #region 阅读设置
@@ -1120,7 +1117,7 @@ namespace ZalnoVel.UI.Native
             // count. For example, pro 4, percent 0.5 and tot 10 give (0.5 + 4) * 100 / 10 = 45%.
             // When tot is 0 the result is NaN or infinity, so it falls to 0, and the result is
             // then clamped to 0..100.
-            double progress = ((double)percent + (double)pro) * 100 / (double)tot;
+            double progress = (percent + pro) * 100 / tot;
             if (Double.IsNaN(progress) || Double.IsInfinity(progress))
             {
                 progress = 0;
@@ -1217,7 +1214,7 @@ namespace ZalnoVel.UI.Native
 
             // The database call returns the id for the new row. The bookmark shown in memory takes
             // that id, so a later delete matches the stored row.
-            int id = DBService.AddLocalBookmark(
+            bkmk.Id = DBService.AddLocalBookmark(
                 _viewModel.CurrentBook.LocalBookEntity.FilePath,
                 _viewModel.CurrentChapter.ChapterId,
                 excerpt, _viewModel.CurrentChapter.ChapterName,
@@ -1225,7 +1222,6 @@ namespace ZalnoVel.UI.Native
                 ReadTheme.SerializeTheme(),
                 pos.Line, pos.Column);
 
-            bkmk.Id = id;
             bkmk = bkmk.SaveTheme(ReadTheme);
             _viewModel.Bookmarks.Add(bkmk);
             _viewModel.BookmarksInCurrentChapter.Add(bkmk);

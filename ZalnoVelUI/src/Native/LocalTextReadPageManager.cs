@@ -73,8 +73,7 @@ namespace ZalnoVel.UI.Native
                 EndLineNumber = chapter.EndLineNumber;
             }
             
-            string txt = TxtChapterSpliter.GetContent(BookData.LocalBookEntity.FilePath, StartLineNumber, EndLineNumber);
-            return txt;
+            return TxtChapterSpliter.GetContent(BookData.LocalBookEntity.FilePath, StartLineNumber, EndLineNumber);
         }
 
 

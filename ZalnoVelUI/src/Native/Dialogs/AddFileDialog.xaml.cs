@@ -142,8 +142,7 @@ namespace ZalnoVel.UI.Native.Dialogs
         /// </summary>
         private bool IsBookHave(string filePath)
         {
-            LocalBook lb = DBService.GetLocalBook(filePath);
-            return lb != null;
+            return DBService.GetLocalBook(filePath) != null;
         }
 
         /// <summary>
