@@ -21,6 +21,7 @@ using ZalnoVel.BizService.APIWorks;
 using ZalnoVel.Common.Datas;
 using ZalnoVel.Common.Utils;
 using ZalnoVel.Common;
+using ZalnoVel.Common.Misc;
 using System.Windows.Controls.Primitives;
 using ZalnoVel.UI.Common;
 using ZalnoVel.BizService.DataBase;
@@ -1523,7 +1524,7 @@ namespace ZalnoVel.UI
             {
                 // The timer fires every 5000 ms on a thread-pool thread, so each tick marshals to
                 // the UI thread before touching TextBlock or view-model state.
-                showAdTimer = new System.Timers.Timer(5000);
+                showAdTimer = new System.Timers.Timer(Constants.AD_CHANGE_INTERVAL);
                 showAdTimer.AutoReset = true;
                 showAdTimer.Elapsed += (object sender, System.Timers.ElapsedEventArgs e) =>
                 {

@@ -32,16 +32,16 @@ namespace ZalnoVel.UI.Common
                 {
                     config = new Configure();
                     config.UserId = sdid;
-                    config.PageWidth = 100;
-                    config.FontSize = 18;
+                    config.PageWidth = ReadPageTheme.DEFAULT_PAGE_WIDTH;
+                    config.FontSize = ReadPageTheme.DEFAULT_FONTSIZE;
                     config.FontFamily = "方正兰亭黑体";
                     config.IsScrollScreenOpened = (true);
                     config.PageBackGround = "default";
                     config.PageForeGround = "#5e4f39";
                     config.TitleColor = "#c6bba5";
                     config.FlipStyle = (TurnPageStyleEnum.NoStyle).ToString();
-                    config.LineSpace = 40;
-                    config.AutoScrollSpeed = 65;
+                    config.LineSpace = ReadPageTheme.DEFAULT_LINESIZE;
+                    config.AutoScrollSpeed = ReadPageTheme.DEFAULT_SCROLLSCREENSPEE;
                     DBService.AddUserConfig(config);
                 }
                 // Only the returned object gets the default font; the stored record keeps its

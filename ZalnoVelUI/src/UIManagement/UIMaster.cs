@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ZalnoVel.Common.Utils;
+using ZalnoVel.Common.Misc;
 using ZalnoVel.UI.UIManagement.DataStruct;
 
 /// <summary>
@@ -160,7 +161,7 @@ namespace ZalnoVel.UI.UIManagement
             }
             // The posted message is asynchronous, so the window state changes after this method
             // returns.
-            UIUtil.PostMsgToWindow(System.Windows.Application.Current.MainWindow, 0x7EC, 0, 0);
+            UIUtil.PostMsgToWindow(System.Windows.Application.Current.MainWindow, Constants.WM_USER_EXITFULLSCREEN, 0, 0);
         }
 
         /// <summary>
@@ -174,7 +175,7 @@ namespace ZalnoVel.UI.UIManagement
                 this._controlManager.GetControl(CONTROL.CAPTIONBAR).Visibility = Visibility.Visible;
                 this._controlManager.GetControl(CONTROL.STATUSBAR).Visibility = Visibility.Visible;
             }
-            UIUtil.PostMsgToWindow(System.Windows.Application.Current.MainWindow, 0x7EB, 0, 0);
+            UIUtil.PostMsgToWindow(System.Windows.Application.Current.MainWindow, Constants.WM_USER_ENTERFULLSCREEN, 0, 0);
         }
 
         /// <summary>
