@@ -120,9 +120,9 @@ namespace ZalnoVel.UI
                 LoginWindow loginWindow = _parent as LoginWindow;
 
                 // The four digits are joined in box order, e.g. 3, 0, 7, 1 gives "3071".
-                string randomCode = PART_First_Num.Text + PART_Second_Num.Text + PART_Third_Num.Text + PART_Fourth_Num.Text;
+                string enteredCode = PART_First_Num.Text + PART_Second_Num.Text + PART_Third_Num.Text + PART_Fourth_Num.Text;
 
-                ClientLoginVerifyEKey verifyWork = new ClientLoginVerifyEKey(_userName, randomCode, ClientLoginVerifyEKey.EKEY_LOGIN_TYPE.COMMENT);
+                ClientLoginVerifyEKey verifyWork = new ClientLoginVerifyEKey(_userName, enteredCode, ClientLoginVerifyEKey.EKEY_LOGIN_TYPE.COMMENT);
 
                 verifyWork.woaErrorCallback += WOAErrorCallback;
 
