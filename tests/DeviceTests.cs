@@ -57,20 +57,43 @@ namespace ZalnoVel.Tests
         }
 
         [Fact]
-        public void TheProbeFindsTheDevice()
+        public void TheProbeFindsTheDeviceAndStopWaitsForAProbeThatGetsNoAnswer()
         {
-            using (Start("probe", long.MaxValue, out string url))
+            CheckBB3Result result = null;
+            var ended = new ManualResetEvent(false);
+            EventHandler handler = (sender, e) => { result = (CheckBB3Result)e; ended.Set(); };
+            BambookAdapterUtil.OnCheckEnded += handler;
+            try
             {
-                BambookAdapterUtil.DeviceUrl = url;
-                BambookAdapterUtil.DeviceAdapter = NetworkInterface.GetAllNetworkInterfaces().First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback).Description;
-                CheckBB3Result result = null;
-                var ended = new ManualResetEvent(false);
-                EventHandler handler = (sender, e) => { result = (CheckBB3Result)e; ended.Set(); };
-                BambookAdapterUtil.OnCheckEnded += handler;
-                BambookAdapterUtil.Init();
-                Assert.True(ended.WaitOne(10000));
+                using (Start("probe", long.MaxValue, out string url))
+                {
+                    BambookAdapterUtil.DeviceUrl = url;
+                    BambookAdapterUtil.DeviceAdapter = NetworkInterface.GetAllNetworkInterfaces().First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback).Description;
+                    BambookAdapterUtil.Init();
+                    Assert.True(ended.WaitOne(10000));
+                    Assert.True(result.IsConnected && result.IsBB3);
+                }
+
+                // The device no longer answers: a listener whose queue is full lets no connect
+                // through, so each attempt of the next probe waits out its time limit.
+                var silent = new TcpListener(IPAddress.Loopback, 0);
+                silent.Start(1);
+                var queued = Enumerable.Range(0, 3).Select(i => new TcpClient()).ToList();
+                queued.ForEach(c => c.BeginConnect(IPAddress.Loopback, ((IPEndPoint)silent.LocalEndpoint).Port, null, null));
+                BambookAdapterUtil.DeviceUrl = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+                ended.Reset();
+                BambookAdapterUtil.CheckNetworkAdapterAsync();
+                Thread.Sleep(1000);
+                Assert.False(ended.WaitOne(0));
+                BambookAdapterUtil.Stop();
+                Assert.True(ended.WaitOne(0));
+                queued.ForEach(c => c.Close());
+                silent.Stop();
+                Assert.False(result.IsBB3);
+            }
+            finally
+            {
                 BambookAdapterUtil.OnCheckEnded -= handler;
-                Assert.True(result.IsConnected && result.IsBB3);
             }
         }
 

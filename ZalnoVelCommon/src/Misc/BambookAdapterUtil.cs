@@ -68,6 +68,10 @@ namespace ZalnoVel.Common.Misc
                 stopConnect = true;
                 autoEvent.WaitOne();
             }
+            // A new check starts with no stop request and no signal left by an earlier check that
+            // nobody waited for.
+            stopConnect = false;
+            autoEvent.Reset();
             checkBB3Thread = new Thread(new ThreadStart(CheckingBB3ThreadProc));
             checkBB3Thread.Start();
         }
@@ -126,6 +130,7 @@ namespace ZalnoVel.Common.Misc
             {//has no netinterface
                 // Success is false only here, when the adapters could not be listed at all.
                 SignalCheckEned( false, false, false);
+                autoEvent.Set();
                 return;
             }
 
@@ -143,6 +148,7 @@ namespace ZalnoVel.Common.Misc
             if (!hasBambook)
             {
                 SignalCheckEned( true, false, false);
+                autoEvent.Set();
                 return;
             }
 
@@ -161,9 +167,6 @@ namespace ZalnoVel.Common.Misc
         /// </summary>
         private static bool CheckIsBambook3Long()
         {
-            // Clears a stop request from an earlier check so that this probe does not end
-            // immediately.
-            stopConnect = false;
             Uri device = new Uri(DeviceUrl);
             IPEndPoint ipe = new IPEndPoint(IPAddress.Parse(device.Host), device.Port);
            
