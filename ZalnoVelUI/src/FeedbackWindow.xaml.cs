@@ -135,11 +135,20 @@ namespace ZalnoVel.UI
                     if (retData != null)
                     {
                         string strResult = Encoding.UTF8.GetString(retData);
-                        JObject jsonObj = JObject.Parse(strResult);
-
-                        if (jsonObj != null && ((int)jsonObj["retcode"]) == 0)
+                        try
                         {
-                            bbSN = (string)jsonObj["data"]["sn"];
+                            JObject jsonObj = JObject.Parse(strResult);
+
+                            if (jsonObj != null && ((int)jsonObj["retcode"]) == 0)
+                            {
+                                bbSN = (string)jsonObj["data"]["sn"];
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            // A reply that is no JSON or lacks a field leaves bbsn empty, as no
+                            // reply does.
+                            GlobalTrace.CommonLog.Error(ex);
                         }
                     }
                     // The server receives one string: the user text, then a "||"-separated list of
