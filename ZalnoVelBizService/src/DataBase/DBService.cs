@@ -187,6 +187,8 @@ namespace ZalnoVel.BizService.DataBase
                 }
                 else if (model == typeof(Device))
                 {
+                    // A row the start did not make is made here, so the certificate is kept.
+                    AddIfNotExist<Device>();
                     Device device = DBUtils.FetchById<Device>(1);
                     if (device != null)
                     {
