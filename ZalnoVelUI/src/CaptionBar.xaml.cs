@@ -168,11 +168,11 @@ namespace ZalnoVel.UI
         private static bool PromoteSyncTip()
         {
             bool res = false;
-            SyncTipDialog ssn = new SyncTipDialog();
-            // The dialog is shown through the UI dispatcher so this can be called off the UI
-            // thread. res holds the dialog result once the delegate has run.
+            // The dialog is built and shown through the UI dispatcher so this can be called off the
+            // UI thread. res holds the dialog result once the delegate has run.
             UIDispatcher.Invoke_Syn(() =>
             {
+                SyncTipDialog ssn = new SyncTipDialog();
                 ssn.Owner = Application.Current.MainWindow;
                 res = ssn.ShowWindowAnimation(true);
                 ssn = null;
