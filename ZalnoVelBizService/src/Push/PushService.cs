@@ -17,7 +17,7 @@ namespace ZalnoVel.BizService.Push
         /// <summary>
         /// appSettings "PushUrl": the push server's address, before "/websocket".
         /// </summary>
-        public static string PushUrl = System.Configuration.ConfigurationManager.AppSettings["PushUrl"] ?? "ws://push.example:80";
+        public static string PushUrl = System.Configuration.ConfigurationManager.AppSettings["PushUrl"] ?? "wss://push.example:443";
 
         private PushService()
         {

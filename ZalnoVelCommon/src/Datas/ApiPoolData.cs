@@ -44,19 +44,19 @@ namespace ZalnoVel.Common.Datas
         public const int TIME_OUT = 15;
         public static string Channel = "0";
 
-        private const string URL_MAIN_PAGE = "http://www.ereader.example";
-        private const string URL_BAMBOOK_PAGE = "http://www.ereader.example/go/to/115";
-        private const string URL_SUPPLEMENT = "http://www.ereader.example/pay";
-        private const string URL_FEEDBACK = "http://www.ereader.example/feedback.aspx";
-        private const string URL_CONSOLE = "http://www.ereader.example/my";
+        private const string URL_MAIN_PAGE = "https://www.ereader.example";
+        private const string URL_BAMBOOK_PAGE = "https://www.ereader.example/go/to/115";
+        private const string URL_SUPPLEMENT = "https://www.ereader.example/pay";
+        private const string URL_FEEDBACK = "https://www.ereader.example/feedback.aspx";
+        private const string URL_CONSOLE = "https://www.ereader.example/my";
         private const string URL_REGISTER = "http://register.passport.example/gaea/phone_default.aspx?from=200508300&zone=web";
         private const string URL_FINDPWD = "http://pwd.passport.example/ptinfo/safecenter/ScIndex/PwdFind.aspx";
-        private const string URL_ANDROIDAPP = "http://www.ereader.example/go/to/95";
-        private const string URL_IOSAPP = "http://www.ereader.example/go/to/124";
-        private const string URL_WP7APP = "http://www.ereader.example/go/to/125";
-        private const string URL_BBPKG_VER = "http://www.ereader.example/bblite/ver";
-        private const string URL_BBPKG_PKG = "http://www.ereader.example/bb_local.xml";
-        private const string URL_BB_MGR = "http://www.ereader.example/bblite";
+        private const string URL_ANDROIDAPP = "https://www.ereader.example/go/to/95";
+        private const string URL_IOSAPP = "https://www.ereader.example/go/to/124";
+        private const string URL_WP7APP = "https://www.ereader.example/go/to/125";
+        private const string URL_BBPKG_VER = "https://www.ereader.example/bblite/ver";
+        private const string URL_BBPKG_PKG = "https://www.ereader.example/bb_local.xml";
+        private const string URL_BB_MGR = "https://www.ereader.example/bblite";
         /// <summary>
         /// Put in place of URL_MAIN_PAGE's host in every URL BuildURL gives; appSettings "WebUrl".
         /// </summary>
