@@ -79,6 +79,9 @@ namespace ZalnoVel.Tests
             Assert.Contains("RequestCode=201", login.Query);
             Assert.Contains("GUID=guid-from-test", login.Query);
             Assert.Contains("signature=", login.Query);
+            // The requests name their content type by a member's description; a member with none
+            // gives its own name.
+            Assert.Equal("Monday", ralsavo.woa.winrt.utils.EnumConvert.ToDescription(DayOfWeek.Monday));
         }
 
         [Fact]

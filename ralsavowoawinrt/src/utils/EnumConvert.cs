@@ -8,8 +8,7 @@ namespace ralsavo.woa.winrt.utils
 public static class EnumConvert
 {
     /// <summary>
-    /// Returns the Description attribute text. Without one it returns the enum type name, not the
-    /// member name.
+    /// Returns the Description attribute text. Without one it returns the member name.
     /// </summary>
     public static string ToDescription<T>(this T value)
     {
@@ -25,7 +24,7 @@ public static class EnumConvert
         }
         else
         {
-            return type.ToString();
+            return value.ToString();
         }
     }
 }
