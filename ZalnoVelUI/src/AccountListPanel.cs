@@ -4,7 +4,7 @@ using System.Windows.Media;
 namespace ZalnoVel.UI
 {
     /// <summary>
-    /// Stacks account items vertically; each slot's height follows the ScaleX of the ScaleTransform
+    /// Stacks account items vertically; each slot's height follows the ScaleY of the ScaleTransform
     /// on the item's first visual child, which must be a Border.
     /// </summary>
     public sealed class AccountListPanel : Panel
@@ -21,12 +21,12 @@ namespace ZalnoVel.UI
                 item.Measure(new Size(1, 1));
                 var border = VisualTreeHelper.GetChild(item, 0) as Border;
                 var st = border.RenderTransform as ScaleTransform;
-                // Base item height is 25; at ScaleX 0.95 the slot is 23.75.
-                heightItem = 25 * st.ScaleX;
+                // Base item height is 25; at ScaleY 0.95 the slot is 23.75.
+                heightItem = 25 * st.ScaleY;
                 item.Measure(new Size(finalSize.Width, heightItem));
-                // The offset grows by height times ScaleX, so a 0.95 item moves the next one down
+                // The offset grows by height times ScaleY, so a 0.95 item moves the next one down
                 // by 25 × 0.95 × 0.95 ≈ 22.56.
-                actualHeight += heightItem * st.ScaleX;
+                actualHeight += heightItem * st.ScaleY;
             }
             return new Size(finalSize.Width, actualHeight);
         }
@@ -39,11 +39,11 @@ namespace ZalnoVel.UI
                 var item = Children[i];
                 var border = VisualTreeHelper.GetChild(item as ListBoxItem, 0) as Border;
                 var st = border.RenderTransform as ScaleTransform;
-                heightItem = 25 * st.ScaleX;
+                heightItem = 25 * st.ScaleY;
                 item.Arrange(new Rect(0, top, finalSize.Width, heightItem));
                 // Must advance by the same amount MeasureOverride adds, or the arranged items will
                 // not fit the measured height.
-                top += heightItem * st.ScaleX;
+                top += heightItem * st.ScaleY;
             }
             return finalSize;
         }
