@@ -144,8 +144,9 @@ namespace ZalnoVel.Common.Utils
                                 }
                             }
                             // This is reached only when Read returns 0, meaning the server ended
-                            // the stream. An IOException while reading also sets it; other
-                            // exceptions leave it false, so ConnectionClosedAct is not raised.
+                            // the stream. An IOException while reading or a failure to get the
+                            // stream also sets it; other exceptions leave it false, so
+                            // ConnectionClosedAct is not raised.
                             connectionClosed = true;
                         }
                         catch (IOException)
@@ -169,6 +170,10 @@ namespace ZalnoVel.Common.Utils
                     }
                     catch (WebException e)
                     {
+                        // Any other failure to get the stream (an error status, a refused
+                        // connection) is told as a closed connection; the abort after a timeout and
+                        // a connect timeout are told as the timeout alone.
+                        connectionClosed = e.Status != WebExceptionStatus.RequestCanceled;
                         if (e.InnerException != null)
                         {
                             // A connect timeout usually arrives as a WebException wrapping the
@@ -176,6 +181,7 @@ namespace ZalnoVel.Common.Utils
                             var socketException = e.InnerException as SocketException;
                             if (socketException != null && socketException.SocketErrorCode == SocketError.TimedOut && ConnectTimeOutAct != null)
                             {
+                                connectionClosed = false;
                                 dispatcher.Invoke(() => ConnectTimeOutAct.Invoke());
                             }
                         }
