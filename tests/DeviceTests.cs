@@ -78,9 +78,10 @@ namespace ZalnoVel.Tests
                 // through, so each attempt of the next probe waits out its time limit.
                 var silent = new TcpListener(IPAddress.Loopback, 0);
                 silent.Start(1);
+                int port = ((IPEndPoint)silent.LocalEndpoint).Port;
                 var queued = Enumerable.Range(0, 3).Select(i => new TcpClient()).ToList();
-                queued.ForEach(c => c.BeginConnect(IPAddress.Loopback, ((IPEndPoint)silent.LocalEndpoint).Port, null, null));
-                BambookAdapterUtil.DeviceUrl = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+                queued.ForEach(c => c.BeginConnect(IPAddress.Loopback, port, null, null));
+                BambookAdapterUtil.DeviceUrl = "http://127.0.0.1:" + port;
                 ended.Reset();
                 BambookAdapterUtil.CheckNetworkAdapterAsync();
                 Thread.Sleep(1000);
